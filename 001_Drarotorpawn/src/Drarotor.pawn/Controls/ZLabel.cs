@@ -1,0 +1,9 @@
+using Xamarin.Forms;
+
+namespace drarotor.pawn
+{
+    public class ZLabel : Label
+    {
+        public ZLabel() { }
+    }
+}

@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+
+namespace drarotor.pawn
+{
+    public class ZListView : ListView
+    {
+        public ZListView()
+        {
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using Xamarin.Forms;
+
+
+namespace drarotor.pawn
+{
+    public class ZSearchBar : SearchBar
+    {
+        public ZSearchBar()
+        {
+            
+        }
+    }
+}

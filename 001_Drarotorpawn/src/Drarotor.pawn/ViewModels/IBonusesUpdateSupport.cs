@@ -1,0 +1,10 @@
+using System.Threading.Tasks;
+using Xamarin.Forms;
+
+namespace drarotor.pawn.ViewModels
+{
+	public interface IBonusesUpdateSupport
+	{
+		Task UpdateBonuses();
+	}
+}

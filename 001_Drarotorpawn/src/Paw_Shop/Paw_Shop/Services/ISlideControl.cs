@@ -1,0 +1,9 @@
+namespace drarotor.pawn
+{
+    public interface ISlideControl
+    {
+        void Hide();
+        void Show();
+        bool CancelBackButtonPress();
+    }
+}

@@ -1,0 +1,13 @@
+namespace drarotor.pawn.ViewModels.Loans
+{
+    public enum ExtendedSignStateEnum
+    {
+        Loading,
+        None,
+        SendNotification,
+        SendNotificationGetResult,
+        SendSms,
+        SendSmsTimeOut,
+        LoanClose
+    }
+}

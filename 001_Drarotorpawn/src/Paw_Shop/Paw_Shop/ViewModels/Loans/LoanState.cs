@@ -1,0 +1,10 @@
+namespace drarotor.pawn
+{
+    public enum LoanState
+    {
+        Loading,
+        InProgress,
+        NotInProgress,
+        Error
+    }
+}

@@ -1,0 +1,16 @@
+using Rg.Plugins.Popup.Pages;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Xamarin.CommunityToolkit.Extensions;
+using drarotor.pawn.Converters;
+
+namespace drarotor.pawn
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class LoanPageTemp : ContentPage
+    {
+        public LoanPageTemp()
+        {
+        }
+    }
+}

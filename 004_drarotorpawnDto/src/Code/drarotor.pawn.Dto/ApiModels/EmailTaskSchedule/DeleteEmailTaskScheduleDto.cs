@@ -1,0 +1,7 @@
+namespace drarotor.pawn.Dto.ApiModels.EmailTaskSchedule
+{
+    public class DeleteEmailTaskScheduleDto : BaseQueryParams
+    {
+        public int Id { get; set; }
+    }
+}

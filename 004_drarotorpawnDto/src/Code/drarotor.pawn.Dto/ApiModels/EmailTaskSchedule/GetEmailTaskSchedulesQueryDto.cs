@@ -1,0 +1,7 @@
+namespace drarotor.pawn.Dto.ApiModels.EmailTaskSchedule
+{
+    public class GetEmailTaskSchedulesQueryDto : BaseQueryRequest<EmailTaskScheduleSortType>
+    {
+        public bool? IsActive { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace drarotor.pawn.Dto.ApiModels.Notification
+{
+    public class GetNotificationsQueryDto : BaseQueryRequest<NotificationSortType>
+    {
+        public bool IsForAllUsers { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace drarotor.pawn.Dto.ApiModels.Partner
+{
+    public class GetPartnersQueryDto : BaseQueryRequest<PartnerSortType>
+    {
+    }
+}

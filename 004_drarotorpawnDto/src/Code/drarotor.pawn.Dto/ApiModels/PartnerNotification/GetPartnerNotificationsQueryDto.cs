@@ -1,0 +1,6 @@
+namespace drarotor.pawn.Dto.ApiModels.PartnerNotification
+{
+    public class GetPartnerNotificationsQueryDto : BaseQueryRequest<PartnerNotificationSortType>
+    {
+    }
+}

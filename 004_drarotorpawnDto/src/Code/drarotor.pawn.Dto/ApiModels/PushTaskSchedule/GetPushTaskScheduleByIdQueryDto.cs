@@ -1,0 +1,7 @@
+namespace drarotor.pawn.Dto.ApiModels.PushTaskSchedule
+{
+    public class GetPushTaskScheduleByIdQueryDto : BaseQueryParams
+    {
+        public int Id { get; set; }
+    }
+}

@@ -1,0 +1,22 @@
+namespace drarotor.pawn.Dto.PushupFeature
+{
+    public enum DeliveryStatus
+    {
+        Created,
+
+        Sent,
+
+        Received,
+
+        Error
+    }
+
+    public enum TaskStatus
+    {
+        Created,
+
+        Running,
+
+        Completed
+    }
+}

@@ -1,0 +1,36 @@
+#nullable enable
+using drarotor.pawn.Dto.MobileId;
+
+namespace drarotor.pawn.Dto.Mobile
+{
+	/// <summary>
+	///     Запрос отправки подтверждающей смс
+	/// </summary>
+	public class MobilePartnerAuthCodeRequestDto : BaseDataRequest
+	{
+		/// <summary>
+		///     Телефонный номер
+		/// </summary>
+		public string? Phone { get; set; }
+
+		/// <summary>
+		///     Тип генерации кода
+		/// </summary>
+		public CheckAuthorizeType? CodeType { get; set; }
+
+		/// <summary>
+		///     Тип операции
+		/// </summary>
+		public PartnerAuthOperationType? OperationType { get; set; }
+
+		/// <summary>
+		///     Номер залогового билета
+		/// </summary>
+		public string? TicketNum { get; set; }
+
+		/// <summary>
+		///     Номер заявки на получение займа
+		/// </summary>
+		public int? LoanNum { get; set; }
+	}
+}

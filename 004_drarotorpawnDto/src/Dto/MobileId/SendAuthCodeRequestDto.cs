@@ -1,0 +1,75 @@
+using drarotor.pawn.Dto.PartnerPay;
+
+namespace drarotor.pawn.Dto.MobileId
+{
+    /// <summary>
+    ///     Запрос создания кода для подтверждения операции
+    /// </summary>
+    public class SendAuthCodeRequestDto
+    {
+        /// <summary>
+        ///     Android ид
+        /// </summary>
+        public string? DeviceId { get; set; }
+
+        /// <summary>
+        ///     Тип операции
+        /// </summary>
+        public PartnerAuthOperationType OperationType { get; set; }
+
+        /// <summary>
+        ///     Номер залогового билета
+        /// </summary>
+        public string? TicketNum { get; set; }
+
+        /// <summary>
+        ///     Номер заявки на получение займа
+        /// </summary>
+        public int? LoanNum { get; set; }
+
+        /// <summary>
+        ///     Партнер
+        /// </summary>
+        public string? Partner { get; set; }
+
+        /// <summary>
+        ///     Телефонный номер
+        /// </summary>
+        public string? Phone { get; set; }
+
+        /// <summary>
+        ///     Длина кода подтверждения
+        /// </summary>
+        public int? AuthCodeLength { get; set; }
+
+        /// <summary>
+        ///     Требовать код после отмены операции по пушу
+        /// </summary>
+        public bool AfterNotification { get; set; }
+
+        /// <summary>
+        ///     UserAgent побликующего устройства
+        /// </summary>
+        public string? UserAgent { get; set; }
+
+        /// <summary>
+        ///     Способ аутентификации
+        /// </summary>
+        public PlatformType? PlatformType { get; set; }
+
+        /// <summary>
+        /// Выбранный способ выплаты
+        /// </summary>
+        public PartnerCardDto? PartnerCard { get; set; }
+
+        /// <summary>
+        /// Выбранный банк для СБП из списка последних используемых
+        /// </summary>
+        public SbpBank SbpBank { get; set; }
+
+        /// <summary>
+        ///     Пройдена захапча
+        /// </summary>
+        public bool CaptchaChecked { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace drarotor.pawn.Dto.Surveys;
+
+public class TriggeredSurvey
+{
+    public Survey Survey { get; set; }
+    public string ActionCode { get; set; }
+}

@@ -1,0 +1,7 @@
+namespace drarotor.pawn.Dto.ApiModels.Api
+{
+    public class GetClientQuery
+    {
+        public string PartnerCode { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace drarotor.pawn.Dto.ApiModels.Partner
+{
+    public class GetActualPartnersQueryDto : BaseQueryParams
+    {
+        public IReadOnlyList<string> Codes { get; set; }
+    }
+}

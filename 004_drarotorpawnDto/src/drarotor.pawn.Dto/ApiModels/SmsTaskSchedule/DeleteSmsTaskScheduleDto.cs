@@ -1,0 +1,6 @@
+namespace drarotor.pawn.Dto.ApiModels.SmsTaskSchedule;
+
+public class DeleteSmsTaskScheduleDto: BaseQueryParams
+{
+    public int Id { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace drarotor.pawn.Dto.ApiModels.SmsTaskSchedule;
+
+public class GetSmsTaskSchedulesQueryDto: BaseQueryRequest<SmsTaskScheduleSortType>
+{
+    public bool? IsActive { get; set; }
+}

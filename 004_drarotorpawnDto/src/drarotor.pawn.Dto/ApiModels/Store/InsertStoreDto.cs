@@ -1,0 +1,14 @@
+namespace drarotor.pawn.Dto.ApiModels.Store;
+
+public class InsertStoreDto: BaseQueryParams
+{
+    public string StoreConsSapCode { get; set; }
+    
+    public string Address { get; set; }
+    
+    public string Name { get; set; }
+    
+    public string Territorialdirection { get; set; }
+    
+    public string RateUrl { get; set; }
+}

@@ -1,0 +1,9 @@
+using drarotor.pawn.Dto.Sap;
+
+namespace drarotor.pawn.Dto.ApiModels.WireBank
+{
+    public class PayQrDtoResponse : BaseResult
+    {
+        public string Image { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace drarotor.pawn.Dto.BonusGiftProcess
+{
+    public class BonusGiftProcessSettingsDto
+    {
+        public Decimal? MinBonusAmountCanBeGiven { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace drarotor.pawn.Dto.Loans;
+
+public class GetPartnerLoanRequestDto
+{
+    public string Partner { get; set; }
+    
+    public int RequestNumber { get; set; }
+}
