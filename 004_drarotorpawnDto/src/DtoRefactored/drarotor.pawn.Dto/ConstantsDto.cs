@@ -6,7 +6,7 @@ namespace drarotor.pawn.Dto
 {
 	public static class ConstantsDto
 	{
-		public static readonly IDictionary<string, (int, int)> Scids = new Dictionary<string, (int, int)>
+		public static readonly IDictionary<string, (int shopId, int scid)> Scids = new Dictionary<string, (int shopId, int scid)>
 		{
 			["L002"] = (88974, 95377),
 			["L003"] = (88962, 95381),

@@ -1,4 +1,3 @@
-using drarotor.pawn.Dto.Kafka;
 
 namespace drarotor.pawn.Dto.PartnerPay
 {

@@ -1,5 +1,4 @@
 using System;
-using drarotor.pawn.Dto.Kafka;
 
 namespace drarotor.pawn.Dto.PartnerPay
 {

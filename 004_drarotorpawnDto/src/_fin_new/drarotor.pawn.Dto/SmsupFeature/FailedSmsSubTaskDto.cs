@@ -1,3 +1,4 @@
+using drarotor.pawn.Dto.PushupFeature;
 namespace drarotor.pawn.Dto.SmsupFeature
 {
     public class FailedSmsSubTaskDto

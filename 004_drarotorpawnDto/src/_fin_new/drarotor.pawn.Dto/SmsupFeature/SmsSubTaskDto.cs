@@ -1,3 +1,4 @@
+using drarotor.pawn.Dto.PushupFeature;
 using System;
 
 namespace drarotor.pawn.Dto.SmsupFeature

@@ -1,3 +1,4 @@
+using drarotor.pawn.Dto.PushupFeature;
 using System;
 using System.Collections.Generic;
 

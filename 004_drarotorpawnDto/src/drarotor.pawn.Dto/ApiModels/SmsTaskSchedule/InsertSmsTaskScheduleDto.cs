@@ -1,5 +1,4 @@
 using System;
-using drarotor.pawn.Dto.ApiModels.ExecutionTaskSchedule;
 
 namespace drarotor.pawn.Dto.ApiModels.SmsTaskSchedule;
 

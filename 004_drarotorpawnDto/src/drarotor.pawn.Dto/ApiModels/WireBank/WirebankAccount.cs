@@ -25,7 +25,7 @@ namespace drarotor.pawn.Dto.ApiModels.WireBank
         /// <summary>
         /// Признак использования в выдаче определенной точки выдачи.
         /// </summary>
-        public PaySetting PaySetting { get; set; }
+        public PaySettings PaySetting { get; set; }
 
         public object ToInfoObj() => new {
             Name, 

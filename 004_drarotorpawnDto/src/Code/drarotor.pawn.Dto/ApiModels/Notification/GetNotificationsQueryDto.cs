@@ -1,3 +1,4 @@
+using drarotor.pawn.Dto.Notification;
 namespace drarotor.pawn.Dto.ApiModels.Notification
 {
     public class GetNotificationsQueryDto : BaseQueryRequest<NotificationSortType>

@@ -1,3 +1,4 @@
+using drarotor.pawn.Dto.PartnerNotification;
 namespace drarotor.pawn.Dto.ApiModels.PartnerNotification
 {
     public class InsertPartnerNotificationDto : BaseQueryParams

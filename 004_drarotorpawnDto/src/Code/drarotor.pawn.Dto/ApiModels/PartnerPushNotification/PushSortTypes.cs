@@ -1,0 +1,12 @@
+namespace drarotor.pawn.Dto.ApiModels.PartnerPushNotification
+{
+    public enum PushSubTaskSortType
+    {
+        DateSent
+    }
+
+    public enum PushTaskSortType
+    {
+        DateCreated
+    }
+}

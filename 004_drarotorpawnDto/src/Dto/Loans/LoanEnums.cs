@@ -1,0 +1,29 @@
+namespace drarotor.pawn.Dto.Loans
+{
+	public enum LoanCancelReasonType
+	{
+		TestReason,
+		ChangeSum,
+		ItemsMistake,
+		BadProfit,
+		ChangeCard,
+		Other,
+		Custom
+	}
+
+	public enum PromoStateEnum
+	{
+		None,
+		NotApplied,
+		Applied,
+		Pensioner,
+		Promocode
+	}
+
+	public enum LoanStatusEnum
+	{
+		Created,
+		Processing,
+		Delivery
+	}
+}

@@ -1,0 +1,8 @@
+namespace drarotor.pawn.Dto.Notifications
+{
+	public enum PushConfirmationRequestAction
+	{
+		Confirm,
+		Reject
+	}
+}

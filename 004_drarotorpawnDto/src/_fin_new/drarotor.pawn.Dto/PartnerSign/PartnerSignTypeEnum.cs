@@ -1,0 +1,7 @@
+namespace drarotor.pawn.Dto.PartnerSign;
+
+public enum PartnerSignTypeEnum
+{
+    Sms,
+    Url
+}

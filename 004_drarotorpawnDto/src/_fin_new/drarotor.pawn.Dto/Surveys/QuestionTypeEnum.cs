@@ -1,0 +1,11 @@
+namespace drarotor.pawn.Dto.Surveys;
+
+public enum QuestionTypeEnum
+{
+    Text,
+    Multiline,
+    Rating,
+    SelectOptions,
+    RadioOptions,
+    CheckOptions
+}

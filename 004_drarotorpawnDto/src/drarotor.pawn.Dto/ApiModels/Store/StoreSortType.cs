@@ -1,0 +1,6 @@
+namespace drarotor.pawn.Dto.ApiModels.Store;
+
+public enum StoreSortType
+{
+    Name
+}

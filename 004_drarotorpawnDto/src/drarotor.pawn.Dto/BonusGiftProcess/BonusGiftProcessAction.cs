@@ -1,0 +1,8 @@
+namespace drarotor.pawn.Dto.BonusGiftProcess
+{
+    public enum BonusGiftProcessAction
+    {
+        Info,
+        Give
+    }
+}

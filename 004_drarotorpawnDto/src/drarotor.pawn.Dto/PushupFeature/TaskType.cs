@@ -1,0 +1,8 @@
+namespace drarotor.pawn.Dto.PushupFeature
+{
+    public enum TaskType
+    {
+        Manual,
+        Scheduled
+    }
+}

@@ -1,0 +1,9 @@
+namespace drarotor.pawn.Dto.Sap
+{
+  public enum SapOperationStatus
+  {
+    Created,
+    Success,
+    Error
+  }
+}
