@@ -106,7 +106,7 @@ namespace drarotor.pawn
             }
             catch (Exception ex)
             {
-                await CommonFunctions.SendErrorMessageAsync(exception: ex);
+                await CommonFunctions.SendErrorMessageAsync(null, ex);
             }
         }
 
@@ -152,7 +152,7 @@ namespace drarotor.pawn
             }
             catch (Exception ex)
             {
-                await CommonFunctions.SendErrorMessageAsync(exception: ex);
+                await CommonFunctions.SendErrorMessageAsync(null, ex);
             }
         }
         #endregion
@@ -179,7 +179,7 @@ namespace drarotor.pawn
             }
             catch (Exception ex)
             {
-                await CommonFunctions.SendErrorMessageAsync(exception: ex);
+                await CommonFunctions.SendErrorMessageAsync(null, ex);
             }
         }
 
@@ -216,7 +216,7 @@ namespace drarotor.pawn
             }
             catch (Exception ex)
             {
-                await CommonFunctions.SendErrorMessageAsync(exception: ex);
+                await CommonFunctions.SendErrorMessageAsync(null, ex);
             }
         }
         #endregion

@@ -7,7 +7,6 @@ using drarotor.pawn.ViewModels;
 
 namespace drarotor.pawn
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     [DebuggerDisplay("{GetType().FullName} [{GetHashCode()}]")]
     public partial class TicketListView : ContentView, ISlideControl, IDisposable
     {

@@ -2,7 +2,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 using drarotor.pawn.Dto;
-using drarotor.pawn.Views.Main;
 
 namespace drarotor.pawn.ViewModels
 {

@@ -8,6 +8,8 @@ namespace drarotor.pawn
     {
         private sealed partial class en
         {
+            internal TicketListView root;
+
             internal object LoadDataTemplate()
             {
                 Frame obj = new Frame();

@@ -16,20 +16,6 @@ namespace drarotor.pawn
     /// </summary>
     public partial class App : Application, IDisposable
     {
-        #region Конструкторы
-
-        #region App()
-        /// <summary>
-        /// Конструктор класса
-        /// </summary>
-        public App()
-        {
-            InitializeComponent();
-        }
-        #endregion
-
-        #endregion
-
         #region Ресурсы
 
         #region InitializeComponent()

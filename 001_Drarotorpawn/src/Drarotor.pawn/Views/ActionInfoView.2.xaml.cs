@@ -11,7 +11,6 @@ namespace drarotor.pawn
     using Xamarin.Forms.Xaml;
     using drarotor.pawn.ViewModels;
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ActionInfoView : ContentView, ISlideControl
     {
         private object FindStaticResource(string key)

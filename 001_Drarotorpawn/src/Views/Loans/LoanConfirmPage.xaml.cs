@@ -4,11 +4,9 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using drarotor.pawn.Classes;
 using drarotor.pawn.Converters;
-using drarotor.pawn.Interfaces;
 
 namespace drarotor.pawn
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LoanConfirmPage : ContentPage
     {
         private void InitializeComponent()

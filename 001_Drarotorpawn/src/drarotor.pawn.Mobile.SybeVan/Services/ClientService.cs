@@ -55,6 +55,10 @@ namespace drarotor.pawn.Services
 
         private static string _getBaseUrl()
         {
+            string apiUrl = Environment.GetEnvironmentVariable("DRAROTOR_API_URL");
+            if (!string.IsNullOrEmpty(apiUrl))
+                return apiUrl.TrimEnd('/') + "/";
+
             switch (Config.BuildType)
             {
                 case BuildTypeEnum.Debug:
@@ -1414,7 +1418,7 @@ namespace drarotor.pawn.Services
 
 				var result = await restClient.PostAsync<ChecklLoanExistsResultDto>(request);
 
-				Data.LoanState = result.IsExists ? LoanState.Exists : LoanState.NotExists;
+				Data.LoanState = result.IsExists ? LoanState.InProgress : LoanState.NotInProgress;
 
 				return result;
 			}
@@ -2330,7 +2334,7 @@ namespace drarotor.pawn.Services
 				Token = Data.Token.Value,
 				AndroidKey = _getAndroidPushToken(),
 				AppleKey = _getIOSPushToken(),
-				Partner = Data.Client.Partner
+				Data = new PersonalPromoRequest { PartnerCode = Data.Client.Partner }
 			};
 			var content = new StringContent(JsonConvert.SerializeObject(query), Encoding.UTF8, "application/json");
 			var result = await client.PostAsync(_baseUrl + "user/GetPersonalPromos", content);

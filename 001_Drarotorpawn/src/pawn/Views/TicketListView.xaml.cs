@@ -10,6 +10,9 @@ namespace drarotor.pawn
     {
         private sealed partial class ep
         {
+            internal object[] parentValues;
+            internal TicketListView root;
+
             internal object LoadDataTemplate()
             {
                 var vertical_template = new Grid

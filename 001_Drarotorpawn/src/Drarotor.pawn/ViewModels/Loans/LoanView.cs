@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using drarotor.pawn.Classes;
 using drarotor.pawn.Dto.Mobile;
-using drarotor.pawn.Dto.Mobile.Enums;
 
 namespace drarotor.pawn.ViewModels.Loans
 {
@@ -69,7 +68,7 @@ namespace drarotor.pawn.ViewModels.Loans
         protected override void _recalc()
         {
             _loanreqView = FormatUtils.AmountWholePart(Loanreq);
-            _loanreqViewCent = FormatUtils.AmountFractPart(Loanreq, addFractSeparator: true, isTest: false);
+            _loanreqViewCent = FormatUtils.AmountFractPart(Loanreq, addDecimalSeparator: true);
 
             _zbStoredateView = "погашен " + ZbStoredate;
             _zbStEndDateView = "забрать до " + ZbStEndDate;
@@ -390,10 +389,10 @@ namespace drarotor.pawn.ViewModels.Loans
 
                 _wishPrice = Math.Floor(value);
                 _selectedPriceView = FormatUtils.AmountWholePart(_selectedPrice);
-                _selectedPriceViewCent = FormatUtils.AmountFractPart(_selectedPrice, addFractSeparator: true, isTest: false);
+                _selectedPriceViewCent = FormatUtils.AmountFractPart(_selectedPrice, addDecimalSeparator: true);
 
                 _wishPriceView = FormatUtils.AmountWholePart(_wishPrice);
-                _wishPriceViewCent = FormatUtils.AmountFractPart(_wishPrice, addFractSeparator: true, isTest: false);
+                _wishPriceViewCent = FormatUtils.AmountFractPart(_wishPrice, addDecimalSeparator: true);
 
                 OnPropertyChanged(nameof(SelectedPrice));
                 OnPropertyChanged(nameof(SelectedPriceView));
@@ -414,7 +413,7 @@ namespace drarotor.pawn.ViewModels.Loans
                 _wishPrice = Math.Floor(value);
 
                 _wishPriceView = FormatUtils.AmountWholePart(_wishPrice);
-                _wishPriceViewCent = FormatUtils.AmountFractPart(_wishPrice, addFractSeparator: true, isTest: false);
+                _wishPriceViewCent = FormatUtils.AmountFractPart(_wishPrice, addDecimalSeparator: true);
 
                 OnPropertyChanged(nameof(WishPriceView));
                 OnPropertyChanged(nameof(WishPriceViewCent));
@@ -673,7 +672,7 @@ namespace drarotor.pawn.ViewModels.Loans
 
         public bool ShowPrewButton => LoanStepType == LoanStepTypeEnum.SelectSum || LoanStepType == LoanStepTypeEnum.Confirm || LoanStepType == LoanStepTypeEnum.SelectCard;
 
-        public bool ShowNextButton => LoanStepType == LoanStepTypeEnum.Default || LoanStepType == LoanStepTypeEnum.SelectSum || LoanStepType == LoanStepTypeEnum.Confirm || LoanStepType == LoanStepTypeEnum.SelectCard;
+        public bool ShowNextButton => LoanStepType == LoanStepTypeEnum.SelectPz || LoanStepType == LoanStepTypeEnum.SelectSum || LoanStepType == LoanStepTypeEnum.Confirm || LoanStepType == LoanStepTypeEnum.SelectCard;
 
         #endregion Step
         #endregion Get

@@ -14,7 +14,6 @@ namespace drarotor.pawn.ViewModels.Loans
     using drarotor.pawn.Dto;
     using drarotor.pawn.Dto.Loans;
     using drarotor.pawn.Dto.MobileId;
-    using drarotor.pawn.Infrastructure;
     using drarotor.pawn.Models;
     using drarotor.pawn.Services;
     using drarotor.pawn.ViewModels.Popup;
@@ -405,7 +404,7 @@ namespace drarotor.pawn.ViewModels.Loans
 
         private async Task<LoanDto> GetLoanAsync(LoanStatusEnum status)
         {
-            var loans = await ClientService.GetLoans(ClientService.Data.Client.Partner, status: status);
+            var loans = await ClientService.GetLoans(ClientService.Data.Client.Partner, null, null, null, loanStatus: status);
             var loan = loans?.FirstOrDefault();
 
             if (loan != null && this._loanModel != null)
@@ -440,8 +439,8 @@ namespace drarotor.pawn.ViewModels.Loans
                     ClientService.Data.Client.Phone,
                     requestNumber,
                     ticketNum,
-                    operationType: PartnerAuthOperationType.Loan,
-                    authType: codeType);
+                    authOperationType: PartnerAuthOperationType.Loan,
+                    codeType: codeType);
             }
             catch (Exception)
             {
@@ -508,7 +507,7 @@ namespace drarotor.pawn.ViewModels.Loans
                 {
                     if (this.CurrentLoan?.RequestNumber > 0)
                     {
-                        var res = await ClientService.CheckSignLoanCode(ClientService.Data.Client.Partner, ClientService.Data.Client.Phone, this._currentLoan.RequestNumber, this._currentLoan.NewSecnumb, this.ConfirmCode, opearationType: PartnerAuthOperationType.Loan, payCard: this._loanModel.PayCard);
+                        var res = await ClientService.CheckSignLoanCode(ClientService.Data.Client.Partner, ClientService.Data.Client.Phone, this._currentLoan.RequestNumber, this._currentLoan.NewSecnumb, this.ConfirmCode, null, authOperationType: PartnerAuthOperationType.Loan, partnerCard: this._loanModel.PayCard);
 
                         if (res != null)
                         {
@@ -557,7 +556,7 @@ namespace drarotor.pawn.ViewModels.Loans
                     }
 
 
-                    var res = await ClientService.SendAuthMessageToLoan(ClientService.Data.Client.Partner, ClientService.Data.Client.Phone, this.CurrentLoan.RequestNumber, this.CurrentLoan.NewSecnumb, opearationType: PartnerAuthOperationType.Loan);
+                    var res = await ClientService.SendAuthMessageToLoan(ClientService.Data.Client.Partner, ClientService.Data.Client.Phone, this.CurrentLoan.RequestNumber, this.CurrentLoan.NewSecnumb, authOperationType: PartnerAuthOperationType.Loan, afterNotification: false);
                     if (res.IsSuccess)
                     {
                         this.State = ExtendedSignStateEnum.SendSms;

@@ -11,6 +11,7 @@ namespace drarotor.pawn
         public LoanViewPage()
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(_cardsLayout, new DataTemplate(LoadCardTemplate));
 
             ValidatePartnerNotSignedLoans();
         }
@@ -20,6 +21,7 @@ namespace drarotor.pawn
             BindingContext = viewModel;
 
             InitializeComponent();
+            BindableLayout.SetItemTemplate(_cardsLayout, new DataTemplate(LoadCardTemplate));
 
             ValidatePartnerNotSignedLoans();
         }

@@ -10,5 +10,7 @@ namespace Drarotor.Pawn.Common
 			if (string.IsNullOrWhiteSpace(value)) return null;
 			return trim ? value.Trim() : value;
 		}
+
+		public static bool IsNullOrWhiteSpace(this string value) => string.IsNullOrWhiteSpace(value);
 	}
 }

@@ -1,4 +1,3 @@
-using drarotor.pawn.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -7,10 +6,6 @@ namespace drarotor.pawn
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LoanPageTemp : ContentPage
     {
-        public LoanPageTemp()
-        {
-        }
-
         private DataTemplate CreateLoanItemTemplate()
         {
             return new DataTemplate(() =>

@@ -12,6 +12,7 @@ using drarotor.pawn.Dto.Mobile;
 using drarotor.pawn.Infrastructure;
 using drarotor.pawn.Models;
 using drarotor.pawn.Services;
+using Command = drarotor.pawn.Infrastructure.Command;
 
 namespace drarotor.pawn.ViewModels.Loans
 {
@@ -229,7 +230,7 @@ namespace drarotor.pawn.ViewModels.Loans
                 {
                     if (_ticketInfos == null)
                     {
-                        var data = await ClientService.GetZbPhotoAndInfo(itemView.TicketSecNumb);
+                        var data = await ClientService.GetZbPhotoAndInfo(itemView.TicketSecNumb, null);
                         _ticketInfos = data.ToList();
                     }
 

@@ -71,17 +71,17 @@ namespace drarotor.pawn
             }
         }
 
-        private void _specActionButton_TappedOrClickEvent(object sender, EventArgs e)
+        private void _specActionButton_TappedOrClickEvent(object sender, object e)
         {
             ClientService.Data.IsSpec = true;
         }
 
-        private void _notificationButton_TappedOrClickEvent(object sender, EventArgs e)
+        private void _notificationButton_TappedOrClickEvent(object sender, object e)
         {
             ClientService.Data.IsSpec = false;
         }
 
-        private void _openUrlButton_Clicked(object sender, EventArgs e)
+        private void _openUrlButton_Clicked(object sender, object e)
         {
             try
             {

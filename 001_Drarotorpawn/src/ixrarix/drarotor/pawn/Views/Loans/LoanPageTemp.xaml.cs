@@ -12,6 +12,7 @@ namespace drarotor.pawn
     {
         public LoanPageTemp()
         {
+            Resources.Add("newLoanPageLoanItemsTemplate", CreateLoanItemTemplate());
             InitializeComponent();
 
             ValidatePartnerNotSignedLoans();

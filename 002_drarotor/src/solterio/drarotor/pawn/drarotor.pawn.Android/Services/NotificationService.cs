@@ -23,9 +23,9 @@ namespace drarotor.pawn.Droid.Services
         {
             switch (notifyType)
             {
-                case NotifyTypeEnum.PROMO: return "promo";
-                case NotifyTypeEnum.EVENT: return "event";
-                case NotifyTypeEnum.ERR: return "err";
+                case NotifyTypeEnum.CategoryPromo: return "promo";
+                case NotifyTypeEnum.CategoryEvent: return "event";
+                case NotifyTypeEnum.CategoryError: return "err";
                 default: return "promo";
             }
         }

@@ -1,0 +1,16 @@
+// Stand-in for the pawnshop's backend (start-up): a small in-memory replacement, not the real server.
+//
+// Start: dotnet run --project stubs/Server -- [--urls http://127.0.0.1:5080] [--seed seed.json]
+//   Listens on 127.0.0.1 only (port 0 = any free port). The seed file defaults to seed.json beside
+//   the program; --seed or the DRAROTOR_SEED variable name another one.
+// The SMS that would carry a login code is written to this console: "SMS to +7XXXXXXXXXX: код NNNN".
+//
+// Admin (for a person at the console and for tests; nothing else is administered):
+//   GET  /admin/settings   shows the settings
+//   POST /admin/settings   changes them; every field is optional, e.g.
+//        curl -X POST http://127.0.0.1:5080/admin/settings -H 'Content-Type: application/json' \
+//             -d '{ "CanWork": false, "Message": "Технические работы", "MinVersion": "9.0" }'
+//   Fields: CanWork, Message, MinVersion (every platform), MinVersionByPlatform ({"Android":"2.0"}),
+//   CodeLifetimeSeconds, ResendIntervalSeconds.
+
+Drarotor.Server.ServerHost.Build(args).Run();

@@ -1,0 +1,190 @@
+// Stand-in for the pawnshop's backend (its data: the seed file and the settings): a small in-memory replacement, not the real server.
+using System.Text.Json;
+using drarotor.pawn.Dto;
+
+namespace Drarotor.Server;
+
+/// <summary>What seed.json holds; loaded once at start.</summary>
+public sealed class SeedData
+{
+    public Company Company { get; set; }
+
+    public ServerSettings Settings { get; set; }
+
+    /// <summary>Sent as minBonusAmountCanBeGiven by user/ClientCover.</summary>
+    public decimal? MinBonusAmountCanBeGiven { get; set; }
+
+    /// <summary>Offers shown to everybody (IsPersonal false).</summary>
+    public List<NotificationModel> Actions { get; set; }
+
+    /// <summary>The shops (user/GetPawns).</summary>
+    public List<Pawn> Pawns { get; set; }
+
+    public List<PartnerRecord> Partners { get; set; }
+
+    public static SeedData Load(string path)
+    {
+        if (!File.Exists(path))
+            throw new FileNotFoundException($"Seed file not found: {path}", path);
+
+        var options = new JsonSerializerOptions(JsonSerializerDefaults.Web)
+        {
+            ReadCommentHandling = JsonCommentHandling.Skip,
+            AllowTrailingCommas = true,
+        };
+        var seed = JsonSerializer.Deserialize<SeedData>(File.ReadAllText(path), options)
+                   ?? throw new InvalidDataException($"Seed file is empty: {path}");
+        seed.Check(path);
+        return seed;
+    }
+
+    private void Check(string path)
+    {
+        Company ??= new Company();
+        Settings ??= new ServerSettings();
+        Settings.MinVersionByPlatform = new Dictionary<string, string>(
+            Settings.MinVersionByPlatform ?? new Dictionary<string, string>(), StringComparer.OrdinalIgnoreCase);
+        Actions ??= new List<NotificationModel>();
+        Pawns ??= new List<Pawn>();
+        Partners ??= new List<PartnerRecord>();
+
+        foreach (var p in Partners)
+        {
+            void Fail(string what) => throw new InvalidDataException($"{path}: partner {p.Partner}: {what}");
+
+            if (Ids.NormalizePartner(p.Partner) != p.Partner)
+                Fail("the partner code must be 10 digits");
+            if (p.Phone != null)
+            {
+                p.Phone = Ids.NormalizePhone(p.Phone);
+                if (p.Phone == null)
+                    Fail("the phone must be 10 digits (or null)");
+            }
+            if (p.Passport == null || p.Passport.Length < 5 || p.Passport.Length > 10)
+                Fail("the passport (IdNumber) must be 5-10 characters");
+            if (Partners.Count(o => o.Partner == p.Partner) > 1)
+                Fail("the partner code is used twice");
+            p.BonusInfos ??= new List<BonusInfo>();
+            p.Actions ??= new List<NotificationModel>();
+            p.Notifications ??= new List<PushNotification>();
+        }
+
+        foreach (var v in new[] { Settings.MinVersion }.Concat(Settings.MinVersionByPlatform.Values))
+            if (!string.IsNullOrEmpty(v) && Ids.ParseVersion(v) == null)
+                throw new InvalidDataException($"{path}: not a version: {v}");
+    }
+}
+
+/// <summary>One client of the pawnshop, as the seed gives it.</summary>
+public sealed class PartnerRecord
+{
+    /// <summary>The partner code: 10 digits.</summary>
+    public string Partner { get; set; }
+
+    /// <summary>10 digits without the country code, or null.</summary>
+    public string Phone { get; set; }
+
+    /// <summary>Passport number (IdNumber): 5-10 characters.</summary>
+    public string Passport { get; set; }
+
+    public string Surname { get; set; }
+    public string Name { get; set; }
+    public string MiddleName { get; set; }
+    public string BirthDate { get; set; }
+    public string CreateDate { get; set; }
+    public string Email { get; set; }
+    public bool IsPens { get; set; }
+    public bool IsDocError { get; set; }
+
+    /// <summary>The bonus account (also the Cover of user/GetClientCover).</summary>
+    public decimal CustCoverAcc { get; set; }
+
+    public string CreditRaiting { get; set; }
+    public decimal CoverAll { get; set; }
+    public decimal CoverExtra { get; set; }
+    public List<BonusInfo> BonusInfos { get; set; }
+
+    /// <summary>Personal offers (IsPersonal true).</summary>
+    public List<NotificationModel> Actions { get; set; }
+
+    /// <summary>The partner's push history.</summary>
+    public List<PushNotification> Notifications { get; set; }
+}
+
+/// <summary>Settings that can change while the server runs (POST /admin/settings).</summary>
+public sealed class ServerSettings
+{
+    public bool CanWork { get; set; } = true;
+
+    /// <summary>Shown by the app when CanWork is false.</summary>
+    public string Message { get; set; }
+
+    /// <summary>Minimum app version for every platform not named in MinVersionByPlatform; null = none.</summary>
+    public string MinVersion { get; set; }
+
+    /// <summary>Minimum app version by PlatformType name ("Android", ...).</summary>
+    public Dictionary<string, string> MinVersionByPlatform { get; set; } = new(StringComparer.OrdinalIgnoreCase);
+
+    /// <summary>How long a login code lives (the app counts 5 minutes: CommonConfig.PartnerAuthorizationCodeLifeTime).</summary>
+    public int CodeLifetimeSeconds { get; set; } = 300;
+
+    /// <summary>Asked again within this time, the same code is kept and no SMS is sent.</summary>
+    public int ResendIntervalSeconds { get; set; } = 60;
+}
+
+/// <summary>The body of POST /admin/settings: only the fields given are changed.</summary>
+public sealed class SettingsChange
+{
+    public bool? CanWork { get; set; }
+    public string Message { get; set; }
+
+    /// <summary>Sets the minimum for every platform (drops the per-platform ones).</summary>
+    public string MinVersion { get; set; }
+
+    /// <summary>Sets the minimum of the platforms named; an empty value removes one.</summary>
+    public Dictionary<string, string> MinVersionByPlatform { get; set; }
+
+    public int? CodeLifetimeSeconds { get; set; }
+    public int? ResendIntervalSeconds { get; set; }
+}
+
+/// <summary>Normalising phones, partner codes, passports and versions.</summary>
+public static class Ids
+{
+    /// <summary>10 digits: strips everything but digits, then a leading 7 or 8 of an 11-digit number; else null.</summary>
+    public static string NormalizePhone(string value)
+    {
+        if (string.IsNullOrWhiteSpace(value))
+            return null;
+        var digits = new string(value.Where(char.IsAsciiDigit).ToArray());
+        if (digits.Length == 11 && (digits[0] == '7' || digits[0] == '8'))
+            digits = digits.Substring(1);
+        return digits.Length == 10 ? digits : null;
+    }
+
+    /// <summary>10 digits, spaces, '-' and '+' dropped (as the app's GetNormalizePartner); else null.</summary>
+    public static string NormalizePartner(string value)
+    {
+        if (string.IsNullOrWhiteSpace(value))
+            return null;
+        var code = value.Trim().Replace(" ", "").Replace("-", "").Replace("+", "");
+        return code.Length == 10 && code.All(char.IsAsciiDigit) ? code : null;
+    }
+
+    public static bool SamePassport(string a, string b) =>
+        a != null && b != null
+        && string.Equals(a.Replace(" ", "").Trim(), b.Replace(" ", "").Trim(), StringComparison.OrdinalIgnoreCase);
+
+    /// <summary>Missing parts count as 0 ("9" = "9.0" = "9.0.0.0"); null when it is no version.</summary>
+    public static Version ParseVersion(string value)
+    {
+        if (string.IsNullOrWhiteSpace(value))
+            return null;
+        value = value.Trim();
+        if (!value.Contains('.'))
+            value += ".0";
+        return Version.TryParse(value, out var v)
+            ? new Version(v.Major, v.Minor, Math.Max(v.Build, 0), Math.Max(v.Revision, 0))
+            : null;
+    }
+}
