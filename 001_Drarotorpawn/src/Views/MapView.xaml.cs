@@ -91,7 +91,7 @@ namespace drarotor.pawn
 
         private void ZClickControl_TappedOrClickEvent(object sender, object e)
         {
-            PawnView pv = e as PawnView;
+            PawnView pv = (sender as ZClickControl)?.CommandParam as PawnView;
             if (pv != null)
             {
                 SetMapSan(MapSpan.FromCenterAndRadius(new Position(pv.Lat, pv.Lon), Distance.FromMeters(400)));

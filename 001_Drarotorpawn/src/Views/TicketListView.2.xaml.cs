@@ -653,7 +653,7 @@ namespace drarotor.pawn
             {
                 _cancelPayData();
             }
-            _showPay(e as TicketView);
+            _showPay((sender as ZClickControl)?.CommandParam as TicketView);
         }
 
         /// <summary>
@@ -663,7 +663,7 @@ namespace drarotor.pawn
         /// <param name="e">Данные события.</param>
         private void ZClickControl_ShowInfo(object sender, object e)
         {
-            _showInfo(e as TicketView);
+            _showInfo((sender as ZClickControl)?.CommandParam as TicketView);
         }
 
         /// <summary>
@@ -678,7 +678,7 @@ namespace drarotor.pawn
                 if (e != null)
                 {
                     //получение активного закладыша
-                    AgreementView agreement = e as AgreementView;
+                    AgreementView agreement = (sender as ZClickControl)?.CommandParam as AgreementView;
                     //получение массива байт
                     byte[] sourceBytes = await ClientService.GetAgreementPdf(agreement.NumbS, agreement.PayNum, agreement.SecNum);
                     //загрузка файла
@@ -726,7 +726,7 @@ namespace drarotor.pawn
                 if (e != null)
                 {
                     //получение информации о товаре
-                    var ticketInfoView = e as TicketInfoView;
+                    var ticketInfoView = (sender as ZClickControl)?.CommandParam as TicketInfoView;
                     if (_ticket?.Infos != null)
                     {
                         //установка видимости документов

@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Forms (IGestureRecognizer, GestureRecognizer, TapGestureRecognizer, PanGestureRecognizer, SwipeGestureRecognizer and their event args): written for this app's calls; not the maker's code.
+// Stand-in for Xamarin.Forms (IGestureRecognizer, GestureRecognizer, TapGestureRecognizer, PanGestureRecognizer and their event args): written for this app's calls; not the maker's code.
 using System;
 using System.ComponentModel;
 using System.Windows.Input;
@@ -82,25 +82,5 @@ namespace Xamarin.Forms
 
         public object Parameter { get; }
         public SwipeDirection Direction { get; }
-    }
-
-    public sealed class SwipeGestureRecognizer : GestureRecognizer
-    {
-        public static readonly BindableProperty CommandProperty = BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(SwipeGestureRecognizer), null);
-        public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(SwipeGestureRecognizer), null);
-        public static readonly BindableProperty DirectionProperty = BindableProperty.Create(nameof(Direction), typeof(SwipeDirection), typeof(SwipeGestureRecognizer), default(SwipeDirection));
-
-        public event EventHandler<SwipedEventArgs> Swiped;
-
-        public ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
-        public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
-        public SwipeDirection Direction { get => (SwipeDirection)GetValue(DirectionProperty); set => SetValue(DirectionProperty, value); }
-
-        public void SendSwiped(View sender, SwipeDirection direction)
-        {
-            var cmd = Command;
-            if (cmd != null && cmd.CanExecute(CommandParameter)) cmd.Execute(CommandParameter);
-            Swiped?.Invoke(sender, new SwipedEventArgs(CommandParameter, direction));
-        }
     }
 }

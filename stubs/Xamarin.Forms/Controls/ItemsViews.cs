@@ -13,12 +13,7 @@ namespace Xamarin.Forms
     {
         protected ItemsLayout(ItemsLayoutOrientation orientation) => Orientation = orientation;
         public ItemsLayoutOrientation Orientation { get; }
-        public SnapPointsType SnapPointsType { get; set; }
-        public SnapPointsAlignment SnapPointsAlignment { get; set; }
     }
-
-    public enum SnapPointsType { None, Mandatory, MandatorySingle }
-    public enum SnapPointsAlignment { Start, Center, End }
 
     public class LinearItemsLayout : ItemsLayout
     {
@@ -96,7 +91,6 @@ namespace Xamarin.Forms
         public int RemainingItemsThreshold { get => (int)GetValue(RemainingItemsThresholdProperty); set => SetValue(RemainingItemsThresholdProperty, value); }
         public ScrollBarVisibility HorizontalScrollBarVisibility { get => (ScrollBarVisibility)GetValue(HorizontalScrollBarVisibilityProperty); set => SetValue(HorizontalScrollBarVisibilityProperty, value); }
         public ScrollBarVisibility VerticalScrollBarVisibility { get => (ScrollBarVisibility)GetValue(VerticalScrollBarVisibilityProperty); set => SetValue(VerticalScrollBarVisibilityProperty, value); }
-        public ItemsUpdatingScrollMode ItemsUpdatingScrollMode { get; set; }
 
         public void ScrollTo(int index, int groupIndex = -1, ScrollToPosition position = ScrollToPosition.MakeVisible, bool animate = true) { }
         public void ScrollTo(object item, object group = null, ScrollToPosition position = ScrollToPosition.MakeVisible, bool animate = true) { }
@@ -246,10 +240,6 @@ namespace Xamarin.Forms
     }
 
     public class CollectionView : GroupableItemsView
-    {
-    }
-
-    public class CarouselView : ItemsView
     {
     }
 

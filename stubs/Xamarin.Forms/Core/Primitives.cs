@@ -187,19 +187,6 @@ namespace Xamarin.Forms
         public override int GetHashCode() => HashCode.Combine(FontFamily, FontSize, FontAttributes);
     }
 
-    [Flags]
-    public enum KeyboardFlags
-    {
-        None = 0,
-        CapitalizeSentence = 1,
-        Spellcheck = 2,
-        Suggestions = 4,
-        CapitalizeWord = 8,
-        CapitalizeCharacter = 16,
-        CapitalizeNone = 32,
-        All = -1,
-    }
-
     public class Keyboard
     {
         readonly string _name;
@@ -214,8 +201,6 @@ namespace Xamarin.Forms
         public static Keyboard Telephone { get; } = new Keyboard("Telephone");
         public static Keyboard Url { get; } = new Keyboard("Url");
 
-        public static Keyboard Create(KeyboardFlags flags) => new Keyboard("Custom:" + flags);
-
         public override string ToString() => _name;
     }
 
@@ -227,34 +212,25 @@ namespace Xamarin.Forms
 
     public enum TextAlignment { Start, Center, End }
     public enum TextType { Text, Html }
-    public enum TextTransform { None, Default, Lowercase, Uppercase }
     public enum LineBreakMode { NoWrap, WordWrap, CharacterWrap, HeadTruncation, TailTruncation, MiddleTruncation }
     public enum StackOrientation { Vertical, Horizontal }
     public enum ScrollOrientation { Vertical, Horizontal, Both, Neither }
     public enum ScrollBarVisibility { Default, Always, Never }
     public enum ScrollToPosition { MakeVisible, Start, Center, End }
-    public enum ScrollToMode { Element, Position }
     public enum Aspect { AspectFit, AspectFill, Fill }
     public enum ReturnType { Default, Done, Go, Next, Search, Send }
-    public enum ClearButtonVisibility { Never, WhileEditing }
     public enum NamedSize { Default, Micro, Small, Medium, Large, Body, Header, Title, Subtitle, Caption }
     public enum SelectionMode { None, Single, Multiple }
     public enum ListViewSelectionMode { None, Single }
     public enum ListViewCachingStrategy { RetainElement = 0, RecycleElement = 1, RecycleElementAndDataTemplate = 3 }
     public enum ItemSizingStrategy { MeasureAllItems, MeasureFirstItem }
     public enum ItemsLayoutOrientation { Vertical, Horizontal }
-    public enum ItemsUpdatingScrollMode { KeepItemsInView, KeepScrollOffset, KeepLastItemInView }
     public enum GestureStatus { Started = 0, Running = 1, Completed = 2, Canceled = 3 }
     public enum SwipeDirection { Right = 1, Left = 2, Up = 4, Down = 8 }
     public enum FlexDirection { Column, ColumnReverse, Row, RowReverse }
-    public enum FlexWrap { NoWrap, Wrap, Reverse }
-    public enum FlexJustify { Start = 1, Center = 2, End = 3, SpaceBetween = 4, SpaceAround = 5, SpaceEvenly = 6 }
-    public enum FlexAlignItems { Stretch, Center, Start, End }
-    public enum FlexAlignContent { Stretch, Center, Start, End, SpaceBetween, SpaceAround, SpaceEvenly }
     public enum WebNavigationEvent { Back = 1, Forward = 2, NewPage = 3, Refresh = 4 }
     public enum WebNavigationResult { Success = 1, Cancel = 2, Timeout = 3, Failure = 4 }
     public enum DependencyFetchTarget { GlobalInstance, NewInstance }
-    public enum ToolbarItemOrder { Default, Primary, Secondary }
 
     [Flags]
     public enum PresentationMode

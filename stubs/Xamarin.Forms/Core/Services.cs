@@ -22,8 +22,6 @@ namespace Xamarin.Forms.Internals
 
 namespace Xamarin.Forms
 {
-    public enum TargetIdiom { Unsupported, Phone, Tablet, Desktop, TV, Watch }
-
     public static class Device
     {
         public const string iOS = "iOS";
@@ -41,8 +39,6 @@ namespace Xamarin.Forms
 
         /// <summary>The platform's name; "Android" when no platform services are set.</summary>
         public static string RuntimePlatform => PlatformServices?.RuntimePlatform ?? Android;
-
-        public static TargetIdiom Idiom => TargetIdiom.Phone;
 
         public static bool IsInvokeRequired => false;
 
@@ -312,13 +308,5 @@ namespace Xamarin.Forms
     {
         public ContentPropertyAttribute(string name) => Name = name;
         public string Name { get; }
-    }
-
-    [AttributeUsage(AttributeTargets.All)]
-    public sealed class PreserveAttribute : Attribute
-    {
-        public PreserveAttribute() { }
-        public bool AllMembers;
-        public bool Conditional;
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Essentials (Browser, Launcher, Email, PhoneDialer, DeviceInfo, DevicePlatform, AppInfo, MainThread, Permissions, FeatureNotSupportedException): openers go through Device.PlatformServices.OpenUriAction; written for this app's calls; not the maker's code.
+// Stand-in for Xamarin.Essentials (Browser, Launcher, Email, PhoneDialer, DeviceInfo, DevicePlatform, Permissions, FeatureNotSupportedException): openers go through Device.PlatformServices.OpenUriAction; written for this app's calls; not the maker's code.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -13,17 +13,6 @@ namespace Xamarin.Essentials
         public FeatureNotSupportedException() { }
         public FeatureNotSupportedException(string message) : base(message) { }
         public FeatureNotSupportedException(string message, Exception innerException) : base(message, innerException) { }
-    }
-
-    public class FeatureNotEnabledException : InvalidOperationException
-    {
-        public FeatureNotEnabledException() { }
-        public FeatureNotEnabledException(string message) : base(message) { }
-    }
-
-    public class PermissionException : UnauthorizedAccessException
-    {
-        public PermissionException(string message) : base(message) { }
     }
 
     public enum BrowserLaunchMode { SystemPreferred = 0, External = 1 }
@@ -73,8 +62,6 @@ namespace Xamarin.Essentials
         }
     }
 
-    public enum EmailBodyFormat { PlainText, Html }
-
     public class EmailMessage
     {
         public EmailMessage() { }
@@ -87,7 +74,6 @@ namespace Xamarin.Essentials
 
         public string Subject { get; set; }
         public string Body { get; set; }
-        public EmailBodyFormat BodyFormat { get; set; }
         public List<string> To { get; set; } = new List<string>();
         public List<string> Cc { get; set; } = new List<string>();
         public List<string> Bcc { get; set; } = new List<string>();
@@ -154,24 +140,6 @@ namespace Xamarin.Essentials
         public static Version Version => new Version(13, 0);
     }
 
-    public static class AppInfo
-    {
-        public static string PackageName => "drarotor.pawn";
-        public static string Name => "drarotor.pawn";
-        public static string VersionString => typeof(AppInfo).Assembly.GetName().Version?.ToString() ?? "1.0";
-        public static Version Version => typeof(AppInfo).Assembly.GetName().Version ?? new Version(1, 0);
-        public static string BuildString => "1";
-    }
-
-    public static class MainThread
-    {
-        public static bool IsMainThread => !Device.IsInvokeRequired;
-        public static void BeginInvokeOnMainThread(Action action) => Device.BeginInvokeOnMainThread(action);
-        public static Task InvokeOnMainThreadAsync(Action action) => Device.InvokeOnMainThreadAsync(action);
-        public static Task<T> InvokeOnMainThreadAsync<T>(Func<T> func) => Device.InvokeOnMainThreadAsync(func);
-        public static Task InvokeOnMainThreadAsync(Func<Task> funcTask) => Device.InvokeOnMainThreadAsync(funcTask);
-    }
-
     public enum PermissionStatus { Unknown = 0, Denied = 1, Disabled = 2, Granted = 3, Restricted = 4 }
 
     public static partial class Permissions
@@ -210,10 +178,5 @@ namespace Xamarin.Essentials
             public override void EnsureDeclared() { }
             public override bool ShouldShowRationale() => false;
         }
-
-        public class StorageRead : BasePlatformPermission { }
-        public class StorageWrite : BasePlatformPermission { }
-        public class LocationWhenInUse : BasePlatformPermission { }
-        public class Camera : BasePlatformPermission { }
     }
 }

@@ -81,7 +81,6 @@ namespace Xamarin.Forms.Maps
     }
 
     public enum PinType { Generic, Place, SavedPin, SearchResult }
-    public enum MapType { Street, Satellite, Hybrid }
 
     public class PinClickedEventArgs : EventArgs
     {
@@ -121,21 +120,10 @@ namespace Xamarin.Forms.Maps
         }
     }
 
-    public class MapClickedEventArgs : EventArgs
-    {
-        public MapClickedEventArgs(Position position) => Position = position;
-        public Position Position { get; }
-    }
-
     /// <summary>A map: its pins (given or realized from ItemsSource with ItemTemplate) are its LogicalChildren.</summary>
     [ContentProperty(nameof(Pins))]
     public class Map : View
     {
-        public static readonly BindableProperty MapTypeProperty = BindableProperty.Create(nameof(MapType), typeof(MapType), typeof(Map), MapType.Street);
-        public static readonly BindableProperty IsShowingUserProperty = BindableProperty.Create(nameof(IsShowingUser), typeof(bool), typeof(Map), false);
-        public static readonly BindableProperty TrafficEnabledProperty = BindableProperty.Create(nameof(TrafficEnabled), typeof(bool), typeof(Map), false);
-        public static readonly BindableProperty HasScrollEnabledProperty = BindableProperty.Create(nameof(HasScrollEnabled), typeof(bool), typeof(Map), true);
-        public static readonly BindableProperty HasZoomEnabledProperty = BindableProperty.Create(nameof(HasZoomEnabled), typeof(bool), typeof(Map), true);
         public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable), typeof(Map), null,
             propertyChanged: (b, o, n) => ((Map)b)._realizer.SetSource((IEnumerable)n));
         public static readonly BindableProperty ItemTemplateProperty = BindableProperty.Create(nameof(ItemTemplate), typeof(DataTemplate), typeof(Map), null,
@@ -158,14 +146,7 @@ namespace Xamarin.Forms.Maps
 
         public Map() : this(new MapSpan(new Position(41.890202, 12.492049), 0.1, 0.1)) { }
 
-        public event EventHandler<MapClickedEventArgs> MapClicked;
-
         public IList<Pin> Pins => _pins;
-        public MapType MapType { get => (MapType)GetValue(MapTypeProperty); set => SetValue(MapTypeProperty, value); }
-        public bool IsShowingUser { get => (bool)GetValue(IsShowingUserProperty); set => SetValue(IsShowingUserProperty, value); }
-        public bool TrafficEnabled { get => (bool)GetValue(TrafficEnabledProperty); set => SetValue(TrafficEnabledProperty, value); }
-        public bool HasScrollEnabled { get => (bool)GetValue(HasScrollEnabledProperty); set => SetValue(HasScrollEnabledProperty, value); }
-        public bool HasZoomEnabled { get => (bool)GetValue(HasZoomEnabledProperty); set => SetValue(HasZoomEnabledProperty, value); }
         public IEnumerable ItemsSource { get => (IEnumerable)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
         public DataTemplate ItemTemplate { get => (DataTemplate)GetValue(ItemTemplateProperty); set => SetValue(ItemTemplateProperty, value); }
         public DataTemplateSelector ItemTemplateSelector { get => (DataTemplateSelector)GetValue(ItemTemplateSelectorProperty); set => SetValue(ItemTemplateSelectorProperty, value); }
@@ -190,9 +171,6 @@ namespace Xamarin.Forms.Maps
             LastMoveToRegion = mapSpan;
             VisibleRegion = mapSpan;
         }
-
-        /// <summary>A tap on the map away from pins.</summary>
-        public void SendMapClicked(Position position) => MapClicked?.Invoke(this, new MapClickedEventArgs(position));
 
         void OnPinsChanged(object sender, NotifyCollectionChangedEventArgs e)
         {

@@ -63,11 +63,6 @@ namespace Rg.Plugins.Popup.Animations
         public MoveAnimationOptions PositionOut { get; set; }
     }
 
-    public class MoveAnimation : FadeAnimation
-    {
-        public MoveAnimationOptions PositionIn { get; set; }
-        public MoveAnimationOptions PositionOut { get; set; }
-    }
 }
 
 namespace Rg.Plugins.Popup.Pages

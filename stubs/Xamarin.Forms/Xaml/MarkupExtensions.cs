@@ -65,21 +65,6 @@ namespace Xamarin.Forms.Xaml
         public string FilePath { get; }
     }
 
-    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
-    public sealed class XamlResourceIdAttribute : Attribute
-    {
-        public XamlResourceIdAttribute(string resourceId, string path, Type type)
-        {
-            ResourceId = resourceId;
-            Path = path;
-            Type = type;
-        }
-
-        public string ResourceId { get; }
-        public string Path { get; }
-        public Type Type { get; }
-    }
-
     public class XamlParseException : Exception
     {
         public XamlParseException(string message) : base(message) { }
@@ -123,13 +108,6 @@ namespace Xamarin.Forms.Xaml
                 return value;
             throw new XamlParseException($"StaticResource not found for key {Key}");
         }
-    }
-
-    [ContentProperty(nameof(Key))]
-    public sealed class DynamicResourceExtension : IMarkupExtension
-    {
-        public string Key { get; set; }
-        public object ProvideValue(IServiceProvider serviceProvider) => new StaticResourceExtension { Key = Key }.ProvideValue(serviceProvider);
     }
 
     [ContentProperty(nameof(Name))]

@@ -177,7 +177,7 @@ namespace Xamarin.Forms.Xaml
                 try { found = asm.GetType(fullName, false); } catch { found = null; }
                 if (found != null) break;
             }
-            if (found != null) _typeCache[key] = found;
+            _typeCache[key] = found;
             return found;
         }
 
@@ -762,35 +762,15 @@ namespace Xamarin.Forms.Xaml
             {
                 var candidates = t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                     .Where(mi => mi.Name == handlerName && mi.GetParameters().Length == eps.Length).ToList();
-                method = candidates.FirstOrDefault(mi => mi.GetParameters().Select((p, i) => p.ParameterType.IsAssignableFrom(eps[i].ParameterType)).All(x => x))
-                    ?? candidates.FirstOrDefault();
+                // As a delegate allows: each parameter of the handler must take the event's argument.
+                method = candidates.FirstOrDefault(mi => mi.GetParameters().Select((p, i) => p.ParameterType.IsAssignableFrom(eps[i].ParameterType)).All(x => x));
             }
             if (method == null)
             {
                 if (XamlLoader.IgnoreMissingEventHandlers) return;
                 throw Error(node, $"No method {handlerName} with correct signature found on type {root.GetType().FullName}");
             }
-            Delegate handler = null;
-            try { handler = method.IsStatic ? Delegate.CreateDelegate(ev.EventHandlerType, method, false) : Delegate.CreateDelegate(ev.EventHandlerType, root, method, false); }
-            catch (ArgumentException) { handler = null; }
-            if (handler == null)
-            {
-                // Parameters that don't line up are passed with 'as' (or their default).
-                var ps = eps.Select(p => Expression.Parameter(p.ParameterType, p.Name)).ToArray();
-                var mps = method.GetParameters();
-                var args = new Expression[mps.Length];
-                for (int i = 0; i < mps.Length; i++)
-                {
-                    var want = mps[i].ParameterType;
-                    Expression src = ps[i];
-                    if (want.IsAssignableFrom(src.Type)) args[i] = Expression.Convert(src, want);
-                    else if (!want.IsValueType) args[i] = Expression.TypeAs(Expression.Convert(src, typeof(object)), want);
-                    else args[i] = Expression.Condition(Expression.TypeIs(Expression.Convert(src, typeof(object)), want),
-                        Expression.Unbox(Expression.Convert(src, typeof(object)), want), Expression.Default(want));
-                }
-                var call = method.IsStatic ? Expression.Call(method, args) : Expression.Call(Expression.Constant(root), method, args);
-                handler = Expression.Lambda(ev.EventHandlerType, call, ps).Compile();
-            }
+            var handler = method.IsStatic ? Delegate.CreateDelegate(ev.EventHandlerType, method) : Delegate.CreateDelegate(ev.EventHandlerType, root, method);
             ev.AddEventHandler(obj, handler);
         }
 

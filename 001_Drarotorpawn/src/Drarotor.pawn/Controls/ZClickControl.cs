@@ -11,7 +11,7 @@ namespace drarotor.pawn
                               typeof(object),
                               typeof(ZClickControl));
 
-        public event EventHandler<object> OnClick;
+        public event EventHandler OnClick;
 
         public object CommandParam
         {
@@ -24,7 +24,7 @@ namespace drarotor.pawn
 
             TouchEffect.SetCommand(this, new Command(() =>
             {
-                OnClick?.Invoke(this, CommandParam);
+                OnClick?.Invoke(this, EventArgs.Empty);
             }));
         }
 

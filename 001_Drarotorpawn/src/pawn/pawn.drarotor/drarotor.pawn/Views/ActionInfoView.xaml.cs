@@ -71,17 +71,17 @@ namespace drarotor.pawn
             }
         }
 
-        private void _specActionButton_TappedOrClickEvent(object sender, object e)
+        private void _specActionButton_TappedOrClickEvent(object sender, EventArgs e)
         {
             ClientService.Data.IsSpec = true;
         }
 
-        private void _notificationButton_TappedOrClickEvent(object sender, object e)
+        private void _notificationButton_TappedOrClickEvent(object sender, EventArgs e)
         {
             ClientService.Data.IsSpec = false;
         }
 
-        private void _openUrlButton_Clicked(object sender, object e)
+        private void _openUrlButton_Clicked(object sender, EventArgs e)
         {
             try
             {
@@ -128,7 +128,7 @@ namespace drarotor.pawn
 
         private void ZClickControl_TappedOrClickEvent(object sender, object e)
         {
-            var action = e as ActionView;
+            var action = (sender as ZClickControl)?.CommandParam as ActionView;
             if (action != null)
             {
                 _bottomControl.BindingContext = action;
@@ -138,7 +138,7 @@ namespace drarotor.pawn
 
         private void ZClickControl_TappedOrClickEvent_1(object sender, object e)
         {
-            _currentNotification = e as PushNotificationView;          
+            _currentNotification = (sender as ZClickControl)?.CommandParam as PushNotificationView;          
             if (_currentNotification != null)
             {
                 _notificationBottomControl.BindingContext = _currentNotification;
