@@ -28,7 +28,7 @@ namespace Android.OS
 
         readonly object gate = new object();
         readonly List<Message> queue = new List<Message>();   // ordered by Due, then Seq
-        readonly SynchronizationContext context;
+        LooperSynchronizationContext context;
         long seq;
         Thread owner;
 
@@ -60,6 +60,17 @@ namespace Android.OS
         {
             lock (gate)
                 queue.Clear();
+        }
+
+        /// <summary>The process ends (Process.KillProcess): the queue is dropped, and what the app's awaits and timers would post later is lost.</summary>
+        internal void Kill()
+        {
+            lock (gate)
+            {
+                queue.Clear();
+                context = new LooperSynchronizationContext(this);
+                owner = null;
+            }
         }
 
         internal void Enqueue(Action action, long delayMillis, bool timer)
@@ -210,7 +221,11 @@ namespace Android.OS
 
             public LooperSynchronizationContext(Looper looper) { this.looper = looper; }
 
-            public override void Post(SendOrPostCallback d, object state) => looper.Enqueue(() => d(state), 0, false);
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                if (looper.context == this) // else it belongs to a process that was killed
+                    looper.Enqueue(() => d(state), 0, false);
+            }
 
             public override void Send(SendOrPostCallback d, object state)
             {

@@ -1,0 +1,68 @@
+using System;
+using System.IO;
+using System.Linq;
+using Drarotor.Device;
+using Drarotor.Server;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
+using Xamarin.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Drarotor.Tests
+{
+	/// <summary>
+	/// The replacement server on a loopback port and the phone booted against it, as the device runs the app.
+	/// Test bodies stay synchronous: the test's thread is the phone's main thread.
+	/// </summary>
+	public sealed class AppSession : IDisposable
+	{
+		public const string Phone1 = "9001234567";
+
+		private readonly WebApplication _server;
+
+		public AppSession()
+		{
+			_server = ServerHost.Build(new[] { "--urls", "http://127.0.0.1:0" });
+			_server.StartAsync().GetAwaiter().GetResult();
+			State = _server.Services.GetRequiredService<ServerState>();
+			Url = _server.Urls.First();
+			Dir = Path.Combine(Path.GetTempPath(), "drarotor-tests", Guid.NewGuid().ToString("N"));
+		}
+
+		public ServerState State { get; }
+		public string Url { get; }
+		public string Dir { get; }
+		public Phone Phone { get; private set; }
+
+		public AppSession Boot()
+		{
+			Phone?.Dispose();
+			Phone = Phone.Boot(Url, Dir);
+			return this;
+		}
+
+		public T Find<T>(string name) where T : class => Phone.Find<T>(name);
+
+		public bool Shows<TPage>() where TPage : Page =>
+			Phone.WaitFor(() => Phone.CurrentPage is TPage);
+
+		/// <summary>Phone, ДАЛЕЕ, the code the server sent by SMS, ВОЙТИ.</summary>
+		public void LogInByPhone(string phone = Phone1)
+		{
+			Phone.Do($"type _phoneEntry {phone}");
+			Phone.Do("tap _nextButton");
+			Phone.Do($"type _codeEntry {State.LastSms(phone)}");
+			Phone.Do("tap _loginButton");
+		}
+
+		public void Dispose()
+		{
+			Phone?.Dispose();
+			_server.StopAsync().GetAwaiter().GetResult();
+			if (Directory.Exists(Dir))
+				Directory.Delete(Dir, true);
+		}
+	}
+}
