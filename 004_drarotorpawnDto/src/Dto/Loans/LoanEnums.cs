@@ -8,7 +8,7 @@ namespace drarotor.pawn.Dto.Loans
 		BadProfit,
 		ChangeCard,
 		Other,
-		Custom
+		Custom = 100
 	}
 
 	public enum PromoStateEnum
