@@ -66,10 +66,6 @@ namespace Xamarin.Forms
         public event EventHandler<PanUpdatedEventArgs> PanUpdated;
 
         public int TouchPoints { get => (int)GetValue(TouchPointsProperty); set => SetValue(TouchPointsProperty, value); }
-
-        /// <summary>A drag on the view that holds this recognizer.</summary>
-        public void SendPan(View sender, GestureStatus status, double totalX, double totalY, int gestureId = 1)
-            => PanUpdated?.Invoke(sender, new PanUpdatedEventArgs(status, gestureId, totalX, totalY));
     }
 
     public class SwipedEventArgs : EventArgs

@@ -125,8 +125,6 @@ namespace Xamarin.Forms
         public static readonly BindableProperty HorizontalTextAlignmentProperty = BindableProperty.Create(nameof(HorizontalTextAlignment), typeof(TextAlignment), typeof(SearchBar), TextAlignment.Start);
         public static readonly BindableProperty VerticalTextAlignmentProperty = BindableProperty.Create(nameof(VerticalTextAlignment), typeof(TextAlignment), typeof(SearchBar), TextAlignment.Center);
 
-        public event EventHandler SearchButtonPressed;
-
         public ICommand SearchCommand { get => (ICommand)GetValue(SearchCommandProperty); set => SetValue(SearchCommandProperty, value); }
         public object SearchCommandParameter { get => GetValue(SearchCommandParameterProperty); set => SetValue(SearchCommandParameterProperty, value); }
         public Color CancelButtonColor { get => (Color)GetValue(CancelButtonColorProperty); set => SetValue(CancelButtonColorProperty, value); }
@@ -136,15 +134,6 @@ namespace Xamarin.Forms
         public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty); set => SetValue(FontAttributesProperty, value); }
         public TextAlignment HorizontalTextAlignment { get => (TextAlignment)GetValue(HorizontalTextAlignmentProperty); set => SetValue(HorizontalTextAlignmentProperty, value); }
         public TextAlignment VerticalTextAlignment { get => (TextAlignment)GetValue(VerticalTextAlignmentProperty); set => SetValue(VerticalTextAlignmentProperty, value); }
-
-        /// <summary>The user pressed the search key.</summary>
-        public void OnSearchButtonPressed()
-        {
-            var cmd = SearchCommand;
-            if (cmd != null && !cmd.CanExecute(SearchCommandParameter)) return;
-            cmd?.Execute(SearchCommandParameter);
-            SearchButtonPressed?.Invoke(this, EventArgs.Empty);
-        }
     }
 
     public class Button : View

@@ -20,7 +20,6 @@ namespace Xamarin.Forms
         public LinearItemsLayout(ItemsLayoutOrientation orientation) : base(orientation) { }
         public static readonly IItemsLayout Vertical = new LinearItemsLayout(ItemsLayoutOrientation.Vertical);
         public static readonly IItemsLayout Horizontal = new LinearItemsLayout(ItemsLayoutOrientation.Horizontal);
-        public double ItemSpacing { get; set; }
     }
 
     public class GridItemsLayout : ItemsLayout
@@ -30,18 +29,11 @@ namespace Xamarin.Forms
         public GridItemsLayout() : base(ItemsLayoutOrientation.Vertical) { }
         public int Span { get; set; } = 1;
         public double VerticalItemSpacing { get; set; }
-        public double HorizontalItemSpacing { get; set; }
     }
 
     public class ItemsViewScrolledEventArgs : EventArgs
     {
-        public double HorizontalDelta { get; set; }
-        public double VerticalDelta { get; set; }
-        public double HorizontalOffset { get; set; }
         public double VerticalOffset { get; set; }
-        public int FirstVisibleItemIndex { get; set; }
-        public int CenterItemIndex { get; set; }
-        public int LastVisibleItemIndex { get; set; }
     }
 
     public class SelectionChangedEventArgs : EventArgs
@@ -82,7 +74,6 @@ namespace Xamarin.Forms
         internal ItemRealizer Realizer => _realizer ??= CreateRealizer();
 
         public event EventHandler<ItemsViewScrolledEventArgs> Scrolled;
-        public event EventHandler RemainingItemsThresholdReached;
 
         public IEnumerable ItemsSource { get => (IEnumerable)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
         public DataTemplate ItemTemplate { get => (DataTemplate)GetValue(ItemTemplateProperty); set => SetValue(ItemTemplateProperty, value); }
@@ -431,8 +422,6 @@ namespace Xamarin.Forms
             if (cmd != null && cmd.CanExecute(null)) cmd.Execute(null);
         }
 
-        public void BeginRefresh() => SendRefreshing();
-        public void EndRefresh() => IsRefreshing = false;
         public void ScrollTo(object item, ScrollToPosition position, bool animated) { }
         public void ScrollTo(object item, object group, ScrollToPosition position, bool animated) { }
     }

@@ -163,7 +163,6 @@ namespace Xamarin.Forms
             };
         }
 
-
         internal static ImageSource FromString(string value)
         {
             if (string.IsNullOrWhiteSpace(value)) return null;
@@ -189,7 +188,6 @@ namespace Xamarin.Forms
     {
         public static readonly BindableProperty UriProperty = BindableProperty.Create(nameof(Uri), typeof(Uri), typeof(UriImageSource), null);
         public Uri Uri { get => (Uri)GetValue(UriProperty); set => SetValue(UriProperty, value); }
-        public bool CachingEnabled { get; set; } = true;
         public override bool IsEmpty => Uri == null;
         public override string ToString() => "Uri: " + Uri;
     }

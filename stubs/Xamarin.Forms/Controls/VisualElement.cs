@@ -150,7 +150,6 @@ namespace Xamarin.Forms
 
         static WeakReference<VisualElement> _focusedElement;
 
-        ResourceDictionary _resources;
         AttachingCollection<Behavior> _behaviors;
         AttachingCollection<TriggerBase> _triggers;
         internal readonly Dictionary<VisualStateGroup, VisualState> CurrentStates = new Dictionary<VisualStateGroup, VisualState>();
@@ -192,32 +191,12 @@ namespace Xamarin.Forms
         public double Height => (double)GetValue(HeightProperty);
         public double X => 0;
         public double Y => 0;
-        public Rectangle Bounds => new Rectangle(0, 0, Width, Height);
 
-        public ResourceDictionary Resources
-        {
-            get
-            {
-                if (_resources == null)
-                {
-                    _resources = new ResourceDictionary();
-                    _resources.ValuesChanged += OnResourcesChanged;
-                }
-                return _resources;
-            }
-            set
-            {
-                if (ReferenceEquals(_resources, value)) return;
-                if (_resources != null) _resources.ValuesChanged -= OnResourcesChanged;
-                _resources = value;
-                if (_resources != null) _resources.ValuesChanged += OnResourcesChanged;
-                OnResourcesChanged(this, EventArgs.Empty);
-            }
-        }
+        public ResourceDictionary Resources { get => GetResources(); set => SetResources(value); }
 
-        bool IResourcesProvider.IsResourcesCreated => _resources != null;
+        bool IResourcesProvider.IsResourcesCreated => IsResourcesCreated;
 
-        void OnResourcesChanged(object sender, EventArgs e) => RefreshStyles(this);
+        internal override void OnResourcesChanged() => RefreshStyles(this);
 
         public IList<Behavior> Behaviors => _behaviors ??= new AttachingCollection<Behavior>(
             b => { AddHelper(b); ((IAttachedObject)b).AttachTo(this); },

@@ -71,31 +71,16 @@ namespace Xamarin.Forms
         public event EventHandler<WebNavigatingEventArgs> Navigating;
         public event EventHandler<WebNavigatedEventArgs> Navigated;
 
-        /// <summary>Raised when the app asks to go back, forward or reload (for the host).</summary>
-        public event EventHandler<WebNavigationEvent> NavigationRequested;
-
         public WebViewSource Source { get => (WebViewSource)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
         public bool CanGoBack => (bool)GetValue(CanGoBackProperty);
         public bool CanGoForward => (bool)GetValue(CanGoForwardProperty);
 
-        public void GoBack() => NavigationRequested?.Invoke(this, WebNavigationEvent.Back);
-        public void GoForward() => NavigationRequested?.Invoke(this, WebNavigationEvent.Forward);
-        public void Reload() => NavigationRequested?.Invoke(this, WebNavigationEvent.Refresh);
-
         public Task<string> EvaluateJavaScriptAsync(string script) => Task.FromResult<string>(null);
-        public void Eval(string script) { }
 
         /// <summary>The page is about to load an address; handlers may cancel.</summary>
         public void SendNavigating(WebNavigatingEventArgs args) => Navigating?.Invoke(this, args);
 
         /// <summary>The page finished loading an address.</summary>
         public void SendNavigated(WebNavigatedEventArgs args) => Navigated?.Invoke(this, args);
-
-        /// <summary>Lets the host say whether back/forward are possible.</summary>
-        public void SetNavigationState(bool canGoBack, bool canGoForward)
-        {
-            SetValue(CanGoBackPropertyKey, canGoBack);
-            SetValue(CanGoForwardPropertyKey, canGoForward);
-        }
     }
 }

@@ -21,14 +21,7 @@ namespace Xamarin.Forms
         public static readonly Easing Linear = new Easing(x => x);
         public static readonly Easing SinOut = new Easing(x => Math.Sin(x * Math.PI * 0.5));
         public static readonly Easing SinIn = new Easing(x => 1.0 - Math.Cos(x * Math.PI * 0.5));
-        public static readonly Easing SinInOut = new Easing(x => -Math.Cos(Math.PI * x) / 2.0 + 0.5);
         public static readonly Easing CubicIn = new Easing(x => x * x * x);
-        public static readonly Easing CubicOut = new Easing(x => Math.Pow(x - 1.0, 3.0) + 1.0);
-        public static readonly Easing CubicInOut = new Easing(x => x < 0.5 ? Math.Pow(x * 2.0, 3.0) / 2.0 : (Math.Pow((x - 1) * 2.0, 3.0) + 2.0) / 2.0);
-        public static readonly Easing BounceOut = new Easing(x => x);
-        public static readonly Easing BounceIn = new Easing(x => x);
-        public static readonly Easing SpringIn = new Easing(x => x);
-        public static readonly Easing SpringOut = new Easing(x => x);
 
         public static implicit operator Easing(Func<double, double> func) => new Easing(func);
     }
@@ -63,12 +56,6 @@ namespace Xamarin.Forms
             return this;
         }
 
-        public Animation WithConcurrent(Animation animation, double beginAt = 0.0, double finishAt = 1.0)
-        {
-            Add(beginAt, finishAt, animation);
-            return this;
-        }
-
         internal void RunToEnd()
         {
             foreach (var c in _children.OrderBy(c => c.finish))
@@ -90,9 +77,6 @@ namespace Xamarin.Forms
 
     public static class AnimationExtensions
     {
-        public static bool AbortAnimation(this IAnimatable self, string handle) => false;
-        public static bool AnimationIsRunning(this IAnimatable self, string handle) => false;
-
         public static void Animate(this IAnimatable self, string name, Animation animation, uint rate = 16, uint length = 250,
             Easing easing = null, Action<double, bool> finished = null, Func<bool> repeat = null)
             => animation.Commit(self, name, rate, length, easing, finished, repeat);
@@ -140,30 +124,10 @@ namespace Xamarin.Forms
             return Done;
         }
 
-        public static Task<bool> ScaleYTo(this VisualElement view, double scale, uint length = 250, Easing easing = null)
-        {
-            view.ScaleY = scale;
-            return Done;
-        }
-
         public static Task<bool> RotateTo(this VisualElement view, double rotation, uint length = 250, Easing easing = null)
         {
             view.Rotation = rotation;
             return Done;
         }
-
-        public static Task<bool> RelRotateTo(this VisualElement view, double drotation, uint length = 250, Easing easing = null)
-        {
-            view.Rotation += drotation;
-            return Done;
-        }
-
-        public static Task<bool> RelScaleTo(this VisualElement view, double dscale, uint length = 250, Easing easing = null)
-        {
-            view.Scale += dscale;
-            return Done;
-        }
-
-        public static Task<bool> LayoutTo(this VisualElement view, Rectangle bounds, uint length = 250, Easing easing = null) => Done;
     }
 }

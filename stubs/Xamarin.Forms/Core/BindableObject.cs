@@ -284,20 +284,12 @@ namespace Xamarin.Forms
             slot.Binding = null;
         }
 
-        internal BindingBase GetBinding(BindableProperty property) => GetSlot(property, false)?.Binding?.Binding;
-
         /// <summary>Re-resolves bindings whose source is found through the element tree (RelativeSource ancestors).</summary>
         internal void ReapplyTreeBindings()
         {
             foreach (var slot in new List<PropertySlot>(_slots.Values))
                 if (slot.Binding != null && slot.Binding.DependsOnTree)
                     slot.Binding.Apply();
-        }
-
-        internal void ApplyAllBindings()
-        {
-            foreach (var slot in new List<PropertySlot>(_slots.Values))
-                slot.Binding?.Apply();
         }
 
         protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
@@ -308,12 +300,6 @@ namespace Xamarin.Forms
 
         public static void SetInheritedBindingContext(BindableObject bindable, object value)
             => bindable?.SetInheritedBindingContext(value);
-
-        protected void UnapplyBindings()
-        {
-            foreach (var slot in _slots.Values)
-                slot.Binding?.Detach();
-        }
     }
 
     public static class BindableObjectExtensions

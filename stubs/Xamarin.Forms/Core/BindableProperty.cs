@@ -67,9 +67,6 @@ namespace Xamarin.Forms
         internal CoerceValueDelegate CoerceValue { get; }
         internal CreateDefaultValueDelegate DefaultValueCreator { get; }
 
-        /// <summary>Optional type converter used for strings coming from XAML.</summary>
-        internal Type ConverterType { get; set; }
-
         public static BindableProperty Create(string propertyName, Type returnType, Type declaringType, object defaultValue = null,
             BindingMode defaultBindingMode = BindingMode.OneWay, ValidateValueDelegate validateValue = null,
             BindingPropertyChangedDelegate propertyChanged = null, BindingPropertyChangingDelegate propertyChanging = null,

@@ -37,9 +37,6 @@ namespace Xamarin.Forms
         public static Color FromRgba(int r, int g, int b, int a) => new Color(r / 255.0, g / 255.0, b / 255.0, a / 255.0);
         public static Color FromRgba(double r, double g, double b, double a) => new Color(r, g, b, a);
 
-        public Color WithAlpha(double alpha) => IsDefault ? this : new Color(R, G, B, alpha);
-        public Color MultiplyAlpha(double alpha) => IsDefault ? this : new Color(R, G, B, A * alpha);
-
         public static Color FromHex(string hex)
         {
             if (TryParseHex(hex, out var c)) return c;
@@ -100,16 +97,8 @@ namespace Xamarin.Forms
         public static readonly Color White = FromRgb(255, 255, 255);
         public static readonly Color Black = FromRgb(0, 0, 0);
         public static readonly Color Red = FromRgb(255, 0, 0);
-        public static readonly Color Green = FromRgb(0, 128, 0);
-        public static readonly Color Lime = FromRgb(0, 255, 0);
-        public static readonly Color Blue = FromRgb(0, 0, 255);
         public static readonly Color Yellow = FromRgb(255, 255, 0);
-        public static readonly Color Orange = FromRgb(255, 165, 0);
         public static readonly Color Gray = FromRgb(128, 128, 128);
-        public static readonly Color LightGray = FromRgb(211, 211, 211);
-        public static readonly Color DarkGray = FromRgb(169, 169, 169);
-        public static readonly Color Silver = FromRgb(192, 192, 192);
-        public static readonly Color Accent = FromRgb(51, 153, 255);
 
         static Dictionary<string, Color> _named;
         static Dictionary<string, Color> Named

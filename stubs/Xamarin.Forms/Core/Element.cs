@@ -64,8 +64,6 @@ namespace Xamarin.Forms
             }
         }
 
-        public Element RealParent => _parent;
-
         protected virtual void OnParentSet() => ParentSet?.Invoke(this, EventArgs.Empty);
 
         protected virtual void OnChildAdded(Element child) => ChildAdded?.Invoke(this, new ElementEventArgs(child));
@@ -80,7 +78,43 @@ namespace Xamarin.Forms
             OnChildAdded(child);
         }
 
+        ResourceDictionary _resources;
+
+        // The resources of VisualElement and Application (both IResourcesProvider): created on first use; a change restyles.
+        internal bool IsResourcesCreated => _resources != null;
+
+        internal ResourceDictionary GetResources()
+        {
+            if (_resources == null)
+            {
+                _resources = new ResourceDictionary();
+                _resources.ValuesChanged += OnResourcesValuesChanged;
+            }
+            return _resources;
+        }
+
+        internal void SetResources(ResourceDictionary value)
+        {
+            if (ReferenceEquals(_resources, value)) return;
+            if (_resources != null) _resources.ValuesChanged -= OnResourcesValuesChanged;
+            _resources = value;
+            if (_resources != null) _resources.ValuesChanged += OnResourcesValuesChanged;
+            OnResourcesChanged();
+        }
+
+        void OnResourcesValuesChanged(object sender, EventArgs e) => OnResourcesChanged();
+
+        internal virtual void OnResourcesChanged() { }
+
         internal void AddLogicalChild(Element child) => InsertLogicalChild(_logicalChildren.Count, child);
+
+        /// <summary>A Content property's change: the old view leaves the logical children, the new one joins them.</summary>
+        internal static void OnContentChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var element = (Element)bindable;
+            element.RemoveLogicalChild(oldValue as Element);
+            if (newValue is Element content) element.AddLogicalChild(content);
+        }
 
         internal void RemoveLogicalChild(Element child)
         {
@@ -88,12 +122,6 @@ namespace Xamarin.Forms
             if (!_logicalChildren.Remove(child)) return;
             if (ReferenceEquals(child.Parent, this)) child.Parent = null;
             OnChildRemoved(child);
-        }
-
-        internal void ClearLogicalChildren()
-        {
-            foreach (var c in _logicalChildren.ToArray())
-                RemoveLogicalChild(c);
         }
 
         internal void MoveLogicalChild(int from, int to)
@@ -165,8 +193,6 @@ namespace Xamarin.Forms
             if (ResourceLookup.TryFind(this, key, out var v))
                 SetValue(property, v);
         }
-
-        public void RemoveDynamicResource(BindableProperty property) => _dynamicResources?.Remove(property);
 
         protected override void OnPropertyChanged(string propertyName = null) => base.OnPropertyChanged(propertyName);
     }

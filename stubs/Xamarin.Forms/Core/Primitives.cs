@@ -17,8 +17,6 @@ namespace Xamarin.Forms
         public double Top { get; set; }
         public double Right { get; set; }
         public double Bottom { get; set; }
-        public double HorizontalThickness => Left + Right;
-        public double VerticalThickness => Top + Bottom;
         public bool IsDefault => Left == 0 && Top == 0 && Right == 0 && Bottom == 0;
 
         public static implicit operator Thickness(double uniformSize) => new Thickness(uniformSize);
@@ -148,9 +146,6 @@ namespace Xamarin.Forms
 
         public double Value { get; }
         public GridUnitType GridUnitType { get; }
-        public bool IsAbsolute => GridUnitType == GridUnitType.Absolute;
-        public bool IsAuto => GridUnitType == GridUnitType.Auto;
-        public bool IsStar => GridUnitType == GridUnitType.Star;
 
         public static GridLength Auto => new GridLength(1, GridUnitType.Auto);
         public static GridLength Star => new GridLength(1, GridUnitType.Star);
@@ -179,8 +174,6 @@ namespace Xamarin.Forms
         public static Font SystemFontOfSize(double size) => new Font { FontSize = size };
         public static Font SystemFontOfSize(double size, FontAttributes attributes) => new Font { FontSize = size, FontAttributes = attributes };
         public static Font SystemFontOfSize(NamedSize size) => new Font { NamedSize = size, FontSize = Device.GetNamedSize(size, typeof(Label)) };
-        public static Font OfSize(string name, double size) => new Font { FontFamily = name, FontSize = size };
-        public Font WithAttributes(FontAttributes attributes) { var f = this; f.FontAttributes = attributes; return f; }
 
         public bool Equals(Font o) => FontFamily == o.FontFamily && FontSize == o.FontSize && FontAttributes == o.FontAttributes;
         public override bool Equals(object obj) => obj is Font f && Equals(f);

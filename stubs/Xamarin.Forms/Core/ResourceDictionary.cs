@@ -36,8 +36,6 @@ namespace Xamarin.Forms
         void OnMergedChanged(object sender, EventArgs e) => RaiseChanged();
         void RaiseChanged() => ValuesChanged?.Invoke(this, EventArgs.Empty);
 
-        public ICollection<ResourceDictionary> MergedDictionaries => _merged;
-
         public void Add(string key, object value)
         {
             if (key == null) throw new ArgumentNullException(nameof(key));

@@ -107,8 +107,6 @@ namespace Xamarin.Forms
             lock (_timers) _timers.Add(timer);
         }
 
-        public static void OpenUri(Uri uri) => Essentials.Launcher.Open(uri);
-
         /// <summary>Fixed sizes (no fonts here).</summary>
         public static double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes = false)
         {

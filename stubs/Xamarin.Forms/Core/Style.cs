@@ -17,9 +17,7 @@ namespace Xamarin.Forms
         public Type TargetType { get; }
         public IList<Setter> Setters { get; } = new List<Setter>();
         public Style BasedOn { get; set; }
-        public string BaseResourceKey { get; set; }
         public bool ApplyToDerivedTypes { get; set; }
-        public bool CanCascade { get; set; }
         public string Class { get; set; }
 
         internal IEnumerable<Setter> AllSetters()
@@ -35,7 +33,6 @@ namespace Xamarin.Forms
     {
         public BindableProperty Property { get; set; }
         public object Value { get; set; }
-        public string TargetName { get; set; }
     }
 
     /// <summary>Keeps the style values of one element: implicit style, then class styles, then the explicit Style.</summary>
@@ -166,12 +163,6 @@ namespace Xamarin.Forms
         public static IList<VisualStateGroup> GetVisualStateGroups(VisualElement visualElement)
             => (IList<VisualStateGroup>)visualElement.GetValue(VisualStateGroupsProperty);
 
-        public static void SetVisualStateGroups(VisualElement visualElement, VisualStateGroupList value)
-            => visualElement.SetValue(VisualStateGroupsProperty, value);
-
-        public static bool HasVisualStateGroups(this VisualElement element)
-            => element.IsSet(VisualStateGroupsProperty) && GetVisualStateGroups(element).Count > 0;
-
         static void OnGroupsChanged(BindableObject bindable, object oldValue, object newValue)
         {
             if (!(bindable is VisualElement ve)) return;
@@ -206,14 +197,6 @@ namespace Xamarin.Forms
                     if (s.Property != null) visualElement.SetOverride(s.Property, group, s.Value);
             }
             return found;
-        }
-
-        /// <summary>The name of the state a group of this element is in, or null.</summary>
-        public static string GetCurrentStateName(VisualElement visualElement, string groupName = "CommonStates")
-        {
-            foreach (var kv in visualElement.CurrentStates)
-                if (kv.Key.Name == groupName) return kv.Value.Name;
-            return null;
         }
     }
 }

@@ -134,9 +134,7 @@ namespace Xamarin.Essentials
     {
         public static DevicePlatform Platform => DevicePlatform.Create(Device.RuntimePlatform);
         public static string Model => "Headless";
-        public static string Manufacturer => "Drarotor";
         public static string Name => "device";
-        public static string VersionString => "13";
         public static Version Version => new Version(13, 0);
     }
 

@@ -25,14 +25,10 @@ namespace Xamarin.Forms
         public void ForceLayout() => LayoutChanged?.Invoke(this, EventArgs.Empty);
 
         public void RaiseChild(View view) => MoveChild(view, toEnd: true);
-        public void LowerChild(View view) => MoveChild(view, toEnd: false);
 
         internal virtual void MoveChild(View view, bool toEnd) { }
 
         protected virtual void LayoutChildren(double x, double y, double width, double height) { }
-        protected void UpdateChildrenLayout() { }
-        protected virtual void InvalidateLayout() { }
-        protected virtual void OnChildMeasureInvalidated() { }
     }
 
     /// <summary>The Children list of a layout: every change is mirrored in the logical tree.</summary>
@@ -94,9 +90,6 @@ namespace Xamarin.Forms
             if (i < 0) return;
             ChildList.Move(i, toEnd ? ChildList.Count - 1 : 0);
         }
-
-        protected virtual void OnAdded(T view) { }
-        protected virtual void OnRemoved(T view) { }
     }
 
     public class StackLayout : Layout<View>
@@ -123,12 +116,7 @@ namespace Xamarin.Forms
     public class ContentView : TemplatedView
     {
         public static readonly BindableProperty ContentProperty = BindableProperty.Create(nameof(Content), typeof(View), typeof(ContentView), null,
-            propertyChanged: (b, o, n) =>
-            {
-                var cv = (ContentView)b;
-                cv.RemoveLogicalChild(o as View);
-                if (n is View v) cv.AddLogicalChild(v);
-            });
+            propertyChanged: Element.OnContentChanged);
 
         public View Content { get => (View)GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
     }
@@ -185,12 +173,7 @@ namespace Xamarin.Forms
     public class ScrollView : Layout
     {
         public static readonly BindableProperty ContentProperty = BindableProperty.Create(nameof(Content), typeof(View), typeof(ScrollView), null,
-            propertyChanged: (b, o, n) =>
-            {
-                var sv = (ScrollView)b;
-                sv.RemoveLogicalChild(o as View);
-                if (n is View v) sv.AddLogicalChild(v);
-            });
+            propertyChanged: Element.OnContentChanged);
         public static readonly BindableProperty OrientationProperty = BindableProperty.Create(nameof(Orientation), typeof(ScrollOrientation), typeof(ScrollView), ScrollOrientation.Vertical);
         public static readonly BindableProperty ScrollXProperty = BindableProperty.Create(nameof(ScrollX), typeof(double), typeof(ScrollView), 0d);
         public static readonly BindableProperty ScrollYProperty = BindableProperty.Create(nameof(ScrollY), typeof(double), typeof(ScrollView), 0d);
@@ -205,7 +188,6 @@ namespace Xamarin.Forms
         public double ScrollY => (double)GetValue(ScrollYProperty);
         public ScrollBarVisibility VerticalScrollBarVisibility { get => (ScrollBarVisibility)GetValue(VerticalScrollBarVisibilityProperty); set => SetValue(VerticalScrollBarVisibilityProperty, value); }
         public ScrollBarVisibility HorizontalScrollBarVisibility { get => (ScrollBarVisibility)GetValue(HorizontalScrollBarVisibilityProperty); set => SetValue(HorizontalScrollBarVisibilityProperty, value); }
-        public Size ContentSize => new Size(Width, Height);
 
         public Task ScrollToAsync(double x, double y, bool animated)
         {

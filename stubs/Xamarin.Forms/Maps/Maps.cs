@@ -35,12 +35,10 @@ namespace Xamarin.Forms.Maps
         public Distance(double meters) => Meters = meters;
 
         public double Meters { get; }
-        public double Miles => Meters / MetersPerMile;
         public double Kilometers => Meters / MetersPerKilometer;
 
         public static Distance FromMeters(double meters) => new Distance(meters);
         public static Distance FromMiles(double miles) => new Distance(miles * MetersPerMile);
-        public static Distance FromKilometers(double kilometers) => new Distance(kilometers * MetersPerKilometer);
 
         public bool Equals(Distance o) => Meters == o.Meters;
         public override bool Equals(object obj) => obj is Distance d && Equals(d);
@@ -64,15 +62,12 @@ namespace Xamarin.Forms.Maps
         public Position Center { get; }
         public double LatitudeDegrees { get; }
         public double LongitudeDegrees { get; }
-        public Distance Radius => Distance.FromKilometers(Math.Min(LatitudeDegrees, LongitudeDegrees) / 360.0 * EarthCircumferenceKm / 2);
 
         public static MapSpan FromCenterAndRadius(Position center, Distance radius)
         {
             var degrees = 2 * radius.Kilometers / EarthCircumferenceKm * 360.0;
             return new MapSpan(center, degrees, degrees / Math.Max(Math.Cos(center.Latitude * Math.PI / 180.0), 1e-6));
         }
-
-        public MapSpan WithZoom(double zoomFactor) => new MapSpan(Center, LatitudeDegrees / zoomFactor, LongitudeDegrees / zoomFactor);
 
         public override bool Equals(object obj) => obj is MapSpan m && Center == m.Center && LatitudeDegrees == m.LatitudeDegrees && LongitudeDegrees == m.LongitudeDegrees;
         public override int GetHashCode() => HashCode.Combine(Center, LatitudeDegrees, LongitudeDegrees);
@@ -95,27 +90,17 @@ namespace Xamarin.Forms.Maps
         public static readonly BindableProperty LabelProperty = BindableProperty.Create(nameof(Label), typeof(string), typeof(Pin), null);
 
         public event EventHandler<PinClickedEventArgs> MarkerClicked;
-        public event EventHandler<PinClickedEventArgs> InfoWindowClicked;
 
         public PinType Type { get => (PinType)GetValue(TypeProperty); set => SetValue(TypeProperty, value); }
         public Position Position { get => (Position)GetValue(PositionProperty); set => SetValue(PositionProperty, value); }
         public string Address { get => (string)GetValue(AddressProperty); set => SetValue(AddressProperty, value); }
         public string Label { get => (string)GetValue(LabelProperty); set => SetValue(LabelProperty, value); }
-        public object MarkerId { get; set; }
 
         /// <summary>A tap on the pin's marker. Returns whether the handlers asked to hide the info window (handled).</summary>
         public bool SendMarkerClick()
         {
             var args = new PinClickedEventArgs();
             MarkerClicked?.Invoke(this, args);
-            return args.HideInfoWindow;
-        }
-
-        /// <summary>A tap on the pin's info window.</summary>
-        public bool SendInfoWindowClick()
-        {
-            var args = new PinClickedEventArgs();
-            InfoWindowClicked?.Invoke(this, args);
             return args.HideInfoWindow;
         }
     }

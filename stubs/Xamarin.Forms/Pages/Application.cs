@@ -16,7 +16,6 @@ namespace Xamarin.Forms
 
         Page _mainPage;
         Page _shownPage;
-        ResourceDictionary _resources;
         Dictionary<string, object> _properties;
 
         internal ModalHost Modals { get; } = new ModalHost();
@@ -62,7 +61,6 @@ namespace Xamarin.Forms
         }
 
         /// <summary>The page on screen below any popup: the top modal page, else MainPage.</summary>
-        public Page ShownPage => _shownPage;
 
         /// <summary>The app's modal stack, bottom first.</summary>
         public IReadOnlyList<Page> ModalStack => Modals.Stack;
@@ -82,30 +80,11 @@ namespace Xamarin.Forms
         internal void OnPageAppearing(Page page) => PageAppearing?.Invoke(this, page);
         internal void OnPageDisappearing(Page page) => PageDisappearing?.Invoke(this, page);
 
-        public ResourceDictionary Resources
-        {
-            get
-            {
-                if (_resources == null)
-                {
-                    _resources = new ResourceDictionary();
-                    _resources.ValuesChanged += OnResourcesChanged;
-                }
-                return _resources;
-            }
-            set
-            {
-                if (ReferenceEquals(_resources, value)) return;
-                if (_resources != null) _resources.ValuesChanged -= OnResourcesChanged;
-                _resources = value;
-                if (_resources != null) _resources.ValuesChanged += OnResourcesChanged;
-                OnResourcesChanged(this, EventArgs.Empty);
-            }
-        }
+        public ResourceDictionary Resources { get => GetResources(); set => SetResources(value); }
 
-        bool IResourcesProvider.IsResourcesCreated => _resources != null;
+        bool IResourcesProvider.IsResourcesCreated => IsResourcesCreated;
 
-        void OnResourcesChanged(object sender, EventArgs e)
+        internal override void OnResourcesChanged()
         {
             if (_mainPage != null) NavigableElement.RefreshStyles(_mainPage);
             foreach (var p in Modals.Stack) NavigableElement.RefreshStyles(p);
@@ -123,7 +102,6 @@ namespace Xamarin.Forms
         protected virtual void OnStart() { }
         protected virtual void OnSleep() { }
         protected virtual void OnResume() { }
-        protected virtual void OnAppLinkRequestReceived(Uri uri) { }
 
         public void SendStart() => OnStart();
 
@@ -134,8 +112,6 @@ namespace Xamarin.Forms
         }
 
         public void SendResume() => OnResume();
-
-        public void SendOnAppLinkRequestReceived(Uri uri) => OnAppLinkRequestReceived(uri);
 
         /// <summary>
         /// The device's back button: the top popup first (closed unless it handles the press), then the top modal page
@@ -269,15 +245,6 @@ namespace Xamarin.Forms
         public static Shell Current => Application.Current?.MainPage as Shell;
 
         public ShellNavigationState CurrentState { get; private set; } = new ShellNavigationState("//");
-
-        public static PresentationMode GetPresentationMode(BindableObject obj) => (PresentationMode)obj.GetValue(PresentationModeProperty);
-        public static void SetPresentationMode(BindableObject obj, PresentationMode value) => obj.SetValue(PresentationModeProperty, value);
-
-        public Task GoToAsync(ShellNavigationState state)
-        {
-            CurrentState = state;
-            return Task.CompletedTask;
-        }
     }
 }
 
@@ -289,9 +256,6 @@ namespace Xamarin.Forms.PlatformConfiguration.AndroidSpecific
     {
         public static readonly BindableProperty WindowSoftInputModeAdjustProperty = BindableProperty.CreateAttached("WindowSoftInputModeAdjust",
             typeof(WindowSoftInputModeAdjust), typeof(Application), WindowSoftInputModeAdjust.Pan);
-
-        public static WindowSoftInputModeAdjust GetWindowSoftInputModeAdjust(BindableObject element)
-            => (WindowSoftInputModeAdjust)element.GetValue(WindowSoftInputModeAdjustProperty);
 
         public static void SetWindowSoftInputModeAdjust(BindableObject element, WindowSoftInputModeAdjust value)
             => element.SetValue(WindowSoftInputModeAdjustProperty, value);

@@ -206,12 +206,7 @@ namespace Xamarin.Forms
     public class ContentPage : TemplatedPage
     {
         public static readonly BindableProperty ContentProperty = BindableProperty.Create(nameof(Content), typeof(View), typeof(ContentPage), null,
-            propertyChanged: (b, o, n) =>
-            {
-                var page = (ContentPage)b;
-                page.RemoveLogicalChild(o as View);
-                if (n is View v) page.AddLogicalChild(v);
-            });
+            propertyChanged: Element.OnContentChanged);
 
         public View Content { get => (View)GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
     }
@@ -220,9 +215,6 @@ namespace Xamarin.Forms
     public class NavigationPage : Page
     {
         public static readonly BindableProperty HasNavigationBarProperty = BindableProperty.CreateAttached("HasNavigationBar", typeof(bool), typeof(NavigationPage), true);
-        public static readonly BindableProperty HasBackButtonProperty = BindableProperty.CreateAttached("HasBackButton", typeof(bool), typeof(NavigationPage), true);
-        public static readonly BindableProperty BackButtonTitleProperty = BindableProperty.CreateAttached("BackButtonTitle", typeof(string), typeof(NavigationPage), null);
-        public static readonly BindableProperty TitleViewProperty = BindableProperty.CreateAttached("TitleView", typeof(View), typeof(NavigationPage), null);
         public static readonly BindableProperty BarBackgroundColorProperty = BindableProperty.Create(nameof(BarBackgroundColor), typeof(Color), typeof(NavigationPage), Color.Default);
         public static readonly BindableProperty BarTextColorProperty = BindableProperty.Create(nameof(BarTextColor), typeof(Color), typeof(NavigationPage), Color.Default);
 
@@ -246,16 +238,6 @@ namespace Xamarin.Forms
         public Page CurrentPage => _pages.Count == 0 ? null : _pages[_pages.Count - 1];
         public Page RootPage => _pages.Count == 0 ? null : _pages[0];
         internal IReadOnlyList<Page> Pages => _pages.ToList();
-        public int StackDepth => _pages.Count;
-
-        public static bool GetHasNavigationBar(BindableObject page) => (bool)page.GetValue(HasNavigationBarProperty);
-        public static void SetHasNavigationBar(BindableObject page, bool value) => page.SetValue(HasNavigationBarProperty, value);
-        public static bool GetHasBackButton(Page page) => (bool)page.GetValue(HasBackButtonProperty);
-        public static void SetHasBackButton(Page page, bool value) => page.SetValue(HasBackButtonProperty, value);
-        public static string GetBackButtonTitle(BindableObject page) => (string)page.GetValue(BackButtonTitleProperty);
-        public static void SetBackButtonTitle(BindableObject page, string value) => page.SetValue(BackButtonTitleProperty, value);
-        public static View GetTitleView(BindableObject bindable) => (View)bindable.GetValue(TitleViewProperty);
-        public static void SetTitleView(BindableObject bindable, View value) => bindable.SetValue(TitleViewProperty, value);
 
         void PushCore(Page page)
         {

@@ -62,7 +62,6 @@ namespace Rg.Plugins.Popup.Animations
         public MoveAnimationOptions PositionIn { get; set; }
         public MoveAnimationOptions PositionOut { get; set; }
     }
-
 }
 
 namespace Rg.Plugins.Popup.Pages
@@ -76,8 +75,6 @@ namespace Rg.Plugins.Popup.Pages
         public static readonly BindableProperty HasKeyboardOffsetProperty = BindableProperty.Create(nameof(HasKeyboardOffset), typeof(bool), typeof(PopupPage), true);
         public static readonly BindableProperty CloseWhenBackgroundIsClickedProperty = BindableProperty.Create(nameof(CloseWhenBackgroundIsClicked), typeof(bool), typeof(PopupPage), true);
         public static readonly BindableProperty BackgroundInputTransparentProperty = BindableProperty.Create(nameof(BackgroundInputTransparent), typeof(bool), typeof(PopupPage), false);
-
-        public event EventHandler BackgroundClicked;
 
         public IPopupAnimation Animation { get => (IPopupAnimation)GetValue(AnimationProperty); set => SetValue(AnimationProperty, value); }
         public bool IsAnimationEnabled { get => (bool)GetValue(IsAnimationEnabledProperty); set => SetValue(IsAnimationEnabledProperty, value); }
@@ -103,15 +100,6 @@ namespace Rg.Plugins.Popup.Pages
         {
             OnDisappearingAnimationBegin();
             OnDisappearingAnimationEnd();
-        }
-
-        /// <summary>A tap outside the popup's content: raises BackgroundClicked; closes the popup when OnBackgroundClicked says so. True when closed.</summary>
-        public bool SendBackgroundClick()
-        {
-            BackgroundClicked?.Invoke(this, EventArgs.Empty);
-            if (!OnBackgroundClicked()) return false;
-            _ = PopupNavigation.Instance.RemovePageAsync(this);
-            return true;
         }
     }
 }
@@ -215,15 +203,6 @@ namespace Rg.Plugins.Popup.Extensions
 {
     public static class NavigationExtension
     {
-        public static Task PushPopupAsync(this INavigation sender, PopupPage page, bool animate = true)
-            => PopupNavigation.Instance.PushAsync(page, animate);
-
-        public static Task PopPopupAsync(this INavigation sender, bool animate = true)
-            => PopupNavigation.Instance.PopAsync(animate);
-
-        public static Task PopAllPopupAsync(this INavigation sender, bool animate = true)
-            => PopupNavigation.Instance.PopAllAsync(animate);
-
         public static Task RemovePopupPageAsync(this INavigation sender, PopupPage page, bool animate = true)
             => PopupNavigation.Instance.RemovePageAsync(page, animate);
     }

@@ -48,8 +48,6 @@ namespace Xamarin.CommunityToolkit.ObjectModel
 
         public bool AllowsMultipleExecutions { get; }
         public bool ContinueOnCapturedContext { get; }
-        public bool IsExecuting => _executionCount > 0;
-        protected int ExecutionCount => _executionCount;
 
         public bool CanExecute(object parameter)
             => (AllowsMultipleExecutions || _executionCount == 0) && IsValidParameter(parameter) && _canExecute(parameter);
