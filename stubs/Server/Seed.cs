@@ -1,4 +1,5 @@
 // Stand-in for the pawnshop's backend (its data: the seed file and the settings): a small in-memory replacement, not the real server.
+using Drarotor.Pawn.Common;
 using System.Text.Json;
 using drarotor.pawn.Dto;
 
@@ -18,7 +19,7 @@ public sealed class SeedData
     public List<NotificationModel> Actions { get; set; }
 
     /// <summary>The shops (user/GetPawns).</summary>
-    public List<Pawn> Pawns { get; set; }
+    public List<drarotor.pawn.Dto.Pawn> Pawns { get; set; }
 
     public List<PartnerRecord> Partners { get; set; }
 
@@ -45,7 +46,7 @@ public sealed class SeedData
         Settings.MinVersionByPlatform = new Dictionary<string, string>(
             Settings.MinVersionByPlatform ?? new Dictionary<string, string>(), StringComparer.OrdinalIgnoreCase);
         Actions ??= new List<NotificationModel>();
-        Pawns ??= new List<Pawn>();
+        Pawns ??= new List<drarotor.pawn.Dto.Pawn>();
         Partners ??= new List<PartnerRecord>();
 
         foreach (var p in Partners)
@@ -56,7 +57,7 @@ public sealed class SeedData
                 Fail("the partner code must be 10 digits");
             if (p.Phone != null)
             {
-                p.Phone = Ids.NormalizePhone(p.Phone);
+                p.Phone = PhoneUtils.ToNormalizedPhone(p.Phone);
                 if (p.Phone == null)
                     Fail("the phone must be 10 digits (or null)");
             }
@@ -151,17 +152,6 @@ public sealed class SettingsChange
 /// <summary>Normalising phones, partner codes, passports and versions.</summary>
 public static class Ids
 {
-    /// <summary>10 digits: strips everything but digits, then a leading 7 or 8 of an 11-digit number; else null.</summary>
-    public static string NormalizePhone(string value)
-    {
-        if (string.IsNullOrWhiteSpace(value))
-            return null;
-        var digits = new string(value.Where(char.IsAsciiDigit).ToArray());
-        if (digits.Length == 11 && (digits[0] == '7' || digits[0] == '8'))
-            digits = digits.Substring(1);
-        return digits.Length == 10 ? digits : null;
-    }
-
     /// <summary>10 digits, spaces, '-' and '+' dropped (as the app's GetNormalizePartner); else null.</summary>
     public static string NormalizePartner(string value)
     {

@@ -1,4 +1,5 @@
 // Stand-in for the pawnshop's backend (its state and the login endpoints' rules): a small in-memory replacement, not the real server.
+using Drarotor.Pawn.Common;
 using System.Security.Cryptography;
 using drarotor.pawn.Dto;
 using drarotor.pawn.Dto.Loans;
@@ -43,7 +44,7 @@ public sealed class ServerState
     /// <summary>The last code sent by SMS to that phone (any format), or null.</summary>
     public string LastSms(string phone10)
     {
-        var phone = Ids.NormalizePhone(phone10);
+        var phone = PhoneUtils.ToNormalizedPhone(phone10);
         lock (_lock)
             return phone != null && _lastSms.TryGetValue(phone, out var code) ? code : null;
     }
@@ -123,7 +124,7 @@ public sealed class ServerState
     /// <summary>user/SendCodeByPhone: null = no such phone; NeedFillPartnerCode = several partners share it.</summary>
     public ClientAuthorizationCodeInfo SendCodeByPhone(SendCodeRequest r)
     {
-        var phone = Ids.NormalizePhone(r?.Phone);
+        var phone = PhoneUtils.ToNormalizedPhone(r?.Phone);
         if (phone == null)
             return null;
         lock (_lock)
@@ -140,7 +141,7 @@ public sealed class ServerState
     /// <summary>user/SendCode: the same for a given partner, who must have that phone.</summary>
     public ClientAuthorizationCodeInfo SendCode(SendCodeRequest r)
     {
-        var phone = Ids.NormalizePhone(r?.Phone);
+        var phone = PhoneUtils.ToNormalizedPhone(r?.Phone);
         var code = Ids.NormalizePartner(r?.Partner);
         if (phone == null || code == null)
             return null;
@@ -187,7 +188,7 @@ public sealed class ServerState
     /// <summary>user/AuthByPhone: a valid code → a new token; a wrong one counts (5 and the code is void).</summary>
     public Guid? AuthByPhone(AuthRequest r)
     {
-        var phone = Ids.NormalizePhone(r?.Phone);
+        var phone = PhoneUtils.ToNormalizedPhone(r?.Phone);
         if (phone == null)
             return null;
         lock (_lock)
@@ -222,7 +223,7 @@ public sealed class ServerState
             var partner = _seed.Partners.FirstOrDefault(p => p.Partner == code);
             if (partner == null || !Ids.SamePassport(partner.Passport, r.Passport))
                 return null;
-            if (!r.NotVerifyPhone && (partner.Phone == null || partner.Phone != Ids.NormalizePhone(r.Phone)))
+            if (!r.NotVerifyPhone && (partner.Phone == null || partner.Phone != PhoneUtils.ToNormalizedPhone(r.Phone)))
                 return null;
             return NewSession(partner, r.DeviceId);
         }
@@ -333,7 +334,7 @@ public sealed class ServerState
     }
 
     /// <summary>user/GetPawns: the shops.</summary>
-    public List<Pawn> GetPawns(DataRequest r)
+    public List<drarotor.pawn.Dto.Pawn> GetPawns(DataRequest r)
     {
         lock (_lock)
             return Authorize(r) == null ? null : _seed.Pawns.ToList();

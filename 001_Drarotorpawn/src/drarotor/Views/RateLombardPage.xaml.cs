@@ -15,7 +15,7 @@ namespace drarotor.pawn
             _rateWebView.Source = rateUrl;
         }
 
-        private async void _cancelButton_Clicked(object sender, object e)
+        private async void _cancelButton_Clicked(object sender, EventArgs e)
         {
             try
             {
