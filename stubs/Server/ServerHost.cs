@@ -12,7 +12,7 @@ namespace Drarotor.Server;
 /// await app.StartAsync();</c> then read the bound address from <c>app.Urls</c> and the state from
 /// <c>app.Services.GetRequiredService&lt;ServerState&gt;()</c>.
 /// </summary>
-public static class ServerHost
+public static partial class ServerHost
 {
     public const string DefaultUrl = "http://127.0.0.1:5080";
 

@@ -13,7 +13,7 @@ namespace Drarotor.Server;
 /// Everything the server knows, in memory, seeded at start. One per server (a DI singleton:
 /// app.Services.GetRequiredService&lt;ServerState&gt;()). All methods are thread-safe.
 /// </summary>
-public sealed class ServerState
+public sealed partial class ServerState
 {
     /// <summary>Wrong tries after which a login code is void.</summary>
     public const int MaxWrongCodeAttempts = 5;
