@@ -80,6 +80,8 @@ public static partial class ServerHost
         Post<BaseMobileLoanRequest>(app, "user/CheckPartnerNotSignedLoans", s.CheckPartnerNotSignedLoans);
         Post<MobileCoverRequestDto>(app, "user/ClientCover", s.ClientCover);
 
+        MapProfileRoutes(app, s);
+
         // Admin: the settings only.
         app.MapGet("admin/settings", (HttpContext ctx) => Write(ctx, s.SettingsSnapshot()));
         app.MapPost("admin/settings", async (HttpContext ctx) =>
