@@ -12,5 +12,6 @@
 //             -d '{ "CanWork": false, "Message": "Технические работы", "MinVersion": "9.0" }'
 //   Fields: CanWork, Message, MinVersion (every platform), MinVersionByPlatform ({"Android":"2.0"}),
 //   CodeLifetimeSeconds, ResendIntervalSeconds.
+//   POST /admin/partner    changes what the profile shows of a partner: { "Partner": "1000000001", "CustCoverAcc": 2750.25 }
 
 Drarotor.Server.ServerHost.Build(args).Run();

@@ -2,6 +2,7 @@
 using Drarotor.Pawn.Common;
 using System.Text.Json;
 using drarotor.pawn.Dto;
+using drarotor.pawn.Dto.ApiModels.Promos;
 
 namespace Drarotor.Server;
 
@@ -68,6 +69,7 @@ public sealed class SeedData
             p.BonusInfos ??= new List<BonusInfo>();
             p.Actions ??= new List<NotificationModel>();
             p.Notifications ??= new List<PushNotification>();
+            p.PersonalPromos ??= new List<PersonalPromoDtoItem>();
         }
 
         foreach (var v in new[] { Settings.MinVersion }.Concat(Settings.MinVersionByPlatform.Values))
@@ -110,6 +112,14 @@ public sealed class PartnerRecord
 
     /// <summary>The partner's push history.</summary>
     public List<PushNotification> Notifications { get; set; }
+
+    /// <summary>Personal promos (user/GetPersonalPromos).</summary>
+    public List<PersonalPromoDtoItem> PersonalPromos { get; set; }
+
+    /// <summary>Set by user/DeleteUser: the partner can no longer log in.</summary>
+    public bool Deleted { get; set; }
+
+    public string DeleteReason { get; set; }
 }
 
 /// <summary>Settings that can change while the server runs (POST /admin/settings).</summary>

@@ -129,7 +129,7 @@ public sealed partial class ServerState
             return null;
         lock (_lock)
         {
-            var owners = _seed.Partners.Where(p => p.Phone == phone).ToList();
+            var owners = _seed.Partners.Where(p => p.Phone == phone && !p.Deleted).ToList();
             if (owners.Count == 0)
                 return null;
             if (owners.Count > 1)
@@ -147,7 +147,7 @@ public sealed partial class ServerState
             return null;
         lock (_lock)
         {
-            var partner = _seed.Partners.FirstOrDefault(p => p.Partner == code && p.Phone == phone);
+            var partner = _seed.Partners.FirstOrDefault(p => p.Partner == code && p.Phone == phone && !p.Deleted);
             return partner == null ? null : SendLoginCode(partner, phone, r.IsRelease);
         }
     }
@@ -220,7 +220,7 @@ public sealed partial class ServerState
             return null;
         lock (_lock)
         {
-            var partner = _seed.Partners.FirstOrDefault(p => p.Partner == code);
+            var partner = _seed.Partners.FirstOrDefault(p => p.Partner == code && !p.Deleted);
             if (partner == null || !Ids.SamePassport(partner.Passport, r.Passport))
                 return null;
             if (!r.NotVerifyPhone && (partner.Phone == null || partner.Phone != PhoneUtils.ToNormalizedPhone(r.Phone)))

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Drarotor.Device;
 using Drarotor.Server;
 using Microsoft.AspNetCore.Builder;
@@ -56,6 +58,17 @@ namespace Drarotor.Tests
 			Phone.Do($"type _codeEntry {State.LastSms(phone)}");
 			Phone.Do("tap _loginButton");
 		}
+
+		/// <summary>Taps the element shown with this text (as "[#n text" on the screen); returns the screen after.</summary>
+		public string TapText(string text)
+		{
+			var match = Regex.Match(Phone.Screen(), @"\[(\S+) " + Regex.Escape(text));
+			Assert.True(match.Success, "no '" + text + "' on the screen");
+			return Phone.Do("tap " + match.Groups[1].Value);
+		}
+
+		/// <summary>The server goes away (calls of the app fail from now on).</summary>
+		public void StopServer() => Task.Run(() => _server.StopAsync()).GetAwaiter().GetResult();
 
 		public void Dispose()
 		{
