@@ -27,7 +27,7 @@ namespace Drarotor.Device
             "pick <list-id> <n>             select the n-th item of a list",
             "refresh <id>                   pull to refresh",
             "back                           the phone's back button",
-            "links | link <n>               the links of the web view on the screen | follow one",
+            "links | link <n|url>           the links of the web view on the screen | follow one (or a link to an address typed)",
             "pin <n>                        tap the n-th pin of the map",
             "notifications | open <n>       the posted notifications | open one",
             "sleep | resume                 send the app to the background | bring it back",

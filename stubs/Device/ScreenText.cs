@@ -125,6 +125,7 @@ namespace Drarotor.Device
                 case CheckBox box: Add(depth, "[" + Id(box) + "] [" + (box.IsChecked ? "x" : " ") + "]" + Disabled(box)); return;
                 case Switch toggle: Add(depth, "[" + Id(toggle) + "] switch " + (toggle.IsToggled ? "on" : "off") + Disabled(toggle)); return;
                 case ActivityIndicator busy: if (busy.IsRunning) Add(depth, "…"); return;
+                case Image image: if (image.Source != null && !image.Source.IsEmpty) Add(depth, "(image" + ImageName(image.Source) + ")"); return;
                 case WebView web:
                     WebViews.Add(web);
                     Add(depth, "[" + Id(web) + "] WebView: " + (UrlOf(web) ?? "(nothing loaded)"));
@@ -133,7 +134,7 @@ namespace Drarotor.Device
                     foreach (var pin in map.LogicalChildren.OfType<Pin>())
                     {
                         Pins.Add(pin);
-                        Add(depth, "Pin " + Pins.Count + ": " + pin.Label + " " + pin.Address);
+                        Add(depth, "Pin " + Pins.Count + ": " + pin.Label + " " + pin.Address + (pin.Position == map.VisibleRegion?.Center ? " (centre of the map)" : ""));
                     }
                     return;
                 case ItemsView list:
@@ -221,6 +222,13 @@ namespace Drarotor.Device
                 if (own.Count != 1)
                     Lines.AddRange(own);
             }
+        }
+
+        // A picture by its file's name (jewerly.png), else by nothing (one made from bytes).
+        static string ImageName(ImageSource source)
+        {
+            var file = Regex.Match(source.ToString(), @"[^.:/\s]+\.(png|jpe?g|gif|svg)$", RegexOptions.IgnoreCase);
+            return file.Success ? " " + file.Value : "";
         }
 
         public static string UrlOf(WebView web) => (web.Source as UrlWebViewSource)?.Url;

@@ -55,8 +55,13 @@ namespace Drarotor.Device
         public void Follow(ScreenText screen, string n)
         {
             var view = Shown(screen);
-            var links = Links(view, out var error) ?? throw new ArgumentException(error);
-            var url = links[Phone.Number(n, "link <n>", links.Count) - 1].Url;
+            // An address typed in place of a link: a link of a page that can't be loaded here (the company's site).
+            var url = Uri.TryCreate(n, UriKind.Absolute, out var typed) && (typed.Scheme == Uri.UriSchemeHttp || typed.Scheme == Uri.UriSchemeHttps) ? n : null;
+            if (url == null)
+            {
+                var links = Links(view, out var error) ?? throw new ArgumentException(error);
+                url = links[Phone.Number(n, "link <n|url>", links.Count) - 1].Url;
+            }
             var source = new UrlWebViewSource { Url = url };
             var navigating = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, source, url);
             view.SendNavigating(navigating);
