@@ -18,17 +18,6 @@ public static partial class ServerHost
         app.MapGet("docs/loyalty.pdf", () =>
             Results.File(Path.Combine(AppContext.BaseDirectory, "docs", "loyalty.pdf"), "application/pdf"));
 
-        app.MapPost("admin/partner", async (HttpContext ctx) =>
-        {
-            var change = await Read<PartnerChange>(ctx.Request);
-            var partner = change == null ? null : s.ChangePartner(change);
-            if (partner == null)
-            {
-                ctx.Response.StatusCode = 400;
-                await ctx.Response.WriteAsync("expected {\"Partner\":\"<an existing partner code>\", ...the fields to change}\n");
-                return;
-            }
-            await Write(ctx, partner);
-        });
+        Admin<PartnerChange>(app, "admin/partner", s.ChangePartner, "{\"Partner\":\"1000000001\",\"CustCoverAcc\":2750.25}");
     }
 }

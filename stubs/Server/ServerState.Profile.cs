@@ -66,14 +66,12 @@ public sealed partial class ServerState
         }
     }
 
-    /// <summary>Changes the partner's data that the profile shows (POST /admin/partner); null for an unknown partner.</summary>
+    /// <summary>Changes the partner's data that the profile shows (POST /admin/partner); ArgumentException for an unknown partner.</summary>
     public PartnerRecord ChangePartner(PartnerChange change)
     {
         lock (_lock)
         {
-            var p = _seed.Partners.FirstOrDefault(o => o.Partner == change.Partner);
-            if (p == null)
-                return null;
+            var p = FindPartner(change.Partner);
             p.Surname = change.Surname ?? p.Surname;
             p.Name = change.Name ?? p.Name;
             p.MiddleName = change.MiddleName ?? p.MiddleName;

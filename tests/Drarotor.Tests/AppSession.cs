@@ -59,13 +59,16 @@ namespace Drarotor.Tests
 			Phone.Do("tap _loginButton");
 		}
 
-		/// <summary>Taps the element shown with this text (as "[#n text" on the screen); returns the screen after.</summary>
-		public string TapText(string text)
+		/// <summary>The id the screen shows beside an unnamed element by its text ("[#7 Перейти]", "[#3] pull to refresh" → "#7", "#3").</summary>
+		public string IdOf(string text)
 		{
-			var match = Regex.Match(Phone.Screen(), @"\[(\S+) " + Regex.Escape(text));
+			var match = Regex.Match(Phone.Screen(), @"\[(#\d+)\]? " + Regex.Escape(text));
 			Assert.True(match.Success, "no '" + text + "' on the screen");
-			return Phone.Do("tap " + match.Groups[1].Value);
+			return match.Groups[1].Value;
 		}
+
+		/// <summary>Taps the element shown with this text; returns the screen after.</summary>
+		public string TapText(string text) => Phone.Do("tap " + IdOf(text));
 
 		/// <summary>The server goes away (calls of the app fail from now on).</summary>
 		public void StopServer() => Task.Run(() => _server.StopAsync()).GetAwaiter().GetResult();
