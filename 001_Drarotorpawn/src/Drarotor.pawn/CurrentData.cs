@@ -415,6 +415,16 @@ namespace drarotor.pawn
                 OnPropertyChanged(nameof(CoverAll));
             }
         }
+        private Dto.Partner.ClientCoverDto _clientCover;
+        public Dto.Partner.ClientCoverDto ClientCover
+        {
+            get { return _clientCover; }
+            set
+            {
+                _clientCover = value;
+                OnPropertyChanged(nameof(ClientCover));
+            }
+        }
 
         protected override void _recalc()
         {

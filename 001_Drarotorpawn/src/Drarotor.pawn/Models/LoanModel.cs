@@ -43,6 +43,9 @@ namespace drarotor.pawn.Models
         /// <summary> Карта оплаты клиента </summary>
         public PartnerCardDto PayCard { get; set; }
 
+        /// <summary> Банк СБП для выплаты клиенту </summary>
+        public Dto.PartnerPay.SbpBank PaySbpBank { get; set; }
+
         /// <summary> Изделия с их характеристиками для заявки </summary>
         public List<LoanTicketView> Items { get; set; }
 

@@ -6,7 +6,7 @@ using Xamarin.Forms.Xaml;
 namespace drarotor.pawn.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class SurveyView
+    public partial class SurveyView : Xamarin.Forms.ContentView
     {
         private readonly Action _hideAction;
 

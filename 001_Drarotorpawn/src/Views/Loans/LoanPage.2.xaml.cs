@@ -123,7 +123,7 @@ namespace drarotor.pawn
 			{
 				if (e != null)
 				{
-					if (e is PartnerCardView _card)
+					if ((sender as ZClickControl)?.CommandParam is PartnerCardView _card)
 					{
 						foreach (var _item in _loan.PartnerCards)
 						{
@@ -142,7 +142,7 @@ namespace drarotor.pawn
 			{
 				if (e != null)
 				{
-					if (e is CancelReasonView _item)
+					if ((sender as ZClickControl)?.CommandParam is CancelReasonView _item)
 					{
 						foreach (var _cr in _loan.CancelReasons)
 						{
@@ -155,7 +155,7 @@ namespace drarotor.pawn
 
 		private void _item_Clicked(object sender, object e)
 		{
-			if (e is LoanTicketItemView _item)
+			if ((sender as ZClickControl)?.CommandParam is LoanTicketItemView _item)
 			{
 				_item.IsSelect = !_item.IsSelect;
 				_changeSelectedSum();
@@ -228,7 +228,7 @@ namespace drarotor.pawn
 				try
 				{
 					_loan.IsSinging = true;
-					var _resp1 = await ClientService.CheckAuthCodeExists(ClientService.Data.Client.Phone, null, null, PartnerAuthOperationType.Loan);
+					var _resp1 = await ClientService.CheckAuthCodeExists(ClientService.Data.Client.Phone, null, null, PartnerAuthOperationType.Loan, null);
 					if (_resp1 != null)
 					{
 						if (_resp1.CodeType == CheckAuthorizeType.Sms)

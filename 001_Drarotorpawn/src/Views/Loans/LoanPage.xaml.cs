@@ -196,7 +196,12 @@ namespace drarotor.pawn
                 var selectedItem = ranls.FirstOrDefault();
                 if (selectedItem!=null)
                 {
-                    var response = await ClientService.GetLoanConditions(ClientService.Data.Client.Partner, selectedItem.Rldepo, selectedItem.Sgsart?.ToUpper() == "LT3", _loan.WishPrice);
+                    if (ClientService.Data.TicketSet == null)
+                    {
+                        await ClientService.GetTickets();
+                    }
+                    var response = await ClientService.GetLoanConditions(ClientService.Data.Client.Partner, selectedItem.Rldepo, selectedItem.Sgsart?.ToUpper() == "LT3", _loan.WishPrice,
+                        ClientService.Data.TicketSet.ActiveTickets.FirstOrDefault(a => a.SecNumb.Equals(selectedItem.TicketSecNumb)).Bukrs);
                     _setLoanConditions(
                         response?.LoanRate,
                         response?.PrivLoanRate,

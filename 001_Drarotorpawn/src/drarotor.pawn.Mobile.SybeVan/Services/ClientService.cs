@@ -762,6 +762,7 @@ namespace drarotor.pawn.Services
 							{
 								tempdata.CoverExtra = covers.Result.CoverExtra;
                                 tempdata.CoverAll = covers.Result.CoverAll;
+                                tempdata.ClientCover = covers.Result;
 							}
 							tempdata.IsBonusLoad = false;
 							tasks.Remove(covers);
@@ -1588,6 +1589,103 @@ namespace drarotor.pawn.Services
 			return await restClient.PostAsync<ApplyPromoResponseDto>(request);
 		}
 
+		private async Task<CheckLoanResponseDto> _checkLoan(CheckLoanRequestDto checkData)
+		{
+			var restClient = _getRestClient();
+			var request = new RestRequest("user/CheckLoan");
+
+			var query = new MobileCheckLoanRequestDto
+			{
+				DeviceId = Data.DeviceId,
+				Token = Data.Token.Value,
+				AndroidKey = _getAndroidPushToken(),
+				AppleKey = _getIOSPushToken(),
+				CheckData = checkData
+			};
+			request.AddJsonBody(query);
+			return await restClient.PostAsync<CheckLoanResponseDto>(request);
+		}
+
+		private async Task<ApplyPromocode2ResponseDto> _applyPromocode2(ApplyPromocode2RequestDto data)
+		{
+			var restClient = _getRestClient();
+			var request = new RestRequest("user/ApplyPromocode2");
+
+			var query = new MobileApplyPromocode2RequestDto
+			{
+				DeviceId = Data.DeviceId,
+				Token = Data.Token.Value,
+				AndroidKey = _getAndroidPushToken(),
+				AppleKey = _getIOSPushToken(),
+				PartnerCode = data.PartnerCode,
+				PartnerCreditRating = data.PartnerCreditRating,
+				Promocode = data.Promocode
+			};
+			request.AddJsonBody(query);
+			return await restClient.PostAsync<ApplyPromocode2ResponseDto>(request);
+		}
+
+		private async Task<BaseResult> _createLoan(string partner, string ratingLoan, IEnumerable<string> ranls, decimal amount, decimal profitPercent, decimal eMinLoan, string promoCode, string secretPromoDescription, bool useExtraPayment, string burks)
+		{
+			var restClient = _getRestClient();
+
+			var request = new RestRequest("user/CreateLoan");
+
+			var query = new MobileCreateLoanRequestDto
+			{
+				Items = ranls.Select(c => new MobileLoanItem() { SecurityId = c }).ToList(),
+				DeviceId = Data.DeviceId,
+				Token = Data.Token.Value,
+				AndroidKey = _getAndroidPushToken(),
+				AppleKey = _getIOSPushToken(),
+				Partner = partner,
+				PartnerCreditRating = ratingLoan,
+				NewLoanreq = amount,
+				Profit = profitPercent,
+				Promo = promoCode,
+				Promokod = secretPromoDescription,
+				UseBonuses = useExtraPayment,
+				EMinloan = eMinLoan,
+				Bukrs = burks
+			};
+			request.AddJsonBody(query);
+			return await restClient.PostAsync<BaseResult>(request);
+		}
+
+		private async Task<Dto.BonusGiftProcess.BonusGiftProcessResultDto> _bonusGiftProcess(Dto.BonusGiftProcess.BonusGiftProcessRequestDto data)
+		{
+			var restClient = _getRestClient();
+			var request = new RestRequest("user/BonusGiftProcess");
+
+			var query = new MobileBonusGiftProcessRequestDto
+			{
+				DeviceId = Data.DeviceId,
+				Token = Data.Token.Value,
+				AndroidKey = _getAndroidPushToken(),
+				AppleKey = _getIOSPushToken(),
+				Request = data
+			};
+			request.AddJsonBody(query);
+			return await restClient.PostAsync<Dto.BonusGiftProcess.BonusGiftProcessResultDto>(request);
+		}
+
+		private async Task<BaseResult> _saveSurveyPartnerReply(Dto.Surveys.SurveyReply reply)
+		{
+			var restClient = _getRestClient();
+			var request = new RestRequest("user/SaveSurveyPartnerReply");
+
+			var query = new MobileSurveyPartnerReplyRequest
+			{
+				DeviceId = Data.DeviceId,
+				Token = Data.Token.Value,
+				AndroidKey = _getAndroidPushToken(),
+				AppleKey = _getIOSPushToken(),
+				Reply = reply
+			};
+			request.AddJsonBody(query);
+			return await restClient.PostAsync<BaseResult>(request);
+		}
+
         private async Task<CheckAuthCodeExistsResponse> _checkAuthCodeExists(string phone, int? requestNumber, string ticketNum, PartnerAuthOperationType? authOperationType, CheckAuthorizeType? codeType)
         {
             try
@@ -2256,6 +2354,126 @@ namespace drarotor.pawn.Services
 			{
 				tempdata.IsCommonLoad = false;
                 return null;
+			}
+		}
+
+		public static async Task<CheckLoanResponseDto> CheckLoan(CheckLoanRequestDto request)
+		{
+			var tempdata = Data;
+
+			try
+			{
+
+				tempdata.IsCommonLoad = true;
+
+				var cs = new ClientService();
+
+				var result = await cs._checkLoan(request);
+
+				tempdata.IsCommonLoad = false;
+
+				return result;
+			}
+			catch
+			{
+				tempdata.IsCommonLoad = false;
+				return null;
+			}
+		}
+
+		public static async Task<ApplyPromocode2ResponseDto> ApplyPromocode2(ApplyPromocode2RequestDto request)
+		{
+			var tempdata = Data;
+
+			try
+			{
+
+				tempdata.IsCommonLoad = true;
+
+				var cs = new ClientService();
+
+				var result = await cs._applyPromocode2(request);
+
+				tempdata.IsCommonLoad = false;
+
+				return result;
+			}
+			catch
+			{
+				tempdata.IsCommonLoad = false;
+				return null;
+			}
+		}
+
+		public static async Task<BaseResult> CreateLoan(string partner, string ratingLoan, IEnumerable<string> ranls, decimal amount, decimal profitPercent, decimal eMinLoan, string promoCode, string secretPromoDescription, bool useExtraPayment, string burks)
+		{
+			var tempdata = Data;
+
+			try
+			{
+
+				tempdata.IsCommonLoad = true;
+
+				var cs = new ClientService();
+
+				var result = await cs._createLoan(partner, ratingLoan, ranls, amount, profitPercent, eMinLoan, promoCode, secretPromoDescription, useExtraPayment, burks);
+
+				tempdata.IsCommonLoad = false;
+
+				return result;
+			}
+			catch
+			{
+				tempdata.IsCommonLoad = false;
+				return null;
+			}
+		}
+
+		public static async Task<Dto.BonusGiftProcess.BonusGiftProcessResultDto> BonusGiftProcessAsync(Dto.BonusGiftProcess.BonusGiftProcessRequestDto request)
+		{
+			var tempdata = Data;
+
+			try
+			{
+
+				tempdata.IsCommonLoad = true;
+
+				var cs = new ClientService();
+
+				var result = await cs._bonusGiftProcess(request);
+
+				tempdata.IsCommonLoad = false;
+
+				return result;
+			}
+			catch
+			{
+				tempdata.IsCommonLoad = false;
+				return null;
+			}
+		}
+
+		public static async Task<BaseResult> SaveSurveyPartnerReply(Dto.Surveys.SurveyReply reply)
+		{
+			var tempdata = Data;
+
+			try
+			{
+
+				tempdata.IsCommonLoad = true;
+
+				var cs = new ClientService();
+
+				var result = await cs._saveSurveyPartnerReply(reply);
+
+				tempdata.IsCommonLoad = false;
+
+				return result;
+			}
+			catch
+			{
+				tempdata.IsCommonLoad = false;
+				return null;
 			}
 		}
 

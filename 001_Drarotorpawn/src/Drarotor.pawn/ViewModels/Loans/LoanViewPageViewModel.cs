@@ -115,6 +115,14 @@ namespace drarotor.pawn.ViewModels.Loans
 
         public ObservableCollection<PollItemViewModel> CancelReasons { get; set; }
 
+        public LoanModel LoanModel => this._loanModel;
+
+        public CardSelectorViewModel CardSelectorVM { get; set; }
+
+        public SbpBankSelectorViewModel SbpBankSelectorVM { get; set; }
+
+        public object SelectedAccount => (object)this.CardSelectorVM?.SelectedCard ?? this.SbpBankSelectorVM?.SelectedBank;
+
         public Command InitializeData
         {
             get

@@ -11,6 +11,7 @@ using drarotor.pawn.Dto.Sap;
 using drarotor.pawn.Services;
 using drarotor.pawn.Views.NewLoans;
 using Drarotor.Pawn.Common;
+using FormatUtils = Drarotor.Pawn.Common.FormatUtils;
 
 namespace drarotor.pawn.ViewModels.NewLoans
 {
@@ -31,7 +32,7 @@ namespace drarotor.pawn.ViewModels.NewLoans
         public decimal MaxLoanreqAmount
         {
             get => _maxLoanreqAmount;
-            private set => Set(ref _maxLoanreqAmount, value, postAction: () =>
+            private set => Set(ref _maxLoanreqAmount, value, changedCallback: () =>
             {
                 RaisePropertiesChanged
                 (
@@ -42,19 +43,19 @@ namespace drarotor.pawn.ViewModels.NewLoans
             });
         }
 
-        public string MaxLoanreqAmountDisplayWholePart => FormatUtils.AmountWholePart(MaxLoanreqAmount, addCops: false);
+        public string MaxLoanreqAmountDisplayWholePart => FormatUtils.AmountWholePart(MaxLoanreqAmount);
         public string MaxLoanreqAmountDisplayWithCurrency => MaxLoanreqAmountDisplayWholePart + " ₽";
 
         public string Promocode
         {
             get => _promocode;
-            set => Set(ref _promocode, value, postAction: () => RaisePropertiesChanged(nameof(CanApplyPromocode), nameof(CanApplyOrCancelPromocode)));
+            set => Set(ref _promocode, value, changedCallback: () => RaisePropertiesChanged(nameof(CanApplyPromocode), nameof(CanApplyOrCancelPromocode)));
         }
 
         public IDictionary<string, decimal> PromocodePrices
         {
             get => _promocodePrices;
-            private set => Set(ref _promocodePrices, value, postAction: () =>
+            private set => Set(ref _promocodePrices, value, changedCallback: () =>
             {
                 RaisePropertiesChanged
                 (

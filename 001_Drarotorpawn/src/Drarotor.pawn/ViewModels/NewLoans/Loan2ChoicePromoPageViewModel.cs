@@ -11,6 +11,7 @@ using drarotor.pawn.Dto.Sap;
 using drarotor.pawn.Services;
 using drarotor.pawn.Views.NewLoans;
 using Drarotor.Pawn.Common;
+using FormatUtils = Drarotor.Pawn.Common.FormatUtils;
 
 namespace drarotor.pawn.ViewModels.NewLoans
 {
@@ -40,7 +41,7 @@ namespace drarotor.pawn.ViewModels.NewLoans
         public bool UseBonuses
         {
             get => _useBonuses;
-            set => Set(ref _useBonuses, value, postAction: () =>
+            set => Set(ref _useBonuses, value, changedCallback: () =>
             {
                 RecalcPromoItemsMaxLoanreqAmount();
                 RecalcPromoItemsProfitAmount();
@@ -144,7 +145,7 @@ namespace drarotor.pawn.ViewModels.NewLoans
             _promoItems = promoItems.Select(ppid => new PromoItemVM(ppid, getLoanreqAmount: () => LoanreqAmount ?? 0)).ToList();
             _lombardSpecProfitItems = lombardSpecProfitItems;
 
-            AllBonusesText = FormatUtils.AmountWholePart(allBonuses, addCops: false) + " " + StringUtils.GetNumDeclension((long)allBonuses, "бонус", "бонусов", "бонуса");
+            AllBonusesText = FormatUtils.AmountWholePart(allBonuses) + " " + StringUtils.GetNumDeclension((long)allBonuses, "бонус", "бонусов", "бонуса");
             IsHaveBonuses = allBonuses > 0;
             UseBonuses = IsHaveBonuses;
 
@@ -215,11 +216,11 @@ namespace drarotor.pawn.ViewModels.NewLoans
                 }
                 else if (LoanreqAmount < sp.SummMin)
                 {
-                    error = "По данной акции минимальная сумма займа " + FormatUtils.AmountWholePart(sp.SummMin, addCops: false) + " руб, введите новую сумму займа или выберите другую акцию.";
+                    error = "По данной акции минимальная сумма займа " + FormatUtils.AmountWholePart(sp.SummMin) + " руб, введите новую сумму займа или выберите другую акцию.";
                 }
                 else if (LoanreqAmount > sp.SummMax)
                 {
-                    error = "По данной акции максимальная сумма займа " + FormatUtils.AmountWholePart(sp.SummMax, addCops: false) + " руб, введите новую сумму займа или выберите другую акцию.";
+                    error = "По данной акции максимальная сумма займа " + FormatUtils.AmountWholePart(sp.SummMax) + " руб, введите новую сумму займа или выберите другую акцию.";
                 }
             }
 

@@ -7,6 +7,8 @@ namespace drarotor.pawn.Views.NewLoans
 {
     public partial class Loan3ConfirmPageView : ContentPage
     {
+        private Loan3ConfirmPageView root;
+
         private void InitializeComponent()
         {
             INameScope nameScope = NameScope.GetNameScope(this) ?? new NameScope();
@@ -18,7 +20,7 @@ namespace drarotor.pawn.Views.NewLoans
 
             Resources.Add("inverseBoolConverter", new InverseBoolConverter());
             Resources.Add("dateTimeShortConverter", new DateTimeShortConverter());
-            Resources.Add("ranlToDisplayConverter", new RanlToDisplayConverter());
+            Resources.Add("ranlToDisplayConverter", new ZeroedDigitsToDisplayConverter());
 
             var selectedState = new VisualState { Name = "Selected" };
             selectedState.Setters.Add(new Setter { Property = VisualElement.BackgroundColorProperty, Value = Color.FromHex("#FFFFFF") });

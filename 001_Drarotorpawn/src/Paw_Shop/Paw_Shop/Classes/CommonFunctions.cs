@@ -134,5 +134,26 @@ namespace drarotor.pawn.Classes
                 await Application.Current.MainPage.DisplayToastAsync(message, 3000);
             }
         }
+
+        public const string DefaultErrorMessage = "Ошибка при выполнении. Попробуйте позже.";
+
+        public static async Task ShowPopupMessage(string title, string text, Func<Task> closeAction = null,
+            double? fontSize = null, double? textHeight = null, double? subTextFontSize = null, double? subTextHeight = null, TextAlignment? subTextAlignment = null)
+        {
+            var popup = new NotificationPopup(title, text, closeAction);
+            var caption = popup.FindByName<Label>("Caption");
+            var content = popup.FindByName<Label>("Content");
+            if (fontSize.HasValue) caption.FontSize = fontSize.Value;
+            if (textHeight.HasValue) caption.HeightRequest = textHeight.Value;
+            if (subTextFontSize.HasValue) content.FontSize = subTextFontSize.Value;
+            if (subTextHeight.HasValue) content.HeightRequest = subTextHeight.Value;
+            if (subTextAlignment.HasValue) content.HorizontalTextAlignment = subTextAlignment.Value;
+            await PopupNavigation.Instance.PushAsync(popup, true);
+        }
+
+        public static Task ShowPopupImage(ImageSource imageSource)
+        {
+            return PopupNavigation.Instance.PushAsync(new ImagePopup(imageSource), true);
+        }
     }
 }

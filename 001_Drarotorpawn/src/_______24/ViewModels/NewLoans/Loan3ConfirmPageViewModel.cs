@@ -7,12 +7,12 @@ using System.Windows.Input;
 using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Forms;
 using drarotor.pawn.Classes;
-using drarotor.pawn.Dto.LoanCost;
 using drarotor.pawn.Dto.Loans;
 using drarotor.pawn.Dto.Sap;
 using drarotor.pawn.Services;
 using drarotor.pawn.ViewModels.Loans;
 using Drarotor.Pawn.Common;
+using FormatUtils = Drarotor.Pawn.Common.FormatUtils;
 
 namespace drarotor.pawn.ViewModels.NewLoans
 {
@@ -123,8 +123,7 @@ namespace drarotor.pawn.ViewModels.NewLoans
 					promoCode:              !PromoItem.Item.IsPromocode ? PromoItem.Item.PromoSapCode : null,
 					secretPromoDescription: PromoItem.Item.IsPromocode ? PromoItem.Item.Promocode : null,
 					useExtraPayment:        UseBonuses,
-					burks:                  _burks,
-					attributeOverrides:     null
+					burks:                  _burks
 				);
 				string errorMessage = null;
 				if (createLoanResponse.IsSuccess)
@@ -167,13 +166,13 @@ namespace drarotor.pawn.ViewModels.NewLoans
 			ProfitPercent = profitPercent;
 			ProfitAmount = profitAmount;
 
-			LoanreqAmountText  = FormatUtils.Amount(loanreqAmount, insertSpaces: false) + " ₽";
+			LoanreqAmountText  = FormatUtils.Amount(loanreqAmount) + " ₽";
 			RepaymDateText     = promoItem.Item.RepaymDate.ToString("dd.MM.yyyy");
 			EndRepaymDateText  = promoItem.Item.EndRepaymDate.ToString("dd.MM.yyyy");
 			LongtermText       = uint.TryParse(promoItem.Item.Longterm,    out uint l1) ? l1.ToString() : promoItem.Item.Longterm;
 			LongtermEndText    = uint.TryParse(promoItem.Item.LongtermEnd, out uint l2) ? l2.ToString() : promoItem.Item.LongtermEnd;
 			ProfitPercentText  = FormatUtils.ProfitPercent(profitPercent, false) + " %";
-			ProfitAmountText   = FormatUtils.Amount(profitAmount, insertSpaces: false, isPositive: true) + " ₽";
+			ProfitAmountText   = FormatUtils.Amount(profitAmount) + " ₽";
 			PromoText          = promoItem.Item.IsPromocode ? "Промокод" : "Акция";
 
 			ConditionsUrl = conditionsUrl;

@@ -4,11 +4,11 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using drarotor.pawn.Classes;
 using drarotor.pawn.Dto.Mobile;
-using drarotor.pawn.Dto.Premium;
 using drarotor.pawn.Dto.Sap;
 using drarotor.pawn.Services;
 using drarotor.pawn.Views;
 using Drarotor.Pawn.Common;
+using FormatUtils = Drarotor.Pawn.Common.FormatUtils;
 
 namespace drarotor.pawn.ViewModels.NewLoans
 {

@@ -3,6 +3,7 @@ using System.Linq;
 using drarotor.pawn.Classes;
 using drarotor.pawn.Dto.Mobile;
 using Drarotor.Pawn.Common;
+using FormatUtils = Drarotor.Pawn.Common.FormatUtils;
 
 namespace drarotor.pawn.ViewModels.NewLoans
 {

@@ -12,5 +12,22 @@ namespace Drarotor.Pawn.Common
 		}
 
 		public static bool IsNullOrWhiteSpace(this string value) => string.IsNullOrWhiteSpace(value);
+
+		public static bool IsNotNullAndWhiteSpace(this string value) => !string.IsNullOrWhiteSpace(value);
+
+		/// <summary>
+		/// Форма слова для числа: 1 бонус (one), 2 бонуса (few), 5 бонусов (many)
+		/// </summary>
+		public static string GetNumDeclension(long number, string one, string many, string few)
+		{
+			number = System.Math.Abs(number % 100);
+			if (number >= 11 && number <= 14) return many;
+			switch (number % 10)
+			{
+				case 1: return one;
+				case 2: case 3: case 4: return few;
+				default: return many;
+			}
+		}
 	}
 }

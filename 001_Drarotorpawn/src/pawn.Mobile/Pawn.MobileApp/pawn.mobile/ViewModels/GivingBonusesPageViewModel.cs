@@ -9,7 +9,7 @@ using drarotor.pawn.Dto.BonusGiftProcess;
 using drarotor.pawn.Infrastructure;
 using drarotor.pawn.Services;
 using Drarotor.Pawn.Common;
-using Command = drarotor.pawn.Infrastructure.Command;
+using Command = Xamarin.Forms.Command;
 
 namespace drarotor.pawn.ViewModels
 {
