@@ -5,7 +5,6 @@ using drarotor.pawn.ViewModels.NewLoans;
 
 namespace drarotor.pawn.Views.NewLoans
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     [XamlFilePath("Views\\NewLoans\\Loan1СhoiceItemsPageView.xaml")]
     public partial class Loan1ChoiceItemsPageView : ContentPage
     {
