@@ -46,9 +46,10 @@ namespace Drarotor.Device
 
         /// <summary>
         /// Sets DRAROTOR_API_URL / DRAROTOR_DEVICE_DIR when given, resets the static state a previous phone left in this process,
+        /// installs the other apps named by their address schemes (e.g. a bank's "bank100000000111"; none when not given),
         /// launches MainActivity on the calling thread (it becomes the main thread) and runs until the app is idle.
         /// </summary>
-        public static Phone Boot(string apiUrl = null, string deviceDir = null)
+        public static Phone Boot(string apiUrl = null, string deviceDir = null, params string[] apps)
         {
             if (apiUrl != null)
                 Environment.SetEnvironmentVariable("DRAROTOR_API_URL", apiUrl);
@@ -63,6 +64,9 @@ namespace Drarotor.Device
             lock (Android.App.Application.StartedIntents)
                 Android.App.Application.StartedIntents.Clear();
             ToastRecorder.Clear();
+            Android.Content.PM.PackageManager.InstalledSchemes.Clear();
+            foreach (var app in apps)
+                Android.Content.PM.PackageManager.InstalledSchemes.Add(app);
             HttpWatch.Start();
             var phone = new Phone(Activity.Launch<drarotor.pawn.Droid.MainActivity>());
             phone.StartScreen = phone.Screen();

@@ -1,10 +1,11 @@
 // Stand-in for the phone: the device's console. Boots the app (with the replacement backend in this process when asked),
 // prints the screen, then reads commands one a line and prints the screen after each, with the toasts and opened links since.
 //
-//   dotnet run --project stubs/Device -- [--server] [--api URL] [--dir FOLDER]
+//   dotnet run --project stubs/Device -- [--server] [--api URL] [--dir FOLDER] [--apps SCHEME,...]
 //     --server      start the replacement backend here on a free 127.0.0.1 port and point the app at it
 //     --api URL     point the app at a running backend (DRAROTOR_API_URL); else DRAROTOR_API_URL as set
 //     --dir FOLDER  the phone's data folder (DRAROTOR_DEVICE_DIR): the saved login and the device id live there
+//     --apps LIST   other apps installed on the phone, by the address scheme they open (a bank's app: bank100000000111)
 using System;
 using System.Linq;
 using System.Text;
@@ -20,6 +21,7 @@ namespace Drarotor.Device
         {
             bool withServer = false;
             string api = null, dir = null;
+            string[] apps = new string[0];
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--server")
@@ -28,9 +30,11 @@ namespace Drarotor.Device
                     api = args[++i];
                 else if (args[i] == "--dir" && i + 1 < args.Length)
                     dir = args[++i];
+                else if (args[i] == "--apps" && i + 1 < args.Length)
+                    apps = args[++i].Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
                 else
                 {
-                    Console.Error.WriteLine("usage: dotnet run --project stubs/Device -- [--server] [--api URL] [--dir FOLDER]");
+                    Console.Error.WriteLine("usage: dotnet run --project stubs/Device -- [--server] [--api URL] [--dir FOLDER] [--apps SCHEME,...]");
                     return 2;
                 }
             }
@@ -46,7 +50,7 @@ namespace Drarotor.Device
                     api = server.Urls.First();
                     Console.WriteLine("Server: " + api);
                 }
-                phone = Phone.Boot(api, dir);
+                phone = Phone.Boot(api, dir, apps);
                 Console.WriteLine(phone.StartScreen);
                 Console.WriteLine(phone.Screen());
                 int toasts = 0, opened = 0;

@@ -1,5 +1,6 @@
 // Stand-in for the phone: its screen, the app's visible pages written as text, with an id beside each element a finger can act on.
 using System;
+using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -144,6 +145,7 @@ namespace Drarotor.Device
                     var refresh = list.IsPullToRefreshEnabled ? " pull to refresh" + (list.IsRefreshing ? " …" : "") : "";
                     ShowList(list, list.RealizedCells.Select(c => (c.Item, (Element)c.Cell, c.IsGroupHeader)), list.SelectedItem, refresh, depth);
                     return;
+                case Image image: if (image.Source != null) Add(depth, ImageText(image)); return;
                 case RefreshView pull: Add(depth, "[" + Id(pull) + "] pull to refresh" + (pull.IsRefreshing ? " …" : "")); break;
                 case View view when DeviceInput.IsTappable(view): ShowTappable(view, depth); return;
                 case Label label:
@@ -182,6 +184,8 @@ namespace Drarotor.Device
         {
             if (e is Label label)
                 LabelParts(label, texts, icons);
+            else if (e is Image image && image.Source != null)
+                texts.Add(("(" + ImageText(image) + ")", image.Parent));
             else if (e is Button button && !string.IsNullOrWhiteSpace(button.Text))
                 texts.Add((OneLine(button.Text), button.Parent));
             foreach (var child in Children(e).Where(c => !(c is VisualElement ve && IsHidden(ve))))
@@ -221,6 +225,21 @@ namespace Drarotor.Device
                 if (own.Count != 1)
                     Lines.AddRange(own);
             }
+        }
+
+        // An image as an eye takes it: a PNG by its size (from its header), else by where it comes from; and its rotation.
+        static string ImageText(Image image)
+        {
+            var what = image.Source.ToString();
+            try
+            {
+                using var stream = (image.Source as StreamImageSource)?.Stream(default).GetAwaiter().GetResult();
+                var head = new byte[24];
+                if (stream != null && stream.ReadAtLeast(head, 24, false) == 24 && head[1] == 'P' && head[2] == 'N' && head[3] == 'G')
+                    what = "PNG " + BinaryPrimitives.ReadInt32BigEndian(head.AsSpan(16)) + "×" + BinaryPrimitives.ReadInt32BigEndian(head.AsSpan(20));
+            }
+            catch (Exception) { }
+            return "Image: " + what + (image.Rotation != 0 ? ", rotated " + image.Rotation + "°" : "");
         }
 
         public static string UrlOf(WebView web) => (web.Source as UrlWebViewSource)?.Url;

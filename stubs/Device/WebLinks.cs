@@ -63,6 +63,10 @@ namespace Drarotor.Device
             if (navigating.Cancel)
                 return;
             followed.Add(url);
+            // The page loads, when the device can reach it (a page of the server on this machine).
+            if (Uri.TryCreate(url, UriKind.Absolute, out var target) && target.IsLoopback)
+                try { Task.Run(() => Http.GetAsync(target)).GetAwaiter().GetResult().Dispose(); }
+                catch (Exception e) when (e is HttpRequestException || e is TaskCanceledException) { }
             loaded.AddOrUpdate(view, source);
             view.Source = source;
             view.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, url, WebNavigationResult.Success));

@@ -23,6 +23,15 @@ public sealed class SeedData
 
     public List<PartnerRecord> Partners { get; set; }
 
+    /// <summary>The partners' pawn tickets with their agreements and pawned items.</summary>
+    public List<TicketRecord> Tickets { get; set; }
+
+    /// <summary>The bank's terms shown on the pay sheet (payment/GetBankConditions; Url is the server's own page).</summary>
+    public drarotor.pawn.Dto.PartnerPay.BankConditions BankConditions { get; set; }
+
+    /// <summary>The payee's requisites put in a transfer QR code (GOST R 56042 fields, "Name=...|PersonalAcc=...|...").</summary>
+    public string QrPayee { get; set; }
+
     public static SeedData Load(string path)
     {
         if (!File.Exists(path))
@@ -48,6 +57,8 @@ public sealed class SeedData
         Actions ??= new List<NotificationModel>();
         Pawns ??= new List<drarotor.pawn.Dto.Pawn>();
         Partners ??= new List<PartnerRecord>();
+        Tickets ??= new List<TicketRecord>();
+        BankConditions ??= new drarotor.pawn.Dto.PartnerPay.BankConditions();
 
         foreach (var p in Partners)
         {
@@ -68,6 +79,16 @@ public sealed class SeedData
             p.BonusInfos ??= new List<BonusInfo>();
             p.Actions ??= new List<NotificationModel>();
             p.Notifications ??= new List<PushNotification>();
+        }
+
+        foreach (var t in Tickets)
+        {
+            if (Partners.All(p => p.Partner != t.Partner) || string.IsNullOrEmpty(t.Ticket?.SecNumb))
+                throw new InvalidDataException($"{path}: a ticket needs a known partner and a secNumb");
+            t.Agreements ??= new List<TicketAgreement>();
+            t.Items ??= new List<drarotor.pawn.Dto.Tickets.ZbPhotoAndInfoItem>();
+            t.Agreements.ForEach(a => a.SecNum = t.Ticket.SecNumb);
+            t.Items.ForEach(i => i.Secnumb = t.Ticket.SecNumb);
         }
 
         foreach (var v in new[] { Settings.MinVersion }.Concat(Settings.MinVersionByPlatform.Values))

@@ -103,6 +103,8 @@ public static partial class ServerHost
                 await ctx.Response.WriteAsync(e.Message + "\n");
             }
         });
+
+        MapTicketRoutes(app, s);
     }
 
     // A POST whose JSON body (if any) is read as T (null when empty or not JSON of that shape) and

@@ -36,10 +36,11 @@ namespace Drarotor.Tests
 		public string Dir { get; }
 		public Phone Phone { get; private set; }
 
-		public AppSession Boot()
+		/// <summary>Boots the phone (again), with the other apps named by their address schemes installed.</summary>
+		public AppSession Boot(params string[] apps)
 		{
 			Phone?.Dispose();
-			Phone = Phone.Boot(Url, Dir);
+			Phone = Phone.Boot(Url, Dir, apps);
 			return this;
 		}
 

@@ -11,6 +11,9 @@ namespace Android.Net
 
         public static Uri Parse(string uriString) => new Uri(uriString ?? throw new ArgumentNullException(nameof(uriString)));
 
+        /// <summary>The part before the first ':' ("https", "tel", a bank app's "bank100000000111"), or null.</summary>
+        public string Scheme => text.IndexOf(':') > 0 ? text.Substring(0, text.IndexOf(':')) : null;
+
         public override string ToString() => text;
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for Android.Content.PM (PackageManager, PackageInfo and the flags the app's attributes use): written for this app's calls; not the maker's code.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
@@ -10,6 +11,13 @@ namespace Android.Content.PM
     public class PackageManager
     {
         internal PackageManager() { }
+
+        /// <summary>The address schemes of the other apps installed on the phone (the device's --apps), e.g. a bank's "bank100000000111".</summary>
+        public static ISet<string> InstalledSchemes { get; } = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>Whether an app on the phone opens addresses of that scheme: the browser, dialer, mail and store every phone has, or an installed one.</summary>
+        internal static bool Handles(string scheme)
+            => new[] { "http", "https", "tel", "mailto", "market" }.Contains(scheme, StringComparer.OrdinalIgnoreCase) || InstalledSchemes.Contains(scheme);
 
         /// <summary>The package, version name and version code of the manifest; NameNotFoundException for another package.</summary>
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
