@@ -1,5 +1,6 @@
 // Stand-in for the phone: its screen, the app's visible pages written as text, with an id beside each element a finger can act on.
 using System;
+using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -125,7 +126,6 @@ namespace Drarotor.Device
                 case CheckBox box: Add(depth, "[" + Id(box) + "] [" + (box.IsChecked ? "x" : " ") + "]" + Disabled(box)); return;
                 case Switch toggle: Add(depth, "[" + Id(toggle) + "] switch " + (toggle.IsToggled ? "on" : "off") + Disabled(toggle)); return;
                 case ActivityIndicator busy: if (busy.IsRunning) Add(depth, "…"); return;
-                case Image image: if (image.Source != null && !image.Source.IsEmpty) Add(depth, "(image" + ImageName(image.Source) + ")"); return;
                 case WebView web:
                     WebViews.Add(web);
                     Add(depth, "[" + Id(web) + "] WebView: " + (UrlOf(web) ?? "(nothing loaded)"));
@@ -145,6 +145,7 @@ namespace Drarotor.Device
                     var refresh = list.IsPullToRefreshEnabled ? " pull to refresh" + (list.IsRefreshing ? " …" : "") : "";
                     ShowList(list, list.RealizedCells.Select(c => (c.Item, (Element)c.Cell, c.IsGroupHeader)), list.SelectedItem, refresh, depth);
                     return;
+                case Image image: if (image.Source != null && !image.Source.IsEmpty) Add(depth, ImageText(image)); return;
                 case RefreshView pull: Add(depth, "[" + Id(pull) + "] pull to refresh" + (pull.IsRefreshing ? " …" : "")); break;
                 case View view when DeviceInput.IsTappable(view): ShowTappable(view, depth); return;
                 case Label label:
@@ -183,6 +184,8 @@ namespace Drarotor.Device
         {
             if (e is Label label)
                 LabelParts(label, texts, icons);
+            else if (e is Image image && image.Source != null)
+                texts.Add(("(" + ImageText(image) + ")", image.Parent));
             else if (e is Button button && !string.IsNullOrWhiteSpace(button.Text))
                 texts.Add((OneLine(button.Text), button.Parent));
             foreach (var child in Children(e).Where(c => !(c is VisualElement ve && IsHidden(ve))))
@@ -224,11 +227,19 @@ namespace Drarotor.Device
             }
         }
 
-        // A picture by its file's name (jewerly.png), else by nothing (one made from bytes).
-        static string ImageName(ImageSource source)
+        // An image as an eye takes it: a PNG by its size (from its header), else by where it comes from; and its rotation.
+        static string ImageText(Image image)
         {
-            var file = Regex.Match(source.ToString(), @"[^.:/\s]+\.(png|jpe?g|gif|svg)$", RegexOptions.IgnoreCase);
-            return file.Success ? " " + file.Value : "";
+            var what = image.Source.ToString();
+            try
+            {
+                using var stream = (image.Source as StreamImageSource)?.Stream(default).GetAwaiter().GetResult();
+                var head = new byte[24];
+                if (stream != null && stream.ReadAtLeast(head, 24, false) == 24 && head[1] == 'P' && head[2] == 'N' && head[3] == 'G')
+                    what = "PNG " + BinaryPrimitives.ReadInt32BigEndian(head.AsSpan(16)) + "×" + BinaryPrimitives.ReadInt32BigEndian(head.AsSpan(20));
+            }
+            catch (Exception) { }
+            return "Image: " + what + (image.Rotation != 0 ? ", rotated " + image.Rotation + "°" : "");
         }
 
         public static string UrlOf(WebView web) => (web.Source as UrlWebViewSource)?.Url;
