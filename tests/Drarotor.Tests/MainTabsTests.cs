@@ -43,7 +43,7 @@ namespace Drarotor.Tests
 			Assert.Contains("ул. Тверская, д. 12 (centre of the map)", app.Phone.Do("tap _pawnCollection 1"));
 			var sheet = app.Phone.Do($"pin {_pin(app, "77-01010")}");
 			Assert.Contains("Пн. - Вс. 09:00 - 21:00", sheet);
-			Assert.Contains("Image: File: jewerly.png", sheet);
+			Assert.Contains("Image: Resource: drarotor.pawn.Images.jewerly.png", sheet);
 
 			app.TapText("Оставить отзыв о ломбарде");
 			Assert.True(app.Shows<RateLombardPage>());
@@ -78,7 +78,7 @@ namespace Drarotor.Tests
 			var screen = app.Phone.Do("tap _actionButton");
 			Assert.Contains("Займ под залог смартфона", screen);
 			Assert.Contains("Иван Иванович, с днём рождения!", screen);
-			Assert.Contains("До 31 мая скидка 10% на все изделия из золота", app.TapText("Скидка 10% на золото"));
+			Assert.Contains("До 31 мая скидка 10% на все изделия из золота", app.TapText("(Image: PNG 1×1) Скидка 10% на золото"));
 			app.Phone.Do("back");
 
 			screen = app.TapText("УВЕДОМЛЕНИЯ");
