@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
-using System.Text.RegularExpressions;
 using drarotor.pawn;
 using drarotor.pawn.Classes;
 using drarotor.pawn.Dto;
@@ -23,18 +22,10 @@ namespace Drarotor.Tests
 			return app;
 		}
 
-		// Taps the first element on the screen that shows this text (the unnamed ones have a #n id).
-		static string TapText(AppSession app, string text)
-		{
-			var id = Regex.Match(app.Phone.Screen(), @"\[(#\d+) " + Regex.Escape(text));
-			Assert.True(id.Success, text + " is not on the screen");
-			return app.Phone.Do("tap " + id.Groups[1].Value);
-		}
-
 		// The first ticket's pay sheet, a sum typed, the bank's terms accepted.
 		static void PayFirstTicket(AppSession app, string sum)
 		{
-			TapText(app, "(icon Y)");
+			app.TapText("(icon Y)");
 			app.Phone.Do("tap _clearSumButton");
 			app.Phone.Do("type _sumEntry " + sum);
 			app.Phone.Do("tap _payConfirm");
@@ -73,13 +64,13 @@ namespace Drarotor.Tests
 			}
 			app.Phone.Do("tap _agreementsCollectionView 1");
 			Downloaded(Ticket1 + "-2.pdf");
-			TapText(app, "Скачать договор");
+			app.TapText("Скачать договор");
 			Downloaded(Ticket1 + ".pdf");
 
 			Assert.Contains("Кольцо золото 585, фианит (Image: PNG 4×3)", app.Phone.Do("tap _ticketInfoButton"));
-			TapText(app, "R-0123-1");
-			Assert.Contains("Image: PNG 4×3, rotated 90°", TapText(app, "↻"));
-			TapText(app, "Закрыть");
+			app.TapText("R-0123-1");
+			Assert.Contains("Image: PNG 4×3, rotated 90°", app.TapText("↻"));
+			app.TapText("Закрыть");
 			Assert.False(app.Find<View>("_imageLayout").IsVisible);
 
 			app.Phone.Do("tap _rateButton");
@@ -121,7 +112,7 @@ namespace Drarotor.Tests
 		public void PayBySbp_BankAppMissing_ThenInstalled()
 		{
 			using var app = OnTickets();
-			TapText(app, "(icon Y)");
+			app.TapText("(icon Y)");
 			app.Phone.Do("tap _percentButton");
 			app.Phone.Do("tap _paySbpButton");
 			Assert.Contains("Приложение банка не найдено на устройстве", app.Phone.Do("link 2"));
@@ -130,7 +121,7 @@ namespace Drarotor.Tests
 
 			app.Boot("bank100000000004");
 			app.Phone.Do("tap _ticketButton");
-			TapText(app, "(icon Y)");
+			app.TapText("(icon Y)");
 			app.Phone.Do("tap _percentButton");
 			app.Phone.Do("tap _paySbpButton");
 			Assert.Contains("the app is in the background", app.Phone.Do("link 2"));
@@ -143,7 +134,7 @@ namespace Drarotor.Tests
 		public void PayByQr_ShowsTheQrCode_RefusedWhenTheTicketCantBePaidByTransfer()
 		{
 			using var app = OnTickets();
-			TapText(app, "(icon Y)");
+			app.TapText("(icon Y)");
 			app.Phone.Do("tap _allSumButton");
 			app.Phone.Do("tap _payQrButton");
 			Assert.True(app.Shows<PayQrPage>());
@@ -151,7 +142,7 @@ namespace Drarotor.Tests
 			Assert.Equal(("qr", 21240.50m), (app.State.Payments.Last().Method, app.State.Payments.Last().Sum));
 			app.Phone.Do("tap _cancelButton");
 
-			TapText(app, "(icon Y)");
+			app.TapText("(icon Y)");
 			app.Phone.Do("tap _allSumButton");
 			app.State.ChangeTicket(Ticket1, new JsonObject { ["percPayValidFr"] = "0" });
 			Assert.Contains("Залоговый билет нельзя оплатить переводом", app.Phone.Do("tap _payQrButton"));
@@ -199,7 +190,7 @@ namespace Drarotor.Tests
 		public void Payment_InterestFirst_CancelLeavesTheTicket_FullDebtMovesItToTheArchive()
 		{
 			using var app = OnTickets();
-			TapText(app, "(icon Y)");
+			app.TapText("(icon Y)");
 			app.Phone.Do("tap _percentButton");
 			app.Phone.Do("tap _payConfirm");
 			app.Phone.Do("tap _payButton");
@@ -208,7 +199,7 @@ namespace Drarotor.Tests
 			Assert.Equal(PaymentStatus.Cancelled, app.State.Payments.Last().Status);
 			Assert.Equal(1240.50m, app.State.FindTicket(Ticket1).ProfitAm);
 
-			TapText(app, "(icon Y)");
+			app.TapText("(icon Y)");
 			app.Phone.Do("tap _percentButton");
 			app.Phone.Do("tap _payConfirm");
 			app.Phone.Do("tap _payButton");
@@ -217,7 +208,7 @@ namespace Drarotor.Tests
 			Assert.Equal((0m, 20000m, TicketStateTypeEnum.ACTIVE), (ticket.ProfitAm, ticket.BalanceLoan, ticket.State));
 
 			app.Phone.Do("tap _okButton");
-			TapText(app, "(icon Y)");
+			app.TapText("(icon Y)");
 			app.Phone.Do("tap _allSumButton");
 			app.Phone.Do("tap _payConfirm");
 			app.Phone.Do("tap _payButton");
