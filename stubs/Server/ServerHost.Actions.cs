@@ -7,8 +7,20 @@ public static partial class ServerHost
     {
         // The seed names the review pages by their path here; user/GetPawns answers them absolute once the address is known.
         app.Lifetime.ApplicationStarted.Register(() => s.ServeRatePagesAt(app.Urls.First()));
-        app.MapGet("rate/{code}", (string code, int? stars) =>
-            s.RatePage(code, stars) is string html ? Results.Content(html, "text/html; charset=utf-8") : Results.NotFound());
+        // The review page: its stars lead to rate/CODE?stars=N, a thanks for N.
+        app.MapGet("rate/{code}", (HttpContext ctx, string code, int? stars) =>
+        {
+            var pawn = s.FindPawn(code);
+            if (pawn == null)
+            {
+                ctx.Response.StatusCode = 404;
+                return Task.CompletedTask;
+            }
+            var shop = $"{pawn.Type}: {pawn.Address}, {pawn.City_name}. ";
+            return stars is >= 1 and <= 5
+                ? Html(ctx, "Отзыв о ломбарде", shop + $"Спасибо! Ваша оценка: {stars} из 5.")
+                : Html(ctx, "Отзыв о ломбарде", shop + "Оцените ломбард:", Enumerable.Range(1, 5).Select(n => ($"?stars={n}", new string('★', n))).ToArray());
+        });
 
         // Admin: a new offer, or a push to a partner's history (user/GetActions answers them from then on).
         Admin<NewAction>(app, "admin/actions", a => s.AddAction(a, a.Partner), "{\"Name\":\"...\",\"Comment\":\"...\",\"Partner\":\"1000000001\"}");

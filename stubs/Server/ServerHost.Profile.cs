@@ -14,9 +14,8 @@ public static partial class ServerHost
 
         // The loyalty programme: the app posts with no body and reads the answer as the document's address.
         app.MapPost("Client/GetRaitingInfoUrl", (HttpContext ctx) =>
-            Results.Text($"{ctx.Request.Scheme}://{ctx.Request.Host}/docs/loyalty.pdf"));
-        app.MapGet("docs/loyalty.pdf", () =>
-            Results.File(Path.Combine(AppContext.BaseDirectory, "docs", "loyalty.pdf"), "application/pdf"));
+            Results.Text(BaseUrl(ctx) + "docs/loyalty.pdf"));
+        app.MapGet("docs/loyalty.pdf", () => Results.File(ServerState.LoyaltyProgramme(), "application/pdf"));
 
         Admin<PartnerChange>(app, "admin/partner", s.ChangePartner, "{\"Partner\":\"1000000001\",\"CustCoverAcc\":2750.25}");
     }

@@ -1,5 +1,4 @@
 // Stand-in for the pawnshop's backend (offers, the partners' push history, the shops' review pages): a small in-memory replacement, not the real server.
-using System.Net;
 using drarotor.pawn.Dto;
 
 namespace Drarotor.Server;
@@ -49,19 +48,11 @@ public sealed partial class ServerState
                 pawn.RateUrl = new Uri(new Uri(serverUrl.TrimEnd('/') + "/"), pawn.RateUrl).AbsoluteUri;
     }
 
-    /// <summary>GET rate/CODE: the shop's review page, whose stars lead to rate/CODE?stars=N (thanks for N); null for no such shop.</summary>
-    public string RatePage(string code, int? stars)
+    /// <summary>The shop with that code, or null.</summary>
+    public drarotor.pawn.Dto.Pawn FindPawn(string code)
     {
-        drarotor.pawn.Dto.Pawn pawn;
         lock (_lock)
-            pawn = _seed.Pawns.FirstOrDefault(p => p.Code == code);
-        if (pawn == null)
-            return null;
-        var body = stars is >= 1 and <= 5
-            ? $"<p>Спасибо! Ваша оценка: {stars} из 5.</p>"
-            : "<p>Оцените ломбард: " + string.Join(" ", Enumerable.Range(1, 5).Select(n => $"<a href=\"?stars={n}\">{new string('★', n)}</a>")) + "</p>";
-        return "<html><head><meta charset=\"utf-8\"><title>Отзыв о ломбарде</title></head><body>"
-               + $"<h1>Отзыв о ломбарде</h1><p>{WebUtility.HtmlEncode($"{pawn.Type}: {pawn.Address}, {pawn.City_name}")}</p>{body}</body></html>";
+            return _seed.Pawns.FirstOrDefault(p => p.Code == code);
     }
 
     private PartnerRecord FindPartner(string partner) =>

@@ -47,6 +47,16 @@ public sealed partial class ServerState
         }
     }
 
+    /// <summary>The loyalty programme's document (the address Client/GetRaitingInfoUrl answers).</summary>
+    public static byte[] LoyaltyProgramme() => Pdf("Программа лояльности", new[]
+    {
+        "Drarotor pawnshop: loyalty programme",
+        "Credit rating A: rate -0.05% a day, bonuses x2",
+        "Credit rating B: rate -0.02% a day",
+        "Credit rating C: the base rate",
+        "The rating is set from your payments on time.",
+    });
+
     /// <summary>user/DeleteUser: a reason is required; the partner is marked deleted and every token of it is revoked.</summary>
     public BaseResult DeleteUser(DeleteUserRequest r)
     {
