@@ -11,7 +11,8 @@
 //        curl -X POST http://127.0.0.1:5080/admin/settings -H 'Content-Type: application/json' \
 //             -d '{ "CanWork": false, "Message": "Технические работы", "MinVersion": "9.0" }'
 //   Fields: CanWork, Message, MinVersion (every platform), MinVersionByPlatform ({"Android":"2.0"}),
-//   CodeLifetimeSeconds, ResendIntervalSeconds.
+//   CodeLifetimeSeconds, ResendIntervalSeconds, LoanProcessingSeconds, LoanDeliverySeconds, LoanLifetimeSeconds,
+//   LoanPushWaitSeconds, LoanPushConfirmed.
 //   POST /admin/partner         changes what the profile shows of a partner: { "Partner": "1000000001", "CustCoverAcc": 2750.25 }
 //   POST /admin/actions         adds an offer, for everybody or (with "Partner") a partner's personal one
 //   POST /admin/notifications   adds a push to a partner's history: { "Partner": "1000000001", "Caption": "...", "Message": "...", "Url": null }

@@ -33,6 +33,21 @@ public sealed class SeedData
     /// <summary>The payee's requisites put in a transfer QR code (GOST R 56042 fields, "Name=...|PersonalAcc=...|...").</summary>
     public string QrPayee { get; set; }
 
+    /// <summary>The tickets whose items an online loan can be had against, with each item's loan limit.</summary>
+    public List<LoanTicketRecord> LoanTickets { get; set; }
+
+    /// <summary>The partners' cards a loan can be paid out to (user/GetPartnerCards).</summary>
+    public List<drarotor.pawn.Dto.PartnerCardDto> Cards { get; set; }
+
+    /// <summary>The terms of an online loan (user/GetLoanConditions).</summary>
+    public LoanTerms LoanConditions { get; set; }
+
+    /// <summary>The promocodes user/ApplyPromocode takes.</summary>
+    public List<LoanPromocode> Promocodes { get; set; }
+
+    /// <summary>The reasons to delete a request, by LoanCancelReasonType (user/GetCancelReasons).</summary>
+    public Dictionary<int, string> CancelReasons { get; set; }
+
     public static SeedData Load(string path)
     {
         if (!File.Exists(path))
@@ -60,6 +75,11 @@ public sealed class SeedData
         Partners ??= new List<PartnerRecord>();
         Tickets ??= new List<TicketRecord>();
         BankConditions ??= new drarotor.pawn.Dto.PartnerPay.BankConditions();
+        LoanTickets ??= new List<LoanTicketRecord>();
+        Cards ??= new List<drarotor.pawn.Dto.PartnerCardDto>();
+        LoanConditions ??= new LoanTerms();
+        Promocodes ??= new List<LoanPromocode>();
+        CancelReasons ??= new Dictionary<int, string>();
 
         foreach (var p in Partners)
         {
@@ -91,6 +111,13 @@ public sealed class SeedData
             t.Items ??= new List<drarotor.pawn.Dto.Tickets.ZbPhotoAndInfoItem>();
             t.Agreements.ForEach(a => a.SecNum = t.Ticket.SecNumb);
             t.Items.ForEach(i => i.Secnumb = t.Ticket.SecNumb);
+        }
+
+        foreach (var l in LoanTickets)
+        {
+            var items = Tickets.FirstOrDefault(t => t.Ticket.SecNumb == l.Ticket)?.Items;
+            if (items == null || (l.Limits ??= new Dictionary<string, decimal>()).Keys.Any(r => items.All(i => i.Ranl != r)))
+                throw new InvalidDataException($"{path}: loanTickets: {l.Ticket} must be a ticket above, its limits keyed by its items' ranl");
         }
 
         foreach (var v in new[] { Settings.MinVersion }.Concat(Settings.MinVersionByPlatform.Values))
@@ -162,6 +189,21 @@ public sealed class ServerSettings
 
     /// <summary>Asked again within this time, the same code is kept and no SMS is sent.</summary>
     public int ResendIntervalSeconds { get; set; } = 60;
+
+    /// <summary>A loan request is Created for this long, then Processing.</summary>
+    public int LoanProcessingSeconds { get; set; } = 5;
+
+    /// <summary>A loan request is approved (Delivery) this long after it was made.</summary>
+    public int LoanDeliverySeconds { get; set; } = 15;
+
+    /// <summary>A loan request not signed this long after it was made is closed.</summary>
+    public int LoanLifetimeSeconds { get; set; } = 86400;
+
+    /// <summary>How long user/SignLoanNotification waits for the partner to confirm the push in the app (the app's own wait is 30 s).</summary>
+    public int LoanPushWaitSeconds { get; set; } = 25;
+
+    /// <summary>Whether the partner confirms that push (the push service is outside: off, the app then asks for the SMS code).</summary>
+    public bool LoanPushConfirmed { get; set; }
 }
 
 /// <summary>The body of POST /admin/settings: only the fields given are changed.</summary>
@@ -178,6 +220,11 @@ public sealed class SettingsChange
 
     public int? CodeLifetimeSeconds { get; set; }
     public int? ResendIntervalSeconds { get; set; }
+    public int? LoanProcessingSeconds { get; set; }
+    public int? LoanDeliverySeconds { get; set; }
+    public int? LoanLifetimeSeconds { get; set; }
+    public int? LoanPushWaitSeconds { get; set; }
+    public bool? LoanPushConfirmed { get; set; }
 }
 
 /// <summary>Normalising phones, partner codes, passports and versions.</summary>

@@ -105,6 +105,7 @@ public static partial class ServerHost
         });
         MapActionsRoutes(app, s);
         MapTicketRoutes(app, s);
+        MapLoanRoutes(app, s);
     }
 
     // A POST whose JSON body (if any) is read as T (null when empty or not JSON of that shape) and

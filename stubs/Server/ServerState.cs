@@ -77,6 +77,11 @@ public sealed partial class ServerState
                 MinVersionByPlatform = new Dictionary<string, string>(s.MinVersionByPlatform, StringComparer.OrdinalIgnoreCase),
                 CodeLifetimeSeconds = s.CodeLifetimeSeconds,
                 ResendIntervalSeconds = s.ResendIntervalSeconds,
+                LoanProcessingSeconds = s.LoanProcessingSeconds,
+                LoanDeliverySeconds = s.LoanDeliverySeconds,
+                LoanLifetimeSeconds = s.LoanLifetimeSeconds,
+                LoanPushWaitSeconds = s.LoanPushWaitSeconds,
+                LoanPushConfirmed = s.LoanPushConfirmed,
             };
         }
     }
@@ -94,6 +99,8 @@ public sealed partial class ServerState
                     throw new ArgumentException($"not a version: {v}");
             if (change.CodeLifetimeSeconds <= 0 || change.ResendIntervalSeconds < 0)
                 throw new ArgumentException("CodeLifetimeSeconds must be > 0, ResendIntervalSeconds >= 0");
+            if (new[] { change.LoanProcessingSeconds, change.LoanDeliverySeconds, change.LoanLifetimeSeconds, change.LoanPushWaitSeconds }.Any(v => v < 0))
+                throw new ArgumentException("the loan's seconds must be >= 0");
 
             if (change.CanWork.HasValue)
                 s.CanWork = change.CanWork.Value;
@@ -115,6 +122,11 @@ public sealed partial class ServerState
                 s.CodeLifetimeSeconds = change.CodeLifetimeSeconds.Value;
             if (change.ResendIntervalSeconds.HasValue)
                 s.ResendIntervalSeconds = change.ResendIntervalSeconds.Value;
+            s.LoanProcessingSeconds = change.LoanProcessingSeconds ?? s.LoanProcessingSeconds;
+            s.LoanDeliverySeconds = change.LoanDeliverySeconds ?? s.LoanDeliverySeconds;
+            s.LoanLifetimeSeconds = change.LoanLifetimeSeconds ?? s.LoanLifetimeSeconds;
+            s.LoanPushWaitSeconds = change.LoanPushWaitSeconds ?? s.LoanPushWaitSeconds;
+            s.LoanPushConfirmed = change.LoanPushConfirmed ?? s.LoanPushConfirmed;
             return SettingsSnapshot();
         }
     }
@@ -386,13 +398,6 @@ public sealed partial class ServerState
                 MinBonusAmountCanBeGiven = _seed.MinBonusAmountCanBeGiven,
             };
         }
-    }
-
-    /// <summary>user/CheckPartnerNotSignedLoans: there are no loans in the state yet, so never one open.</summary>
-    public ChecklLoanExistsResultDto CheckPartnerNotSignedLoans(BaseMobileLoanRequest r)
-    {
-        lock (_lock)
-            return Authorize(r, r?.Partner) == null ? null : new ChecklLoanExistsResultDto { IsExists = false };
     }
 
     private sealed class LoginCode

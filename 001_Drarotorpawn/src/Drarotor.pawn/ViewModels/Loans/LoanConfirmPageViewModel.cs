@@ -195,7 +195,7 @@ namespace drarotor.pawn.ViewModels.Loans
             {
                 Promo = "Стандарт";
             }
-            else if (Loan.PromoState == PromoStateEnum.Applied)
+            else if (Loan.PromoState == PromoStateEnum.Applied || Loan.PromoState == PromoStateEnum.Promocode)
             {
                 Promo = "Применен промокод!";
             }

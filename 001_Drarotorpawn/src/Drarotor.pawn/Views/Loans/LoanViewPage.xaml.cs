@@ -28,6 +28,7 @@ namespace drarotor.pawn
 
         public void _entry_TextChanged(object sender, TextChangedEventArgs e)
         {
+            ((LoanViewPageViewModel)BindingContext).ConfirmCode = e.NewTextValue;
             _nextButton.IsEnabled = ((LoanViewPageViewModel)BindingContext).IsCodeValid();
         }
 

@@ -14,7 +14,7 @@ namespace drarotor.pawn.Classes
 
             await navigation.UnwindModalStack();
 
-            await navigation.PopToRootAsync();
+            await Application.Current.MainPage.Navigation.PopToRootAsync();
         }
 
         public static Task<bool> UnwindModalStack(this INavigation navigation)

@@ -228,13 +228,13 @@ namespace drarotor.pawn.ViewModels.Loans
             {
                 if (obj is LoanTicketItemView itemView)
                 {
-                    if (_ticketInfos == null)
+                    if (_ticketInfos?.Any(r => r.SecNumb.Equals(itemView.TicketSecNumb)) != true)
                     {
                         var data = await ClientService.GetZbPhotoAndInfo(itemView.TicketSecNumb, null);
                         _ticketInfos = data.ToList();
                     }
 
-                    TicketInfoView ticketInfo = _ticketInfos.FirstOrDefault(r => r.SecNumb.Equals(itemView.TicketSecNumb));
+                    TicketInfoView ticketInfo = _ticketInfos.FirstOrDefault(r => r.Ranl == itemView.Ranl);
                     if (ticketInfo != null)
                     {
                         await PopupNavigation.Instance.PushAsync(new ImagePopup(ticketInfo.ImgView), true);
