@@ -118,7 +118,7 @@ namespace Drarotor.Tests
 
 			var other = app.State.CreateLoan(From(new MobileCreateLoanRequestDto
 			{
-				Partner = Partner, NewLoanreq = 3500, Items = new List<MobileLoanItem> { new MobileLoanItem { SecurityId = "R-0123-2" } },
+				Partner = Partner, NewLoanreq = 3500, Items = new List<MobileLoanItem> { new MobileLoanItem { SecurityId = "0000012302" } },
 			}));
 			Assert.True(other.IsSuccess);
 			Assert.Contains("У вас уже есть заявка на займ № 1: подпишите или удалите её", app.TapText("Подтвердить"));
@@ -128,7 +128,7 @@ namespace Drarotor.Tests
 			app.TapText("Подтвердить");
 			Assert.IsType<LoanViewPage>(app.Phone.CurrentPage);
 			var loan = app.State.Loans.Last();
-			Assert.Equal((2, 12000m, 0.15m, "ONLINE15", "R-0123-1"), (loan.Number, loan.Sum, loan.Rate, loan.Promocode, loan.Ranls.Single()));
+			Assert.Equal((2, 12000m, 0.15m, "ONLINE15", "0000012301"), (loan.Number, loan.Sum, loan.Rate, loan.Promocode, loan.Ranls.Single()));
 		}
 
 		[Fact]
@@ -235,26 +235,26 @@ namespace Drarotor.Tests
 			string Check(decimal sum, params string[] ranls) =>
 				s.CheckTickets(new MobileCheckPzRequestDto { Token = me.Token, DeviceId = me.DeviceId, PartnerCode = Partner, LoanSum = sum, EMinloan = 0, Ranls = ranls }).Messages.SingleOrDefault();
 
-			Assert.Null(Check(15500, "R-0123-1", "R-0123-2"));
-			Assert.Null(Check(1000, "R-0456-1"));
-			Assert.Equal("Сумма займа не может быть меньше 1 000 ₽", Check(999, "R-0123-1"));
-			Assert.Equal("Сумма займа не может быть больше 12 000 ₽ — оценки выбранных предметов", Check(12001, "R-0123-1"));
-			Assert.Equal("Выберите предметы залога из списка", Check(1000, "R-0211-1"));   // no such item of his
+			Assert.Null(Check(15500, "0000012301", "0000012302"));
+			Assert.Null(Check(1000, "0000045601"));
+			Assert.Equal("Сумма займа не может быть меньше 1 000 ₽", Check(999, "0000012301"));
+			Assert.Equal("Сумма займа не может быть больше 12 000 ₽ — оценки выбранных предметов", Check(12001, "0000012301"));
+			Assert.Equal("Выберите предметы залога из списка", Check(1000, "0000021101"));   // no such item of his
 			Assert.Equal("Выберите предметы залога из списка", Check(1000));
 
 			var promo = s.ApplyPromocode(new MobileApplyPromocodeRequestDto { PartnerCode = Partner, Promocode = " online15 " });
-			Assert.Equal((true, 0.15m, PromoStateEnum.Promocode, 12000m), (promo.IsSuccess, promo.ResultLoan, promo.PromoState, promo.CostA["R-0123-1"]));
+			Assert.Equal((true, 0.15m, PromoStateEnum.Promocode, 12000m), (promo.IsSuccess, promo.ResultLoan, promo.PromoState, promo.CostA["0000012301"]));
 			promo = s.ApplyPromocode(new MobileApplyPromocodeRequestDto { PartnerCode = Partner, Promocode = "ONLINE16" });
 			Assert.Equal((false, "Промокод «ONLINE16» не найден или больше не действует"), (promo.IsSuccess, promo.Messages.Single()));
 			var pensioner = s.ApplyPromo(new MobileApplyPromoRequestDto { PartnerCode = "1000000000" });
 			Assert.Equal((PromoStateEnum.Pensioner, 0.2m), (pensioner.PromoState, pensioner.ResultLoan));
 			Assert.Equal(0.3m, s.ApplyPromo(new MobileApplyPromoRequestDto { PartnerCode = Partner, IsTech = true }).ResultLoan);
 
-			Assert.Equal("Промокод «ONLINE16» не найден или больше не действует", s.CreateLoan(Request(me, 5000, "ONLINE16", "R-0123-1")).Messages.Single());
-			Assert.StartsWith("Сумма займа не может быть больше", s.CreateLoan(Request(me, 13000, null, "R-0123-1")).Messages.Single());
-			Assert.True(s.CreateLoan(Request(me, 9000, null, "R-0456-1")).IsSuccess);
+			Assert.Equal("Промокод «ONLINE16» не найден или больше не действует", s.CreateLoan(Request(me, 5000, "ONLINE16", "0000012301")).Messages.Single());
+			Assert.StartsWith("Сумма займа не может быть больше", s.CreateLoan(Request(me, 13000, null, "0000012301")).Messages.Single());
+			Assert.True(s.CreateLoan(Request(me, 9000, null, "0000045601")).IsSuccess);
 			Assert.Equal(0.3m, s.Loans.Single().Rate);
-			Assert.Equal("У вас уже есть заявка на займ № 1: подпишите или удалите её", s.CreateLoan(Request(me, 5000, "ONLINE15", "R-0123-1")).Messages.Single());
+			Assert.Equal("У вас уже есть заявка на займ № 1: подпишите или удалите её", s.CreateLoan(Request(me, 5000, "ONLINE15", "0000012301")).Messages.Single());
 		}
 
 		[Fact]
@@ -265,7 +265,7 @@ namespace Drarotor.Tests
 			var me = LogIn(s);
 			var start = DateTime.UtcNow;
 			s.Now = () => start;
-			Assert.True(s.CreateLoan(Request(me, 5000, null, "R-0123-1")).IsSuccess);
+			Assert.True(s.CreateLoan(Request(me, 5000, null, "0000012301")).IsSuccess);
 			List<LoanDto> Loans(LoanStatusEnum status) => s.GetLoans(new MobileGetLoansRequestDto { Token = me.Token, DeviceId = me.DeviceId, Partner = Partner, Status = status });
 			ChecklLoanExistsResultDto Open() => s.CheckPartnerNotSignedLoans(new BaseMobileLoanRequest { Token = me.Token, DeviceId = me.DeviceId, Partner = Partner });
 
@@ -285,7 +285,7 @@ namespace Drarotor.Tests
 			Assert.False(Open().IsExists);
 			Assert.Empty(Loans(LoanStatusEnum.Delivery));
 			Assert.Equal(LoanRequestState.Expired, s.Loans.Single().State);
-			Assert.True(s.CreateLoan(Request(me, 5000, null, "R-0123-1")).IsSuccess);
+			Assert.True(s.CreateLoan(Request(me, 5000, null, "0000012301")).IsSuccess);
 		}
 
 		[Fact]
@@ -296,7 +296,7 @@ namespace Drarotor.Tests
 			var me = LogIn(s);
 			var start = DateTime.UtcNow;
 			s.Now = () => start;
-			s.CreateLoan(Request(me, 10000, null, "R-0123-1"));
+			s.CreateLoan(Request(me, 10000, null, "0000012301"));
 			SendAuthMessageResponse Send() => s.SendAuthMessageToLoan(new MobileSendLoanAuthCodeRequestDto { Token = me.Token, DeviceId = me.DeviceId, Partner = Partner, LoanNum = 1 });
 			SignLoanResponseDto Sign(string code) => s.CheckSignLoanCode(new MobileCheckAuthCodeRequestDto { Token = me.Token, DeviceId = me.DeviceId, Partner = Partner, LoanNum = 1, Code = code });
 			CheckAuthCodeExistsResponse Exists(CheckAuthorizeType? type = null) =>
@@ -328,9 +328,9 @@ namespace Drarotor.Tests
 			Assert.Equal((10000m, 10000m, 0.25m, TicketStateTypeEnum.ACTIVE), (ticket.Loanreq, ticket.BalanceLoan, ticket.Profit, ticket.State));
 			Assert.Equal((true, "Заявка № 1 уже подписана"), (Sign(code).LoanClose, Sign(code).Messages.Single()));
 			var offered = s.GetLoanTickets(new BaseMobileLoanRequest { Token = me.Token, DeviceId = me.DeviceId, Partner = Partner }).SelectMany(t => t.Items).Select(i => i.Ranl);
-			Assert.Equal(new[] { "R-0123-2", "R-0456-1" }, offered);   // the ring secures the new loan
+			Assert.Equal(new[] { "0000012302", "0000045601" }, offered);   // the ring secures the new loan
 
-			s.CreateLoan(Request(me, 9000, null, "R-0456-1"));
+			s.CreateLoan(Request(me, 9000, null, "0000045601"));
 			s.Now = () => start.AddDays(1);
 			var push = new MobileSendAuthCodeRequestDto { Token = me.Token, DeviceId = me.DeviceId, Partner = Partner, LoanNum = 2 };
 			s.ChangeSettings(new SettingsChange { LoanPushWaitSeconds = 0 });

@@ -68,7 +68,7 @@ namespace Drarotor.Tests
 			Downloaded(Ticket1 + ".pdf");
 
 			Assert.Contains("Кольцо золото 585, фианит (Image: PNG 4×3)", app.Phone.Do("tap _ticketInfoButton"));
-			app.TapText("R-0123-1");
+			app.TapText("0000012301");
 			Assert.Contains("Image: PNG 4×3, rotated 90°", app.TapText("↻"));
 			app.TapText("Закрыть");
 			Assert.False(app.Find<View>("_imageLayout").IsVisible);
