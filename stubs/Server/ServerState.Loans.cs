@@ -1,6 +1,5 @@
 // Stand-in for the pawnshop's backend (online loans against pledged items: requests, their states, signing): a small in-memory replacement, not the real server.
 using System.Globalization;
-using System.Security.Cryptography;
 using Drarotor.Pawn.Common;
 using drarotor.pawn.Dto;
 using drarotor.pawn.Dto.Loans;
@@ -308,10 +307,7 @@ public sealed partial class ServerState
                 return new SendAuthMessageResponse { IsPhoneNotFound = true, Messages = { ConstantsDto.LoanTakeErrorNoPhone } };
             if (!_signCodes.TryGetValue(loan.Number, out var code) || (now - code.SentAt).TotalSeconds >= Settings.ResendIntervalSeconds)
             {
-                code = _signCodes[loan.Number] = new PayCode { Value = RandomNumberGenerator.GetInt32(0, 100000).ToString("D5"), SentAt = now };
-                _lastSms[phone] = code.Value;
-                _smsCount[phone] = _smsCount.GetValueOrDefault(phone) + 1;
-                Console.WriteLine($"SMS to +7{phone}: код {code.Value} (подписание заявки на займ № {loan.Number})");
+                code = _signCodes[loan.Number] = new PayCode { Value = SendSms(phone, 5, $"подписание заявки на займ № {loan.Number}"), SentAt = now };
             }
             return new SendAuthMessageResponse { IsSuccess = true, ResendCodeAfter = ResendAfter(code, now) };
         }

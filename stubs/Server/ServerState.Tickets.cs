@@ -1,6 +1,5 @@
 // Stand-in for the pawnshop's backend (pawn tickets, their documents and payments): a small in-memory replacement, not the real server.
 using System.Globalization;
-using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -175,10 +174,7 @@ public sealed partial class ServerState
             var kept = code != null && (now - code.SentAt).TotalSeconds < Settings.ResendIntervalSeconds;
             if (!kept)
             {
-                code = _payCodes[key] = new PayCode { Value = RandomNumberGenerator.GetInt32(0, 100000).ToString("D5"), SentAt = now };
-                _lastSms[phone] = code.Value;
-                _smsCount[phone] = _smsCount.GetValueOrDefault(phone) + 1;
-                Console.WriteLine($"SMS to +7{phone}: код {code.Value} (оплата билета {r.TicketCode})");
+                code = _payCodes[key] = new PayCode { Value = SendSms(phone, 5, $"оплата билета {r.TicketCode}"), SentAt = now };
             }
             return new ClientAuthorizationCodeInfo
             {

@@ -178,14 +178,11 @@ public sealed partial class ServerState
         {
             code = new LoginCode
             {
-                Value = RandomNumberGenerator.GetInt32(0, 10000).ToString("D4"),
+                Value = SendSms(phone, 4),
                 SentAt = now,
                 Partner = partner.Partner,
             };
             _codes[phone] = code;
-            _lastSms[phone] = code.Value;
-            _smsCount[phone] = _smsCount.GetValueOrDefault(phone) + 1;
-            Console.WriteLine($"SMS to +7{phone}: код {code.Value}");
         }
 
         return new ClientAuthorizationCodeInfo
@@ -195,6 +192,16 @@ public sealed partial class ServerState
             AuthorizationAttemptCount = _smsCount.GetValueOrDefault(phone),
             TempCode = isRelease ? null : code.Value,
         };
+    }
+
+    // A new code of that many digits "sent" by SMS: written to the console and kept as the phone's last SMS.
+    private string SendSms(string phone, int digits, string purpose = null)
+    {
+        var code = RandomNumberGenerator.GetInt32(0, (int)Math.Pow(10, digits)).ToString("D" + digits);
+        _lastSms[phone] = code;
+        _smsCount[phone] = _smsCount.GetValueOrDefault(phone) + 1;
+        Console.WriteLine($"SMS to +7{phone}: код {code}" + (purpose == null ? "" : $" ({purpose})"));
+        return code;
     }
 
     /// <summary>user/AuthByPhone: a valid code → a new token; a wrong one counts (5 and the code is void).</summary>
