@@ -5,8 +5,6 @@ public static partial class ServerHost
 {
     private static void MapActionsRoutes(WebApplication app, ServerState s)
     {
-        // The seed names the review pages by their path here; user/GetPawns answers them absolute once the address is known.
-        app.Lifetime.ApplicationStarted.Register(() => s.ServeRatePagesAt(app.Urls.First()));
         // The review page: its stars lead to rate/CODE?stars=N, a thanks for N.
         app.MapGet("rate/{code}", (HttpContext ctx, string code, int? stars) =>
         {
@@ -26,22 +24,4 @@ public static partial class ServerHost
         Admin<NewAction>(app, "admin/actions", a => s.AddAction(a, a.Partner), "{\"Name\":\"...\",\"Comment\":\"...\",\"Partner\":\"1000000001\"}");
         Admin<NewNotification>(app, "admin/notifications", n => s.AddNotification(n.Partner, n), "{\"Partner\":\"1000000001\",\"Caption\":\"...\",\"Message\":\"...\"}");
     }
-
-    // A POST /admin/... whose JSON body is read as T; 400 with an example when it is none, or with the message of an ArgumentException.
-    private static void Admin<T>(WebApplication app, string route, Func<T, object> handle, string example) where T : class =>
-        app.MapPost(route, async (HttpContext ctx) =>
-        {
-            var body = await Read<T>(ctx.Request);
-            try
-            {
-                if (body == null)
-                    throw new ArgumentException("expected a JSON object, e.g. " + example);
-                await Write(ctx, handle(body));
-            }
-            catch (ArgumentException e)
-            {
-                ctx.Response.StatusCode = 400;
-                await ctx.Response.WriteAsync(e.Message + "\n");
-            }
-        });
 }

@@ -9,8 +9,7 @@ public static partial class ServerHost
     {
         Post<MobileCanUseLoansRequestDto>(app, "User/CheckCanUseLoans", s.CheckCanUseLoans);
         Post<BaseMobileLoanRequest>(app, "user/GetLoanTickets", s.GetLoanTickets);
-        app.MapPost("user/GetLoanConditions", async (HttpContext ctx) =>
-            await Write(ctx, s.GetLoanConditions(await Read<MobileLoanConditionsRequestDto>(ctx.Request), BaseUrl(ctx))));
+        Post<MobileLoanConditionsRequestDto>(app, "user/GetLoanConditions", s.GetLoanConditions);
         app.MapGet("docs/loan-conditions.pdf", () => Results.File(s.LoanConditionsPdf(), "application/pdf", "Общие условия займа.pdf"));
         Post<MobileApplyPromoRequestDto>(app, "user/ApplyPromo", s.ApplyPromo);
         Post<MobileApplyPromocodeRequestDto>(app, "user/ApplyPromocode", s.ApplyPromocode);

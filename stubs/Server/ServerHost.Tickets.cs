@@ -24,7 +24,7 @@ public static partial class ServerHost
 
         Post<SendPayCodeRequest>(app, "user/SendPayCode", s.SendPayCode);
         Post<AuthPayRequest>(app, "user/AuthPayCode", r => s.AuthPayCode(r));
-        app.MapPost("payment/Create", async (HttpContext ctx) => await Write(ctx, s.CreatePayment(await Read<PaymentCreateRequest>(ctx.Request), BaseUrl(ctx))));
+        Post<PaymentCreateRequest>(app, "payment/Create", s.CreatePayment);
         Post<PartnerPayAddRequest>(app, "user/AddPartnerPay", r => s.AddPartnerPay(r));
         Post<PaymentCreateRequest>(app, "payment/CreateQr", s.CreateQr);
         app.MapGet("payment/GetBankConditions", (HttpContext ctx) => Write(ctx, s.GetBankConditions(BaseUrl(ctx))));

@@ -82,27 +82,9 @@ public static partial class ServerHost
 
         MapProfileRoutes(app, s);
 
-        // Admin: the settings only.
+        // Admin: the settings.
         app.MapGet("admin/settings", (HttpContext ctx) => Write(ctx, s.SettingsSnapshot()));
-        app.MapPost("admin/settings", async (HttpContext ctx) =>
-        {
-            var change = await Read<SettingsChange>(ctx.Request);
-            if (change == null)
-            {
-                ctx.Response.StatusCode = 400;
-                await ctx.Response.WriteAsync("expected a JSON object, e.g. {\"CanWork\":false,\"Message\":\"...\",\"MinVersion\":\"9.0\"}\n");
-                return;
-            }
-            try
-            {
-                await Write(ctx, s.ChangeSettings(change));
-            }
-            catch (ArgumentException e)
-            {
-                ctx.Response.StatusCode = 400;
-                await ctx.Response.WriteAsync(e.Message + "\n");
-            }
-        });
+        Admin<SettingsChange>(app, "admin/settings", s.ChangeSettings, "{\"CanWork\":false,\"Message\":\"...\",\"MinVersion\":\"9.0\"}");
         MapActionsRoutes(app, s);
         MapTicketRoutes(app, s);
         MapLoanRoutes(app, s);
@@ -113,6 +95,28 @@ public static partial class ServerHost
     // with an empty body, and reads "null" as null (as an empty list for IEnumerable<T>).
     private static void Post<T>(WebApplication app, string route, Func<T, object> handle) where T : class =>
         app.MapPost(route, async (HttpContext ctx) => await Write(ctx, handle(await Read<T>(ctx.Request))));
+
+    // The same, for an answer holding addresses on this server: the handler gets the server's base address too.
+    private static void Post<T>(WebApplication app, string route, Func<T, string, object> handle) where T : class =>
+        app.MapPost(route, async (HttpContext ctx) => await Write(ctx, handle(await Read<T>(ctx.Request), BaseUrl(ctx))));
+
+    // A POST /admin/... whose JSON body is read as T; 400 with an example when it is none, or with the message of an ArgumentException.
+    private static void Admin<T>(WebApplication app, string route, Func<T, object> handle, string example) where T : class =>
+        app.MapPost(route, async (HttpContext ctx) =>
+        {
+            var body = await Read<T>(ctx.Request);
+            try
+            {
+                if (body == null)
+                    throw new ArgumentException("expected a JSON object, e.g. " + example);
+                await Write(ctx, handle(body));
+            }
+            catch (ArgumentException e)
+            {
+                ctx.Response.StatusCode = 400;
+                await ctx.Response.WriteAsync(e.Message + "\n");
+            }
+        });
 
     private static async Task<T> Read<T>(HttpRequest request) where T : class
     {

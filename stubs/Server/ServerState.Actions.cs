@@ -40,14 +40,6 @@ public sealed partial class ServerState
         }
     }
 
-    /// <summary>Makes the shops' review addresses that the seed gives as paths (rate/CODE) absolute on this server.</summary>
-    public void ServeRatePagesAt(string serverUrl)
-    {
-        lock (_lock)
-            foreach (var pawn in _seed.Pawns.Where(p => !string.IsNullOrEmpty(p.RateUrl) && !Uri.IsWellFormedUriString(p.RateUrl, UriKind.Absolute)))
-                pawn.RateUrl = new Uri(new Uri(serverUrl.TrimEnd('/') + "/"), pawn.RateUrl).AbsoluteUri;
-    }
-
     /// <summary>The shop with that code, or null.</summary>
     public drarotor.pawn.Dto.Pawn FindPawn(string code)
     {

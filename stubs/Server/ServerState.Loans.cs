@@ -13,7 +13,7 @@ namespace Drarotor.Server;
 public sealed partial class ServerState
 {
     private readonly List<LoanRequest> _loans = new();
-    private readonly Dictionary<int, PayCode> _signCodes = new();     // request number -> the sign code sent by SMS
+    private readonly Dictionary<int, SmsCode> _signCodes = new();     // request number -> the sign code sent by SMS
 
     /// <summary>The loan requests made so far, oldest first, their states as of now.</summary>
     public IReadOnlyList<LoanRequest> Loans
@@ -252,7 +252,7 @@ public sealed partial class ServerState
                 return null;
             var now = Now();
             var (number, code) = _signCodes.Where(c => _loans[c.Key - 1].Partner == p.Partner && (r.LoanNum == null || c.Key == r.LoanNum)
-                                                        && (now - c.Value.SentAt).TotalSeconds < Settings.CodeLifetimeSeconds).LastOrDefault();
+                                                        && !Expired(c.Value, now)).LastOrDefault();
             return code == null ? null : new CheckAuthCodeExistsResponse
             {
                 ResendCodeAfter = ResendAfter(code, now),
@@ -305,9 +305,9 @@ public sealed partial class ServerState
             var phone = _seed.Partners.First(x => x.Partner == loan.Partner).Phone;
             if (phone == null)
                 return new SendAuthMessageResponse { IsPhoneNotFound = true, Messages = { ConstantsDto.LoanTakeErrorNoPhone } };
-            if (!_signCodes.TryGetValue(loan.Number, out var code) || (now - code.SentAt).TotalSeconds >= Settings.ResendIntervalSeconds)
+            if (!_signCodes.TryGetValue(loan.Number, out var code) || !InResendInterval(code, now))
             {
-                code = _signCodes[loan.Number] = new PayCode { Value = SendSms(phone, 5, $"подписание заявки на займ № {loan.Number}"), SentAt = now };
+                code = _signCodes[loan.Number] = new SmsCode { Value = SendSms(phone, 5, $"подписание заявки на займ № {loan.Number}"), SentAt = now };
             }
             return new SendAuthMessageResponse { IsSuccess = true, ResendCodeAfter = ResendAfter(code, now) };
         }
@@ -322,7 +322,7 @@ public sealed partial class ServerState
             var closed = Closed(r, r?.LoanNum, out var loan);
             if (closed != null)
                 return closed;
-            if (!_signCodes.TryGetValue(loan.Number, out var code) || (Now() - code.SentAt).TotalSeconds >= Settings.CodeLifetimeSeconds)
+            if (!_signCodes.TryGetValue(loan.Number, out var code) || Expired(code, Now()))
             {
                 _signCodes.Remove(loan.Number);
                 return new SignLoanResponseDto { Messages = { "Код больше не действует: запросите новый код" } };
@@ -462,10 +462,7 @@ public sealed partial class ServerState
         Console.WriteLine($"Loan request {loan.Number}: Signed by {how}: ticket {loan.NewSecnumb}, {Rub(loan.Sum)} ₽ to the card {loan.Card ?? "(none)"}");
     }
 
-    private int ResendAfter(PayCode code, DateTime now) => Math.Max(0, Settings.ResendIntervalSeconds - (int)(now - code.SentAt).TotalSeconds);
-
-    private static ZbPhotoAndInfoItem Copy(ZbPhotoAndInfoItem i) =>
-        System.Text.Json.JsonSerializer.Deserialize<ZbPhotoAndInfoItem>(System.Text.Json.JsonSerializer.SerializeToUtf8Bytes(i));
+    private int ResendAfter(SmsCode code, DateTime now) => Math.Max(0, Settings.ResendIntervalSeconds - (int)(now - code.SentAt).TotalSeconds);
 
     private static string Rate(decimal rate) => rate.ToString("0.##", CultureInfo.InvariantCulture);
 

@@ -15,7 +15,7 @@ namespace Drarotor.Server;
 
 public sealed partial class ServerState
 {
-    private readonly Dictionary<(string Partner, string Ticket), PayCode> _payCodes = new();
+    private readonly Dictionary<(string Partner, string Ticket), SmsCode> _payCodes = new();
     private readonly List<Payment> _payments = new();
 
     /// <summary>The payments opened so far (payment/Create, payment/CreateQr), oldest first.</summary>
@@ -169,12 +169,12 @@ public sealed partial class ServerState
                 return null;
             var now = Now();
             var key = (partner.Partner, r.TicketCode);
-            if (_payCodes.TryGetValue(key, out var code) && (now - code.SentAt).TotalSeconds >= Settings.CodeLifetimeSeconds)
+            if (_payCodes.TryGetValue(key, out var code) && Expired(code, now))
                 code = null;
-            var kept = code != null && (now - code.SentAt).TotalSeconds < Settings.ResendIntervalSeconds;
+            var kept = code != null && InResendInterval(code, now);
             if (!kept)
             {
-                code = _payCodes[key] = new PayCode { Value = SendSms(phone, 5, $"оплата билета {r.TicketCode}"), SentAt = now };
+                code = _payCodes[key] = new SmsCode { Value = SendSms(phone, 5, $"оплата билета {r.TicketCode}"), SentAt = now };
             }
             return new ClientAuthorizationCodeInfo
             {
@@ -194,7 +194,7 @@ public sealed partial class ServerState
             var key = (Ids.NormalizePartner(r?.Partner), r?.TicketCode);
             if (key.Item1 == null || !_payCodes.TryGetValue(key, out var code))
                 return false;
-            if ((Now() - code.SentAt).TotalSeconds >= Settings.CodeLifetimeSeconds)
+            if (Expired(code, Now()))
             {
                 _payCodes.Remove(key);
                 return false;
@@ -367,7 +367,8 @@ public sealed partial class ServerState
 
     private TicketRecord TicketOf(string partner, string secNumb) => TicketsOf(partner).FirstOrDefault(t => t.Ticket.SecNumb == secNumb);
 
-    private static Ticket Copy(Ticket t) => t == null ? null : JsonSerializer.Deserialize<Ticket>(JsonSerializer.SerializeToUtf8Bytes(t));
+    // A deep copy (of a ticket, an item), so that what is handed out can't change the state.
+    private static T Copy<T>(T value) where T : class => value == null ? null : JsonSerializer.Deserialize<T>(JsonSerializer.SerializeToUtf8Bytes(value));
 
     private static string Money(decimal value) => value.ToString("0.00", CultureInfo.InvariantCulture);
 
@@ -398,14 +399,6 @@ public sealed partial class ServerState
         offsets.ForEach(o => pdf.Append($"{o:D10} 00000 n \n"));
         pdf.Append($"trailer\n<< /Size {objects.Length + 1} /Root 1 0 R /Info {objects.Length} 0 R >>\nstartxref\n{xref}\n%%EOF\n");
         return Encoding.ASCII.GetBytes(pdf.ToString());
-    }
-
-    private sealed class PayCode
-    {
-        public string Value;
-        public DateTime SentAt;
-        public int WrongAttempts;
-        public bool Verified;
     }
 }
 

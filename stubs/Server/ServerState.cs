@@ -20,7 +20,7 @@ public sealed partial class ServerState
 
     private readonly object _lock = new();
     private readonly SeedData _seed;
-    private readonly Dictionary<string, LoginCode> _codes = new();        // phone10 -> the code sent to it
+    private readonly Dictionary<string, SmsCode> _codes = new();        // phone10 -> the code sent to it
     private readonly Dictionary<string, string> _lastSms = new();         // phone10 -> the last code sent
     private readonly Dictionary<string, int> _smsCount = new();           // phone10 -> codes sent
     private readonly Dictionary<Guid, Session> _sessions = new();         // token -> partner + device
@@ -173,10 +173,10 @@ public sealed partial class ServerState
         if (_codes.TryGetValue(phone, out var code) && (Expired(code, now) || code.Partner != partner.Partner))
             code = null;
 
-        var kept = code != null && (now - code.SentAt).TotalSeconds < Settings.ResendIntervalSeconds;
+        var kept = code != null && InResendInterval(code, now);
         if (!kept)
         {
-            code = new LoginCode
+            code = new SmsCode
             {
                 Value = SendSms(phone, 4),
                 SentAt = now,
@@ -248,8 +248,12 @@ public sealed partial class ServerState
         }
     }
 
-    private bool Expired(LoginCode code, DateTime now) =>
+    private bool Expired(SmsCode code, DateTime now) =>
         (now - code.SentAt).TotalSeconds >= Settings.CodeLifetimeSeconds;
+
+    // Asked again within this time, the code in force is kept and no new SMS is sent.
+    private bool InResendInterval(SmsCode code, DateTime now) =>
+        (now - code.SentAt).TotalSeconds < Settings.ResendIntervalSeconds;
 
     // One session per device: a new login on a device ends its old one.
     private Guid NewSession(PartnerRecord partner, string deviceId)
@@ -352,11 +356,17 @@ public sealed partial class ServerState
         }
     }
 
-    /// <summary>user/GetPawns: the shops.</summary>
-    public List<drarotor.pawn.Dto.Pawn> GetPawns(DataRequest r)
+    /// <summary>user/GetPawns: the shops; a review page the seed names by its path here (rate/CODE) is answered as an address on this server.</summary>
+    public List<drarotor.pawn.Dto.Pawn> GetPawns(DataRequest r, string baseUrl)
     {
         lock (_lock)
-            return Authorize(r) == null ? null : _seed.Pawns.ToList();
+            return Authorize(r) == null ? null : _seed.Pawns.Select(p =>
+            {
+                var pawn = Copy(p);
+                if (!string.IsNullOrEmpty(pawn.RateUrl) && !Uri.IsWellFormedUriString(pawn.RateUrl, UriKind.Absolute))
+                    pawn.RateUrl = baseUrl + pawn.RateUrl;
+                return pawn;
+            }).ToList();
     }
 
     /// <summary>user/GetClientCover.</summary>
@@ -407,12 +417,14 @@ public sealed partial class ServerState
         }
     }
 
-    private sealed class LoginCode
+    // A code sent by SMS: to log in (the partner it logs in), to pay part of a ticket (verified for one payment), to sign a loan.
+    private sealed class SmsCode
     {
         public string Value;
         public DateTime SentAt;
-        public string Partner;
         public int WrongAttempts;
+        public string Partner;
+        public bool Verified;
     }
 
     private sealed class Session
