@@ -453,7 +453,7 @@ public sealed partial class ServerState
             .GroupBy(i => i.Ranl).Select(g => Copy(g.First())).ToList();
         AddTicket(loan.Partner, new Ticket
         {
-            Bukrs = from.Bukrs, SecNumb = loan.NewSecnumb, Ranl = "R-" + loan.NewSecnumb[^4..], Rldepo = from.Rldepo, Xldepo = from.Xldepo,
+            Bukrs = from.Bukrs, SecNumb = loan.NewSecnumb, Ranl = loan.NewSecnumb[^4..].PadLeft(10, '0'), Rldepo = from.Rldepo, Xldepo = from.Xldepo,
             Loanreq = loan.Sum, BalanceLoan = loan.Sum, Profit = loan.Rate, IssueDate = Date(today), RepaymDate = Date(today.AddDays(c.Longterm)),
             EndRepaymDate = Date(today.AddDays(c.Longterm + c.LongtermEnd)), Longterm = c.Longterm.ToString(), Longtermtek = "0",
             PercPayValid = "1", PercPayValidPr = "0", PercPayValidFr = "1", ShopId = from.ShopId, ScId = from.ScId,
