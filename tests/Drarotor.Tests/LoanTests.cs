@@ -75,9 +75,9 @@ namespace Drarotor.Tests
 			Assert.Contains("Сумма займа не может быть меньше 1 000 ₽", app.TapText("Далее"));
 			app.TapText("Закрыть");
 
-			var cameras = IdsOf(app, "(Image: Resource: drarotor.pawn.Images.Camera.png)");
+			var cameras = IdsOf(app, "(Image: PNG 1×1)");
 			Assert.Contains("Image: PNG 3×4", app.Phone.Do("tap " + cameras[1]));   // the chain's photo
-			Assert.Contains("Image: PNG 3×4, rotated 90°", app.TapText("(Image: Resource: drarotor.pawn.Images.rotate-right.png)"));
+			Assert.Contains("Image: PNG 3×4, rotated 90°", app.Phone.Do("tap " + IdsOf(app, "(Image: PNG 1×1)").Last()));
 			app.TapText("Закрыть");
 			Assert.Contains("Image: PNG 4×2", app.Phone.Do("tap " + cameras[2]));   // the smartphone's, of the other ticket
 			Assert.DoesNotContain("ImagePopup", app.TapText("Закрыть"));

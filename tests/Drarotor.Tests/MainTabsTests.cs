@@ -43,7 +43,7 @@ namespace Drarotor.Tests
 			Assert.Contains("ул. Тверская, д. 12 (centre of the map)", app.Phone.Do("tap _pawnCollection 1"));
 			var sheet = app.Phone.Do($"pin {_pin(app, "77-01010")}");
 			Assert.Contains("Пн. - Вс. 09:00 - 21:00", sheet);
-			Assert.Contains("Image: Resource: drarotor.pawn.Images.jewerly.png", sheet);
+			Assert.Matches(@"Мы принимаем\r?\nImage: PNG 1×1", sheet);
 
 			app.TapText("Оставить отзыв о ломбарде");
 			Assert.True(app.Shows<RateLombardPage>());
