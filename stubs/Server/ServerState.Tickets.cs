@@ -67,8 +67,8 @@ public sealed partial class ServerState
 
     // ---- tickets and their documents ----------------------------------------------------------
 
-    /// <summary>user/GetTickets: active (and paid) tickets, and the archive; never null lists.</summary>
-    public TicketSet GetTickets(DataRequest r)
+    /// <summary>user/GetTickets: active (and paid) tickets, and the archive; never null lists. Review pages as in user/GetPawns.</summary>
+    public TicketSet GetTickets(DataRequest r, string baseUrl)
     {
         lock (_lock)
         {
@@ -76,6 +76,7 @@ public sealed partial class ServerState
             if (p == null)
                 return null;
             var mine = TicketsOf(p.Partner).Select(t => Copy(t.Ticket)).ToList();
+            mine.ForEach(t => t.RateUrl = OnServer(t.RateUrl, baseUrl));
             return new TicketSet
             {
                 ActiveTicket = mine.Where(t => t.State != TicketStateTypeEnum.ARCHIVE).ToList(),
@@ -84,13 +85,16 @@ public sealed partial class ServerState
         }
     }
 
-    /// <summary>user/GetTicket: one ticket of the partner by its number.</summary>
-    public Ticket GetTicket(MobileTicketRequest r)
+    /// <summary>user/GetTicket: one ticket of the partner by its number, its review page as in user/GetPawns.</summary>
+    public Ticket GetTicket(MobileTicketRequest r, string baseUrl)
     {
         lock (_lock)
         {
             var p = Authorize(r, r?.Partner);
-            return p == null ? null : Copy(TicketOf(p.Partner, r.TicketCode)?.Ticket);
+            var ticket = p == null ? null : Copy(TicketOf(p.Partner, r.TicketCode)?.Ticket);
+            if (ticket != null)
+                ticket.RateUrl = OnServer(ticket.RateUrl, baseUrl);
+            return ticket;
         }
     }
 

@@ -363,11 +363,14 @@ public sealed partial class ServerState
             return Authorize(r) == null ? null : _seed.Pawns.Select(p =>
             {
                 var pawn = Copy(p);
-                if (!string.IsNullOrEmpty(pawn.RateUrl) && !Uri.IsWellFormedUriString(pawn.RateUrl, UriKind.Absolute))
-                    pawn.RateUrl = baseUrl + pawn.RateUrl;
+                pawn.RateUrl = OnServer(pawn.RateUrl, baseUrl);
                 return pawn;
             }).ToList();
     }
+
+    // A review page the seed names by its path here (rate/CODE), as an address on this server; an absolute one as it is.
+    private static string OnServer(string url, string baseUrl) =>
+        string.IsNullOrEmpty(url) || Uri.IsWellFormedUriString(url, UriKind.Absolute) ? url : baseUrl + url;
 
     /// <summary>user/GetClientCover.</summary>
     public ClientCover GetClientCover(DataRequest r)

@@ -75,7 +75,7 @@ namespace Drarotor.Tests
 
 			app.Phone.Do("tap _rateButton");
 			Assert.True(app.Shows<RateLombardPage>());
-			Assert.Contains("WebView: https://pawnshop.example/review/77-01010", app.Phone.Screen());
+			Assert.Contains($"WebView: {app.Url}/rate/77-01010", app.Phone.Screen());
 			app.Phone.Do("tap _cancelButton");
 			Assert.IsType<MainPage>(app.Phone.CurrentPage);
 		}
