@@ -77,7 +77,7 @@ namespace Drarotor.Tests
 
 			var cameras = IdsOf(app, "(Image: PNG 1×1)");
 			Assert.Contains("Image: PNG 3×4", app.Phone.Do("tap " + cameras[1]));   // the chain's photo
-			Assert.Contains("Image: PNG 3×4, rotated 90°", app.Phone.Do("tap " + IdsOf(app, "(Image: PNG 1×1)").Last()));
+			Assert.Contains("Image: PNG 3×4, rotated 90°", app.Phone.Do("tap " + IdsOf(app, "(Image: PNG 1×1)").Last()));   // the popup's rotate-right, the last placeholder
 			app.TapText("Закрыть");
 			Assert.Contains("Image: PNG 4×2", app.Phone.Do("tap " + cameras[2]));   // the smartphone's, of the other ticket
 			Assert.DoesNotContain("ImagePopup", app.TapText("Закрыть"));
