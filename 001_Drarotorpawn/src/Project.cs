@@ -49,8 +49,8 @@ namespace drarotor.pawn
                     }
                     else if (e.Url.ToLower().Contains("target=blank"))
                     {
-                        await Browser.OpenAsync(e.Url, BrowserLaunchMode.External);
                         e.Cancel = true;
+                        await Browser.OpenAsync(e.Url, BrowserLaunchMode.External);
                     }
                     if (e.Url.ToLower().Contains(_paySuccessUrl) || e.Url.ToLower().Contains(_paySuccessUrlProd))
                     {
@@ -79,6 +79,7 @@ namespace drarotor.pawn
                     if (!e.Url.ToLower().StartsWith("http"))
                     {
                         _navigationEvent = e;
+                        e.Cancel = true;
                         await _beginHandleAppOpenAsync(e.Url);
                     }
                 }

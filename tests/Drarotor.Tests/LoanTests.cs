@@ -194,6 +194,16 @@ namespace Drarotor.Tests
 		}
 
 		[Fact]
+		public void GetLoan_RefusedByTheServer_ShowsItsReasonInAPopup()
+		{
+			using var app = new AppSession().Boot();
+			app.LogInByPhone("9161112233");   // 1000000004: no pledged items
+			Assert.True(app.Shows<MainPage>());
+			Assert.Contains("Займ онлайн можно получить только при наличии оплаченных залоговых билетов", app.Phone.Do("tap _getLoanButton"));
+			Assert.IsType<NotificationPopup>(app.Phone.CurrentPage);
+		}
+
+		[Fact]
 		public void ExpiredRequest_SigningSaysItIsClosed_TheProfileOffersANewOne()
 		{
 			using var app = OnLoanPage();

@@ -20,8 +20,7 @@ namespace Drarotor.Tests
 		private static int _pin(AppSession app, string code) =>
 			int.Parse(Regex.Match(app.Phone.Screen(), @"Pin (\d+): " + Regex.Escape(code)).Groups[1].Value);
 
-		// "Мои бонусы", the rating: CoversPage downloads the loyalty programme and posts "Загрузка завершена" (whose intent
-		// NotificationService also sends at once); then back to the profile tab.
+		// "Мои бонусы", the rating: CoversPage downloads the loyalty programme and posts "Загрузка завершена"; then back to the profile tab.
 		private static void _downloadLoyaltyProgramme(AppSession app)
 		{
 			app.Phone.Do("tap _profileButton");

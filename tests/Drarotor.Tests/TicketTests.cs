@@ -60,7 +60,7 @@ namespace Drarotor.Tests
 			{
 				Assert.Equal("1: Загрузка завершена — " + file, app.Phone.Do("notifications"));
 				Assert.StartsWith("%PDF-", File.ReadAllText(Path.Combine(app.Dir, "files", file)));
-				app.Phone.Do("tap _ticketButton");   // the posted notification's intent took the app to the notifications tab
+				Assert.Contains("_agreementsCollectionView", app.Phone.Screen());   // posting the notification leaves the screen as it was
 			}
 			app.Phone.Do("tap _agreementsCollectionView 1");
 			Downloaded(Ticket1 + "-2.pdf");

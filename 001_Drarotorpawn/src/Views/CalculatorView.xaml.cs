@@ -31,6 +31,7 @@ namespace drarotor.pawn
 
             if (ClientService.Data.IsCalculatorTech)
             {
+                _setWebViewSourceIfNull(_techWebView, _techUrl);
                 _techWebView.IsVisible = _techIsLoaded;
                 _jewelryWebView.IsVisible = false;
             }

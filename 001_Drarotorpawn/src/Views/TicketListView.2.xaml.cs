@@ -288,11 +288,12 @@ namespace drarotor.pawn
         {
             var ticket = await ClientService.GetTicket(_ticket.SecNumb);
                 
-            _ticket = new TicketView(ticket);
+            if (ticket != null)
+                _ticket = new TicketView(ticket);
                 
             _payControl.BindingContext = _ticket;
 
-            if (_ticket == null)
+            if (ticket == null)
             {
                 await _refresh();
                 _refreshCurrentTicket();

@@ -496,6 +496,8 @@ namespace drarotor.pawn
             }
             catch (Exception exc)
             {
+                _sendCodeButton.IsEnabled = true;
+                _codeEntry.IsEnabled = true;
                 await CommonFunctions.SendErrorMessageAsync(Navigation, exc);
             }
         }

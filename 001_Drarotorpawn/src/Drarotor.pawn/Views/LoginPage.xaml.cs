@@ -247,6 +247,8 @@ namespace drarotor.pawn
             }
             catch (Exception ex)
             {
+                _loader.IsRunning = false;
+                _enableLogin(true);
                 await CommonFunctions.SendErrorMessageAsync(null, ex);
                 return;
             }
@@ -292,6 +294,11 @@ namespace drarotor.pawn
             }
             catch (Exception ex)
             {
+                _sendCodeButton.IsEnabled = true;
+                _codeEntry.IsEnabled = true;
+                _cancelButton.IsEnabled = true;
+                _loginPassportButton.IsEnabled = true;
+                _loader.IsRunning = false;
                 await CommonFunctions.SendErrorMessageAsync(null, ex);
             }
         }
@@ -345,6 +352,11 @@ namespace drarotor.pawn
             }
             catch (Exception ex)
             {
+                _cancelButton.IsEnabled = true;
+                _loginPassportButton.IsEnabled = true;
+                _loginButton.IsEnabled = true;
+                _codeEntry.IsEnabled = true;
+                _loader.IsRunning = false;
                 await CommonFunctions.SendErrorMessageAsync(null, ex);
             }
         }

@@ -269,16 +269,23 @@ namespace drarotor.pawn
 				{
 					var _result = await ClientService.SignLoanNotification(ClientService.Data.Client.Partner, ClientService.Data.Client.Phone,
 						 _loan.CreatedLoanRequestNumber, null, null, PartnerAuthOperationType.Loan);
-					if (_notificationCheckToken != null)
+					Device.BeginInvokeOnMainThread(() =>
 					{
-						if (_result != null)
+						if (_notificationCheckToken != null)
 						{
-							if (_result.IsSuccess)
+							if (_result != null)
 							{
-								if (_result.SignSuccess)
+								if (_result.IsSuccess)
 								{
-									_loanConfirmBottomControl.Hide();
-									_loan.LoanStepType = LoanStepTypeEnum.Finish;
+									if (_result.SignSuccess)
+									{
+										_loanConfirmBottomControl.Hide();
+										_loan.LoanStepType = LoanStepTypeEnum.Finish;
+									}
+									else
+									{
+										_loan.SignState = SignStateEnum.SendNotificationGetResult;
+									}
 								}
 								else
 								{
@@ -287,16 +294,12 @@ namespace drarotor.pawn
 							}
 							else
 							{
-								_loan.SignState = SignStateEnum.SendNotificationGetResult;
+								_loan.SignState = SignStateEnum.None;
 							}
+							_loan.ResetCodeAfter = 0;
+							_stopNotificationCheckTimer();
 						}
-						else
-						{
-							_loan.SignState = SignStateEnum.None;
-						}
-						_loan.ResetCodeAfter = 0;
-						_stopNotificationCheckTimer();
-					}
+					});
 				}, _notificationCheckToken.Token);
 			}
 		}
@@ -372,6 +375,10 @@ namespace drarotor.pawn
 				var file = await ClientService.GetLoanPdf(_loan.CreatedLoanSecNum);
 				if (file != null)
 					await _downloader.DownloadFileAsync(file, $"{_loan.CreatedLoanSecNum}.pdf");
+			}
+			catch (Exception _ex)
+			{
+				await CommonFunctions.SendErrorMessageAsync(Navigation, _ex);
 			}
 			finally
 			{

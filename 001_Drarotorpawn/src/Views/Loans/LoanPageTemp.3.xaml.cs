@@ -6,11 +6,7 @@ using drarotor.pawn.Converters;
 
 namespace drarotor.pawn
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LoanPageTemp : ContentPage
     {
-        public LoanPageTemp()
-        {
-        }
     }
 }

@@ -1419,7 +1419,7 @@ namespace drarotor.pawn.Services
 
 				var result = await restClient.PostAsync<ChecklLoanExistsResultDto>(request);
 
-				Data.LoanState = result.IsExists ? LoanState.InProgress : LoanState.NotInProgress;
+				Data.LoanState = result?.IsExists == true ? LoanState.InProgress : LoanState.NotInProgress;
 
 				return result;
 			}

@@ -93,7 +93,7 @@ namespace drarotor.pawn.ViewModels.Loans
                                                              using (var httpClient = new HttpClient())
                                                              using (var response = await httpClient.GetAsync(Loan.ConditionsUrl))
                                                              {
-                                                                 var content = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+                                                                 var content = await response.Content.ReadAsByteArrayAsync();
                                                                  if (content.Length > 0)
                                                                  {
                                                                      await _downloader.DownloadFileAsync(content, "Программа лояльности.pdf");

@@ -404,6 +404,11 @@ namespace drarotor.pawn.ViewModels.Loans
                     catch (OperationCanceledException)
                     {
                     }
+                    catch
+                    {
+                        this._token = null;
+                        throw;
+                    }
                     break;
                 }
                 this._token = null;

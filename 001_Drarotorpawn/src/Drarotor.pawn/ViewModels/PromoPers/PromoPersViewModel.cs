@@ -52,7 +52,7 @@ namespace drarotor.pawn.ViewModels.PromoPers
 					{
 						_personalPromosData = await ClientService.GetPersonalPromosAsync();
 						PersonalPromos = new System.Collections.ObjectModel.ObservableCollection<PersonalPromoDtoItem>
-						(_personalPromosData.PersonalPromoItems?.OrderBy(i => i.BeginActionDate));
+						(_personalPromosData.PersonalPromoItems?.OrderBy(i => i.BeginActionDate) ?? Enumerable.Empty<PersonalPromoDtoItem>());
 					}
 					finally
 					{

@@ -347,7 +347,7 @@ namespace drarotor.pawn.Views.NewLoans
                     VerticalOptions = LayoutOptions.Start,
                     HorizontalOptions = LayoutOptions.Start,
                 };
-                checkBox.SetBinding(CheckBox.IsCheckedProperty, checkedPath, BindingMode.OneWay);
+                checkBox.SetBinding(CheckBox.IsCheckedProperty, checkedPath, BindingMode.TwoWay);
                 Grid.SetColumn(checkBox, 0);
                 row.Children.Add(checkBox);
                 var label = new Label

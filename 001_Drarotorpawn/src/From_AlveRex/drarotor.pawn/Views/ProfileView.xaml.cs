@@ -153,6 +153,8 @@ namespace drarotor.pawn
             }
             catch (Exception ex)
             {
+                _sendButton.IsEnabled = true;
+                _loader.IsRunning = false;
                 await CommonFunctions.SendErrorMessageAsync(Navigation, ex);
             }
         }
@@ -248,7 +250,6 @@ namespace drarotor.pawn
                 try
                 {
                     var result = await ClientService.CheckCanUseLoans();
-                    result.IsSuccessful = true;
                     if (result.IsSuccessful)
                     {
                         var isLoanStateInProgress = ClientService.Data.IsLoanStateInProgress;

@@ -10,11 +10,11 @@ namespace drarotor.pawn
 
         #region Layout
 
-        private static DataTemplate CreateTicketTemplate()
+        private DataTemplate CreateTicketTemplate()
         {
             return new DataTemplate(() =>
             {
-                var profitTap = new TapGestureRecognizer();
+                var profitTap = new TapGestureRecognizer { Command = new Command<TicketView>(_showInfo) };
                 profitTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
 
                 var profit = new Label();
@@ -24,7 +24,7 @@ namespace drarotor.pawn
                 var loanHeader = new Label();
                 loanHeader.SetBinding(Label.TextProperty, nameof(TicketView.LoanHeaderView));
 
-                var payTap = new TapGestureRecognizer();
+                var payTap = new TapGestureRecognizer { Command = new Command<TicketView>(_showPay) };
                 payTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
 
                 var payMarker = new StackLayout { Orientation = StackOrientation.Horizontal };

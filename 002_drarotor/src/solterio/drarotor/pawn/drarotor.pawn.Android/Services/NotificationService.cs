@@ -51,7 +51,6 @@ namespace drarotor.pawn.Droid.Services
 
             var notificationManager = NotificationManagerCompat.From(_context);
             notificationManager.Notify(0, builder.Build());
-            pendingIntent.Send();
         }
 
         public NotificationCompat.Builder CreateNotification(PendingIntent intent, string title, string messageBody, string category)
@@ -86,7 +85,7 @@ namespace drarotor.pawn.Droid.Services
             if (!string.IsNullOrEmpty(url)) {
                 parentIntent.PutExtra(Config.IntentFileUrl, url);
             }
-            var principalIntent = PendingIntent.GetActivity(_context, 0, parentIntent, PendingIntentFlags.OneShot);
+            var principalIntent = PendingIntent.GetActivity(_context, 0, parentIntent, PendingIntentFlags.OneShot | PendingIntentFlags.Immutable);
 
             NotificationCompat.Builder builder = CreateNotification(principalIntent, title, "", drarotor.pawn.Droid.Classes.Constants.OpenRatePage);
 
@@ -103,7 +102,7 @@ namespace drarotor.pawn.Droid.Services
             var closeIntent = new Intent(_context, typeof(MainActivity));
             closeIntent.AddCategory(drarotor.pawn.Droid.Classes.Constants.HideNotify);
 
-            var pendingIntent = PendingIntent.GetActivity(_context, 0, intent, PendingIntentFlags.OneShot);
+            var pendingIntent = PendingIntent.GetActivity(_context, 0, intent, PendingIntentFlags.OneShot | PendingIntentFlags.Immutable);
 
             builder.AddAction(new NotificationCompat.Action(0,
                                 "Оставить отзыв",
@@ -111,7 +110,7 @@ namespace drarotor.pawn.Droid.Services
 
             builder.AddAction(new NotificationCompat.Action(0,
                             "Закрыть",
-                            PendingIntent.GetActivity(_context, 0, closeIntent, PendingIntentFlags.OneShot)));
+                            PendingIntent.GetActivity(_context, 0, closeIntent, PendingIntentFlags.OneShot | PendingIntentFlags.Immutable)));
 
             NotificationCompat.BigTextStyle bigText = new NotificationCompat.BigTextStyle();
             bigText.BigText(messageBody);
