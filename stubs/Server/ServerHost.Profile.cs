@@ -12,7 +12,7 @@ public static partial class ServerHost
         Post<MobilePersonalPromoRequest>(app, "user/GetPersonalPromos", s.GetPersonalPromos);
         Post<DeleteUserRequest>(app, "user/DeleteUser", s.DeleteUser);
 
-        // The loyalty programme: the app posts with no body and reads the answer as the document's address.
+        // The loyalty programme: the app posts its device, token and partner and reads the answer as the document's address.
         app.MapPost("Client/GetRaitingInfoUrl", (HttpContext ctx) =>
             Results.Text(BaseUrl(ctx) + "docs/loyalty.pdf"));
         app.MapGet("docs/loyalty.pdf", () => Results.File(ServerState.LoyaltyProgramme(), "application/pdf"));

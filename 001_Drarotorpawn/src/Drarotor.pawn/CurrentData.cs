@@ -343,7 +343,7 @@ namespace drarotor.pawn
                 if (_version != value)
                 {
                     _version = value;
-                    OnPropertyChanged(nameof(Token));
+                    OnPropertyChanged(nameof(Version));
                 }
             }
         }
@@ -357,7 +357,7 @@ namespace drarotor.pawn
                 if (_platformType != value)
                 {
                     _platformType = value;
-                    OnPropertyChanged(nameof(Token));
+                    OnPropertyChanged(nameof(PlatformType));
                 }
             }
         }

@@ -136,7 +136,7 @@ namespace drarotor.pawn.ViewModels
                 {
                     _rawitem.Date = value;
 
-                    OnPropertyChanged("Date");
+                    OnPropertyChanged("Date", "DateView", "DateSendView");
                 }
             }
         }

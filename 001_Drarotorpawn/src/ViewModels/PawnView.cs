@@ -134,7 +134,7 @@ namespace drarotor.pawn.ViewModels
                 {
                     _rawitem.Lat = value;
 
-                    OnPropertyChanged("Lat", "Location");
+                    OnPropertyChanged("Lat", "Position");
                 }
             }
         }
@@ -149,7 +149,7 @@ namespace drarotor.pawn.ViewModels
                 {
                     _rawitem.Lon = value;
 
-                    OnPropertyChanged("Lon", "Location");
+                    OnPropertyChanged("Lon", "Position");
                 }
             }
         }

@@ -460,7 +460,7 @@ namespace drarotor.pawn.ViewModels
 			get { return _rawitem.State == TicketStateTypeEnum.ARCHIVE; }
 			set
 			{
-				if (_rawitem.State != TicketStateTypeEnum.ARCHIVE)
+				if (value && _rawitem.State != TicketStateTypeEnum.ARCHIVE)
 				{
 					_rawitem.State = TicketStateTypeEnum.ARCHIVE;
 					OnPropertyChanged("IsArch");
@@ -475,7 +475,7 @@ namespace drarotor.pawn.ViewModels
 			get { return _rawitem.State == TicketStateTypeEnum.ACTIVE; }
 			set
 			{
-				if (_rawitem.State != TicketStateTypeEnum.ACTIVE)
+				if (value && _rawitem.State != TicketStateTypeEnum.ACTIVE)
 				{
 					_rawitem.State = TicketStateTypeEnum.ACTIVE;
 					OnPropertyChanged("IsArch");
@@ -490,7 +490,7 @@ namespace drarotor.pawn.ViewModels
 			get { return _rawitem.State == TicketStateTypeEnum.PAID; }
 			set
 			{
-				if (_rawitem.State != TicketStateTypeEnum.PAID)
+				if (value && _rawitem.State != TicketStateTypeEnum.PAID)
 				{
 					_rawitem.State = TicketStateTypeEnum.PAID;
 					OnPropertyChanged("IsArch");

@@ -273,6 +273,7 @@ namespace drarotor.pawn
                 finally
                 {
                     _setPayVisibly(true);
+                    _ticket.IsPaying = false;
                 }
             }
             catch (Exception ex)

@@ -488,6 +488,7 @@ namespace drarotor.pawn
                 }
                 else
                 {
+                    _sendCodeErrorLabel.IsVisible = true;
                     _sendCodeErrorLabel.Text = "Ошибка отправки кода";
                 }
 

@@ -66,8 +66,7 @@ namespace drarotor.pawn
 
                     if (_form.TranslationY > _minHeight)
                     {
-                        OnHide?.Invoke(this, e);
-                        Hide();
+                        Hide(false, e);
                         return;
                     }
                     _form.TranslateTo(0, 0, 250);

@@ -22,7 +22,7 @@ namespace drarotor.pawn.Infrastructure
                 return null;
             }
 
-            if (value.StartsWith("7") || value.StartsWith("8"))
+            if (value.Length == 11 && (value.StartsWith("7") || value.StartsWith("8")))
             {
                 value = value.Remove(0, 1);
             }

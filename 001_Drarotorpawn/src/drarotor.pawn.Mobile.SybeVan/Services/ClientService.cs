@@ -2539,7 +2539,8 @@ namespace drarotor.pawn.Services
 				AppleKey = _getIOSPushToken(),
 				Partner = Data.Client.Partner
 			};
-			var result = await client.PostAsync(_baseUrl + "Client/GetRaitingInfoUrl", null);
+			var content = new StringContent(JsonConvert.SerializeObject(query), Encoding.UTF8, "application/json");
+			var result = await client.PostAsync(_baseUrl + "Client/GetRaitingInfoUrl", content);
 			return await result.Content.ReadAsStringAsync();
 		}
 

@@ -505,7 +505,7 @@ namespace drarotor.pawn.ViewModels.Loans
                 _loanRate = value;
                 _loanRateView = _loanRate == null ? "-" : (_loanRate.Value.ToString("N2") + " %");
 
-                OnPropertyChanged(nameof(LoanRateView));
+                OnPropertyChanged(nameof(LoanRate));
                 OnPropertyChanged(nameof(LoanRateView));
             }
         }

@@ -199,7 +199,7 @@ namespace drarotor.pawn.ViewModels.NewLoans
                     Ranls = ranls
                 });
 
-                string errorMessage = null;
+                string errorMessage = response == null ? CommonFunctions.DefaultErrorMessage : null;
 
                 if (response != null)
                 {

@@ -107,9 +107,9 @@ namespace drarotor.pawn
             }
         }
 
-        private void ZClickControl_TappedOrClickEvent_1(object sender, EventArgs e)
+        private async void ZClickControl_TappedOrClickEvent_1(object sender, EventArgs e)
         {
-            try { Email.ComposeAsync("Задать вопрос", "", ClientService.Data.Company.Email); }
+            try { await Email.ComposeAsync("Задать вопрос", "", ClientService.Data.Company.Email); }
             catch(FeatureNotSupportedException) { _openUri("mailto:" + ClientService.Data.Company.Email); }
             catch (Exception) { _openUri("mailto:" + ClientService.Data.Company.Email); }
         }

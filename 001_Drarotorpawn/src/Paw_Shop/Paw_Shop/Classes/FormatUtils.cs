@@ -34,6 +34,11 @@ namespace drarotor.pawn.Classes
 
         public static string AmountFractPart(decimal amount, bool addDecimalSeparator = true, bool skipZeros = false, bool round = false)
         {
+            if (round)
+            {
+                amount = Math.Round(amount, 2);
+            }
+
             amount -= (int)amount;
 
             if (!round)

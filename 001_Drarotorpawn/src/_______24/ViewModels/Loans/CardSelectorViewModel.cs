@@ -53,7 +53,8 @@ namespace drarotor.pawn.ViewModels.Loans
 
                     RootVM.OnPropertyChanged(nameof(RootVM.SelectedAccount));
 
-                    await Navigation?.PopModalAsync();
+                    if (Navigation != null)
+                        await Navigation.PopModalAsync();
                 }
             }, new System.Func<object, bool>((canExecute) => Cards != null && Cards.Any())));
         #endregion

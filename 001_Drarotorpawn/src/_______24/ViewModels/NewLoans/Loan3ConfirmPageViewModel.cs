@@ -85,6 +85,7 @@ namespace drarotor.pawn.ViewModels.NewLoans
 					{
 						using (var response = await httpClient.GetAsync(ConditionsUrl))
 						{
+							response.EnsureSuccessStatusCode();
 							var content = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
 							if (content.Length > 0)
 							{

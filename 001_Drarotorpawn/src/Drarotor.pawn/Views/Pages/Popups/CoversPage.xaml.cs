@@ -120,6 +120,8 @@ namespace drarotor.pawn
 
         private void ContentPage_Appearing(object sender, EventArgs e)
         {
+            _downloader.OnFileDownloaded -= OnFileDownloaded;
+            _downloader.OnFileDownloaded += OnFileDownloaded;
             Initialize.Execute(null);
         }
 

@@ -62,7 +62,7 @@ namespace drarotor.pawn
             }
 
             HandleOnCloseClickedAsync(this, EventArgs.Empty);
-            return true;
+            return false;
         }
     }
 }

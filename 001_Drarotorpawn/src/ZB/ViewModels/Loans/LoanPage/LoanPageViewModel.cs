@@ -317,7 +317,7 @@ namespace drarotor.pawn.ViewModels.Loans
                             }
                             else
                             {
-                                await PopupNavigation.Instance.PushAsync(new NotificationPopup("Ошибка", string.Join("\n\n", checkResult.Messages)), true);
+                                await PopupNavigation.Instance.PushAsync(new NotificationPopup("Ошибка", CommonFunctions.DefaultErrorMessage), true);
                             }
                         }
                     }

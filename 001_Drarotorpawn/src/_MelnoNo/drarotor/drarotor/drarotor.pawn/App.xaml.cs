@@ -81,6 +81,7 @@ namespace drarotor.pawn
             }
             catch (Exception ex)
             {
+                CommonFunctions.SendErrorMessageAsync(null, ex);
             }
         }
     }

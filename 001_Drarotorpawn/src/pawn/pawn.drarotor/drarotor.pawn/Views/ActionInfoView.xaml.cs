@@ -81,16 +81,19 @@ namespace drarotor.pawn
             ClientService.Data.IsSpec = false;
         }
 
-        private void _openUrlButton_Clicked(object sender, EventArgs e)
+        private async void _openUrlButton_Clicked(object sender, EventArgs e)
         {
             try
             {
                 if (_currentNotification != null && !String.IsNullOrEmpty(_currentNotification.Url))
                 {
-                    Browser.OpenAsync(_currentNotification.Url);
+                    await Browser.OpenAsync(_currentNotification.Url);
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                await CommonFunctions.SendErrorMessageAsync(null, ex);
+            }
         }
 
         private void _activeBorder_PropertyChanged(object sender, PropertyChangedEventArgs e)
