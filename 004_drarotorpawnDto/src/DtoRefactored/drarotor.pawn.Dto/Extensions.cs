@@ -37,7 +37,7 @@ namespace drarotor.pawn.Dto
                 return null;
             }
 
-            if (value.StartsWith("7") || value.StartsWith("8"))
+            if (value.Length == 11 && (value.StartsWith("7") || value.StartsWith("8")))
             {
                 value = value.Remove(0, 1);
             }
@@ -70,7 +70,7 @@ namespace drarotor.pawn.Dto
                 return null;
             }
 
-            if (value.StartsWith("8"))
+            if (value.Length == 11 && value.StartsWith("8"))
             {
                 value = value.Remove(0, 1);
             }

@@ -7,7 +7,7 @@ namespace drarotor.pawn.Dto.ApiModels
         public BaseSetModel(IEnumerable<T> set, int itemPerPage, int totalItemsCount)
         {
             Items = set;
-            PagesCount = itemPerPage;
+            PagesCount = itemPerPage > 0 ? (totalItemsCount + itemPerPage - 1) / itemPerPage : 0;
             ItemsCount = totalItemsCount;
         }
 
