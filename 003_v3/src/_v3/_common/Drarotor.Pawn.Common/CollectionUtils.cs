@@ -34,8 +34,8 @@ namespace Drarotor.Pawn.Common
 
 		public static bool IsNullOrEmpty([NotNullWhen(false)] this IEnumerable enumeration) => enumeration == null || enumeration.IsEmpty();
 		public static bool IsNotNullAndEmpty([NotNullWhen(true)] this IEnumerable enumeration) => enumeration != null && enumeration.IsNotEmpty();
-		public static bool IsEmpty(this IEnumerable enumeration) => enumeration is ICollection collection ? collection.Count == 0 : !enumeration.GetEnumerator().MoveNext();
-		public static bool IsNotEmpty(this IEnumerable enumeration) => enumeration is ICollection collection ? collection.Count > 0 : enumeration.GetEnumerator().MoveNext();
+		public static bool IsEmpty(this IEnumerable enumeration) => enumeration is ICollection collection ? collection.Count == 0 : !enumeration.Cast<object>().Any();
+		public static bool IsNotEmpty(this IEnumerable enumeration) => enumeration is ICollection collection ? collection.Count > 0 : enumeration.Cast<object>().Any();
 
 		public static bool IsNullOrEmpty<T>([NotNullWhen(false)] this IEnumerable<T> enumeration) => enumeration == null || enumeration.IsEmpty();
 		public static bool IsNotNullAndEmpty<T>([NotNullWhen(true)] this IEnumerable<T> enumeration) => enumeration != null && enumeration.IsNotEmpty();
@@ -313,7 +313,7 @@ namespace Drarotor.Pawn.Common
 			try
 			{
 				var rowCount = jaggedArray.Length;
-				var columnCount = jaggedArray.GroupBy(row => row.Length).Single().Key;
+				var columnCount = jaggedArray.GroupBy(row => row.Length).SingleOrDefault()?.Key ?? 0;
 				var array = new T[rowCount, columnCount];
 				for (var i = 0; i < rowCount; i++)
 				{
@@ -338,18 +338,19 @@ namespace Drarotor.Pawn.Common
 
 			public IEnumerator<IEnumerable<T>> GetEnumerator()
 			{
+				var state = new PartitionHelper<T>(_items, _partitionSize); // this enumeration's own _hasMoreItems
 				using (var enumerator = _items.GetEnumerator())
 				{
 					// Call MoveNext to get the first item, and get the loop started:					
-					_hasMoreItems = enumerator.MoveNext();
+					state._hasMoreItems = enumerator.MoveNext();
 
-					while (_hasMoreItems)
+					while (state._hasMoreItems)
 					{
 						// When we call GetNextBatch, it'll read as many items as
 						// are in the batch, and set _hasMoreItems to false
 						// if there aren't any more.
 
-						yield return GetNextBatch(enumerator).ToList();
+						yield return state.GetNextBatch(enumerator).ToList();
 					}
 				}
 			}

@@ -28,7 +28,7 @@ namespace Drarotor.Pawn.Common
 
 		public static string AmountFractPart(decimal amount, bool addDecimalSeparator = true, bool skipZeros = false, bool round = false)
 		{
-			amount -= (int)amount;
+			amount -= Math.Truncate(amount);
 			if (!round) amount = Truncate(amount, 2);
 			var result = amount.ToString(skipZeros ? ".##" : ".00", FormatInfo);
 			if (!addDecimalSeparator) result = result.TrimStart('.');
