@@ -39,7 +39,7 @@ namespace drarotor.pawn.Classes
                 amount = Math.Round(amount, 2);
             }
 
-            amount -= (int)amount;
+            amount -= Math.Truncate(amount);
 
             if (!round)
             {
