@@ -144,6 +144,7 @@ namespace drarotor.pawn
         }
         private void _abortAppCheckTimer()
         {
+            _app.OnSleepFired -= _handleOnAppOpenComplete;
             _appOpenCheckTicks = 0;
             _appOpenCheckTimer.Stop();
             _appOpenCheckTimer.Dispose();

@@ -162,7 +162,7 @@ namespace drarotor.pawn.ViewModels
                 {
                     _rawitem.CustCoverAcc = value;
 
-                    OnPropertyChanged("CustCoverAcc", "CustCoverAccView");
+                    OnPropertyChanged("CustCoverAcc", "CustCoverAccView", "CustCoverAccViewCent");
                 }
             }            
         }

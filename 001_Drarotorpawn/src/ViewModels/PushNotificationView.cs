@@ -77,7 +77,7 @@ namespace drarotor.pawn.ViewModels
                 {
                     _rawitem.SendDate = value;
 
-                    OnPropertyChanged("SendDate");
+                    OnPropertyChanged("SendDate", "SendDateView");
                 }
             }
         }

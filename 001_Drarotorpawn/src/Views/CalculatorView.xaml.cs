@@ -63,6 +63,7 @@ namespace drarotor.pawn
         {
             if (e.Url.EndsWith(".PDF", StringComparison.OrdinalIgnoreCase))
             {
+                e.Cancel = true;
                 Launcher.OpenAsync(new Uri(e.Url));
             }
             else if (e.Url != _techUrl)

@@ -517,9 +517,10 @@ namespace drarotor.pawn
         private async void _codeTimeSendRefreshTimer()
         {
 
+            var timerStartDateTime = _timerStartDateTime;
             try
             {
-                while (!_stopAuthTimer)
+                while (!_stopAuthTimer && timerStartDateTime == _timerStartDateTime)
                 {
                     int remainSecond = (int)CommonConfig.PartnerAuthorizationCodeLifeTime.TotalSeconds -
                                               (_getTimeRemains() + (ClientService.Data?.ClientAuthorizationCodeInfo?.SecondsFromCodeSent ?? 0));

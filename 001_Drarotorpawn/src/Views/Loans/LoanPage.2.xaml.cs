@@ -309,6 +309,7 @@ namespace drarotor.pawn
 			if (_token == null)
 			{
 				_token = new CancellationTokenSource();
+				var token = _token;
 				_timer = Task.Run(async () =>
 				{
 					while (_token?.IsCancellationRequested == false)
@@ -317,7 +318,7 @@ namespace drarotor.pawn
 						{
 							if (_token != null)
 							{
-								await Task.Delay(_timerInterval * 1000, _token.Token);
+								await Task.Delay(_timerInterval * 1000, token.Token);
 								_loan.ResetCodeAfter = Math.Max(_loan.ResetCodeAfter - _timerInterval, 0);
 								if (_loan.ResetCodeAfter == 0)
 								{

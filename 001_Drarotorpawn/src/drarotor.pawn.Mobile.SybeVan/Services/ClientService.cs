@@ -330,9 +330,9 @@ namespace drarotor.pawn.Services
                 AppleKey = _getIOSPushToken()
             };
 
-            var client = new HttpClient();
+            using var client = new HttpClient();
             var content = new StringContent(JsonConvert.SerializeObject(query), Encoding.UTF8, "application/json");
-            var result = await client.PostAsync(_baseUrl + "user/GetTicket", content);
+            using var result = await client.PostAsync(_baseUrl + "user/GetTicket", content);
 
             var json = await result.Content.ReadAsStringAsync();
 
@@ -589,7 +589,7 @@ namespace drarotor.pawn.Services
 			var query = new PaymentCreateRequest
 			{
                 Partner = Data.Client.Partner,
-                PlatformType = PlatformType.Android, 
+                PlatformType = Data.PlatformType, 
                 TicketCode = ticketCode,
                 PaySum = sum,
                 PaymentMethod = "card", 
@@ -758,7 +758,7 @@ namespace drarotor.pawn.Services
 					{
 						if (covers.IsCompleted)
 						{
-							if (tempdata.Client != null)
+							if (tempdata.Client != null && covers.Result != null)
 							{
 								tempdata.CoverExtra = covers.Result.CoverExtra;
                                 tempdata.CoverAll = covers.Result.CoverAll;
@@ -1173,7 +1173,7 @@ namespace drarotor.pawn.Services
 
                 tempdata.IsCommonLoad = false;
 
-                return true;
+                return tempdata.ClientPayCodeInfo != null;
             }
             catch
             {

@@ -93,6 +93,7 @@ namespace drarotor.pawn.ViewModels.Loans
                                                              using (var httpClient = new HttpClient())
                                                              using (var response = await httpClient.GetAsync(Loan.ConditionsUrl))
                                                              {
+                                                                 response.EnsureSuccessStatusCode();
                                                                  var content = await response.Content.ReadAsByteArrayAsync();
                                                                  if (content.Length > 0)
                                                                  {

@@ -468,7 +468,7 @@ namespace drarotor.pawn.ViewModels.Loans
 
         private bool IsApproveEnabled()
         {
-            return this._confirmCode?.Length >= 5;
+            return this._confirmCode?.Length == 5;
         }
 
         private async Task OnSendCodeAsync()
@@ -805,6 +805,8 @@ namespace drarotor.pawn.ViewModels.Loans
 
         public void Dispose()
         {
+            this._token?.Cancel();
+            this.StopNotificationCheckTimer();
             if (this._downloader != null)
             {
                 this._downloader.OnFileDownloaded -= this.HandleOnFileDownloaded;

@@ -67,6 +67,7 @@ namespace drarotor.pawn
         {
             _bottomControl.Hide(false, null);
             _bottomUserControl.Hide(false, null);
+            _bottomBonusControl.Hide(false, null);
             if (_bottomDeleteUserControl.IsVisible)
                 MessagingCenter.Send(this, Config.DeleteUserHideMessage, "DeleteUserHideMessage");
             _bottomDeleteUserControl.Hide(false, null);

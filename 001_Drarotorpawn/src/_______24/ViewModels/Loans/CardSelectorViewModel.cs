@@ -64,7 +64,8 @@ namespace drarotor.pawn.ViewModels.Loans
         public Command BackBtnCommand =>
             _backBtnCommand ?? (_backBtnCommand = new Command(async (obj) =>
             {
-                await Navigation?.PopModalAsync();
+                if (Navigation != null)
+                    await Navigation.PopModalAsync();
             }));
         #endregion
     }

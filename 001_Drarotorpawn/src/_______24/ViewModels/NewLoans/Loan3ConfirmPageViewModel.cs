@@ -86,7 +86,7 @@ namespace drarotor.pawn.ViewModels.NewLoans
 						using (var response = await httpClient.GetAsync(ConditionsUrl))
 						{
 							response.EnsureSuccessStatusCode();
-							var content = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+							var content = await response.Content.ReadAsByteArrayAsync();
 							if (content.Length > 0)
 							{
 								await _downloader.DownloadFileAsync(content, $"Программа лояльности.pdf");

@@ -82,6 +82,7 @@ namespace drarotor.pawn
                 
                     using var client = new HttpClient();
                     using var response = await client.GetAsync(url);
+                    response.EnsureSuccessStatusCode();
                     var fileBytes = await response.Content.ReadAsByteArrayAsync();
                     await _downloader.DownloadFileAsync(fileBytes, "Программа лояльности.pdf");
                 }

@@ -373,7 +373,8 @@ namespace drarotor.pawn.ViewModels.Loans
                                             _loanModel.SumPerDate = _loanModel.LoanSum * _loanModel.LoanRate / 100;
                                             _loanModel.PromoPrices = promoResult.CostA;
                                             int maxLoanSum = GetSelectedItemsSum();
-                                            _loanModel.LoanSum = _loanModel.LoanSum > maxLoanSum ? maxLoanSum : _loanModel.LoanSum;
+                                            MaxAvailableLoanSum = maxLoanSum;
+                                            RequiredLoanSum = _loanModel.LoanSum > maxLoanSum ? maxLoanSum : _loanModel.LoanSum;
                                             _promoApplied = true;
                                             SetPromoButtonDescription(_loanModel.PromoState);
                                             CanChangePromo = CanConfirm && !_promoApplied;

@@ -52,7 +52,7 @@ namespace drarotor.pawn.ViewModels
                 return (int.MinValue, "Последние", this);
             if (!string.IsNullOrEmpty(Name?.TrimStart()))
             {
-                char c1 = Name![0];
+                char c1 = Name!.TrimStart()[0];
                 if (char.IsLetterOrDigit(c1))
                 {
                     char c = char.ToUpperInvariant(c1);
