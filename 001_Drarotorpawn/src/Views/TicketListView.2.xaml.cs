@@ -113,6 +113,7 @@ namespace drarotor.pawn
                                     _codeEntry.Focus();
                                     return;
                                 }
+                                _sendCodeErrorLabel.IsVisible = true;
                                 _sendCodeErrorLabel.Text = "Ошибка отправки кода";
                             }
                             return;
@@ -244,6 +245,7 @@ namespace drarotor.pawn
                                     _codeEntry.Focus();
                                     return;
                                 }
+                                _sendCodeErrorLabel.IsVisible = true;
                                 _sendCodeErrorLabel.Text = "Ошибка отправки кода";
                             }
                             return;
