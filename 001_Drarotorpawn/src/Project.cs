@@ -106,7 +106,7 @@ namespace drarotor.pawn
         {
             _app.OnSleepFired += _handleOnAppOpenComplete;
             _appOpenCheckTimer = new System.Timers.Timer(1000);
-            _appOpenCheckTimer.Elapsed += _handleOnAppOpenCheckElapsed;
+            _appOpenCheckTimer.Elapsed += (s, e) => Dispatcher.BeginInvokeOnMainThread(() => _handleOnAppOpenCheckElapsed(s, e));
             _appOpenCheckTimer.Start();
             try
             {

@@ -59,12 +59,19 @@ namespace drarotor.pawn
         /// <summary>
         /// On techwebview navigating event handler
         /// </summary>
-        private void _techWebView_Navigating(object sender, WebNavigatingEventArgs e)
+        private async void _techWebView_Navigating(object sender, WebNavigatingEventArgs e)
         {
             if (e.Url.EndsWith(".PDF", StringComparison.OrdinalIgnoreCase))
             {
                 e.Cancel = true;
-                Launcher.OpenAsync(new Uri(e.Url));
+                try
+                {
+                    await Launcher.OpenAsync(new Uri(e.Url));
+                }
+                catch (Exception x)
+                {
+                    await CommonFunctions.SendErrorMessageAsync(null, x);
+                }
             }
             else if (e.Url != _techUrl)
             {

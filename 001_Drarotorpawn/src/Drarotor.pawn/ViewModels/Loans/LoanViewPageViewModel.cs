@@ -799,7 +799,8 @@ namespace drarotor.pawn.ViewModels.Loans
 
                         this.StopNotificationCheckTimer();
                     }
-                }, this._notificationCheckToken.Token);
+                }, this._notificationCheckToken.Token).ContinueWith(t => Device.BeginInvokeOnMainThread(async () =>
+                    await CommonFunctions.SendErrorMessageAsync(this._navigation, t.Exception.InnerException)), TaskContinuationOptions.OnlyOnFaulted);
             }
         }
 
