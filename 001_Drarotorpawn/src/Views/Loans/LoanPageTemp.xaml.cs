@@ -1,28 +1,58 @@
 using System;
-using System.Diagnostics;
+
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+
+using drarotor.pawn.Classes;
+using drarotor.pawn.Services;
+using drarotor.pawn.ViewModels.Loans;
 
 namespace drarotor.pawn
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [DebuggerDisplay("{GetType().FullName} [{GetHashCode()}]")]
     public partial class LoanPageTemp : ContentPage
     {
         public LoanPageTemp()
         {
+            Resources.Add("newLoanPageLoanItemsTemplate", CreateLoanItemTemplate());
             InitializeComponent();
-            LoansPage = this;
+
+            ValidatePartnerNotSignedLoans();
+
+            this.BindingContext = new LoanPageViewModel(Navigation);
         }
+
+        #region Events
 
         private void ContentPage_Appearing(object sender, EventArgs e)
         {
-            AppQueryAttribute.SetDecoderQueryValues(Shell.Current.CurrentState.Location.Query);
+            MessagingCenter.Send(this, Config.LoanShowMessage, "LoanShowMessage");
+        }
+
+        private async void ValidatePartnerNotSignedLoans()
+        {
+            try
+            {
+                bool messageShow = await ClientService.CheckPartnerNotSignedLoans();
+
+                if (messageShow)
+                    await ModalHelper.NavigateToMainPage(Navigation, true);
+            }
+            catch (Exception ex)
+            {
+                await CommonFunctions.SendErrorMessageAsync(Navigation, ex);
+            }
         }
 
         private void RequiredLoanSumEntry_TextChanged(object sender, TextChangedEventArgs e)
         {
-            ((Entry)sender).CursorPosition = e.NewTextValue.Length;
+            if (string.IsNullOrEmpty(e.NewTextValue))
+                return;
+
+            bool isValid = double.TryParse(e.NewTextValue, System.Globalization.NumberStyles.None, FormatUtils.FormatInfo, out double tempInput);
+
+            if (isValid == false)
+                ((Entry)sender).Text = e.OldTextValue;
         }
+
+        #endregion
     }
 }
