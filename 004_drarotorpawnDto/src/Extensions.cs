@@ -50,7 +50,7 @@ namespace drarotor.pawn.Dto
             return null;
         }
 
-        [Obsolete("Заменен на Drarotor.Pawn.Common.PhoneUtils.ToFormattedPhone(phone, Drarotor.Pawn.Common.PhoneUtils.PhoneUtils.DefaultShortFormat)")]
+        [Obsolete("Заменен на Drarotor.Pawn.Common.PhoneUtils.ToFormattedPhone(phone, Drarotor.Pawn.Common.PhoneUtils.DefaultShortFormat)")]
         public static string GetNormalizePhoneWithPrefix(this string value)
         {
             if (string.IsNullOrWhiteSpace(value))
