@@ -291,18 +291,18 @@ namespace Drarotor.Pawn.Common
 
 		public static T[][] ToJaggedArray<T>(this T[,] twoDimensionalArray)
 		{
-			var rowCount = twoDimensionalArray.GetLowerBound(0);
-			var rowsFirstIndex = twoDimensionalArray.GetUpperBound(0) - rowCount + 1;
-			var colCount = twoDimensionalArray.GetLowerBound(1);
-			var colsFirstIndex = twoDimensionalArray.GetUpperBound(1) - colCount + 1;
+			var rowsFirstIndex = twoDimensionalArray.GetLowerBound(0);
+			var rowCount = twoDimensionalArray.GetUpperBound(0) - rowsFirstIndex + 1;
+			var colsFirstIndex = twoDimensionalArray.GetLowerBound(1);
+			var colCount = twoDimensionalArray.GetUpperBound(1) - colsFirstIndex + 1;
 
-			var jaggedArray = new T[rowsFirstIndex][];
-			for (var i = 0; i < rowsFirstIndex; i++)
+			var jaggedArray = new T[rowCount][];
+			for (var i = 0; i < rowCount; i++)
 			{
-				jaggedArray[i] = new T[colsFirstIndex];
-				for (var j = 0; j < colsFirstIndex; j++)
+				jaggedArray[i] = new T[colCount];
+				for (var j = 0; j < colCount; j++)
 				{
-					jaggedArray[i][j] = twoDimensionalArray[i + rowCount, j + colCount];
+					jaggedArray[i][j] = twoDimensionalArray[i + rowsFirstIndex, j + colsFirstIndex];
 				}
 			}
 			return jaggedArray;
@@ -334,7 +334,7 @@ namespace Drarotor.Pawn.Common
 			private readonly int _partitionSize;
 			private bool _hasMoreItems;
 
-			internal PartitionHelper(IEnumerable<T> i, int ps) { _items = i; _partitionSize = ps; }
+			internal PartitionHelper(IEnumerable<T> items, int partitionSize) { _items = items; _partitionSize = partitionSize; }
 
 			public IEnumerator<IEnumerable<T>> GetEnumerator()
 			{
