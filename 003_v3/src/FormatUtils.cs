@@ -31,7 +31,7 @@ namespace Drarotor.Pawn.Common
 			amount -= Math.Truncate(amount);
 			if (!round) amount = Truncate(amount, 2);
 			var result = amount.ToString(skipZeros ? ".##" : ".00", FormatInfo);
-			if (!addDecimalSeparator) result = result.TrimStart('.');
+			if (!addDecimalSeparator) result = result.TrimStart(DecimalSeparator);
 			return result;
 		}
 
