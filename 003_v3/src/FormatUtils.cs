@@ -22,8 +22,7 @@ namespace Drarotor.Pawn.Common
 		public static string AmountWholePart(decimal amount, bool round = false)
 		{
 			if (!round) amount = Math.Truncate(amount);
-			var result = amount.ToString("#,0", FormatInfo);
-			return result;
+			return amount.ToString("#,0", FormatInfo);
 		}
 
 		public static string AmountFractPart(decimal amount, bool addDecimalSeparator = true, bool skipZeros = false, bool round = false)
@@ -38,14 +37,12 @@ namespace Drarotor.Pawn.Common
 		public static string Amount(decimal amount, bool skipFractZeros = false, bool round = true)
 		{
 			if (!round) amount = Truncate(amount, 2);
-			var result = amount.ToString(skipFractZeros ? "#,0.##" : "#,0.00", FormatInfo);
-			return result;
+			return amount.ToString(skipFractZeros ? "#,0.##" : "#,0.00", FormatInfo);
 		}
 
 		public static string ProfitPercent(decimal profitPercent, bool skipFractZeros = false)
 		{
-			var result = profitPercent.ToString(skipFractZeros ? "#,0.###" : "#,0.000", FormatInfo);
-			return result;
+			return profitPercent.ToString(skipFractZeros ? "#,0.###" : "#,0.000", FormatInfo);
 		}
 
 		private static decimal Truncate(decimal d, byte decimals)
