@@ -42,7 +42,7 @@ namespace drarotor.pawn
 			}
 		}
 
-		public async Task<bool> _checlLoanExists()
+		public async Task<bool> _checkLoanExists()
 		{
 			var _res = false;
 			try
@@ -53,7 +53,7 @@ namespace drarotor.pawn
 				if (_currentLoan != null)
 				{
 					await _getCancelReasons();
-					_setCreatedLooanInfo(_currentLoan);
+					_setCreatedLoanInfo(_currentLoan);
 					_loan.LoanStepType = LoanStepTypeEnum.View;
 					_res = true;
 				}
@@ -69,7 +69,7 @@ namespace drarotor.pawn
 		{
 			if (ClientService.Data != null)
 			{
-				if (await _checlLoanExists())
+				if (await _checkLoanExists())
 				{
 					_loan.LoanStepType = LoanStepTypeEnum.View;
 				}
@@ -190,11 +190,11 @@ namespace drarotor.pawn
 			try
 			{
 				_loan.IsSinging = true;
-				var _resp1 = await ClientService.CheckAuthCodeExists(ClientService.Data.Client.Phone, null, null, PartnerAuthOperationType.Loan, CheckAuthorizeType.Notification);
-				if (_resp1 != null)
+				var _existingCode = await ClientService.CheckAuthCodeExists(ClientService.Data.Client.Phone, null, null, PartnerAuthOperationType.Loan, CheckAuthorizeType.Notification);
+				if (_existingCode != null)
 				{
 					_loan.SignState = SignStateEnum.SendSms;
-					_loan.ResetCodeAfter = _resp1.ResendCodeAfter;
+					_loan.ResetCodeAfter = _existingCode.ResendCodeAfter;
 					_startCodeTimer();
 				}
 				else
@@ -228,17 +228,17 @@ namespace drarotor.pawn
 				try
 				{
 					_loan.IsSinging = true;
-					var _resp1 = await ClientService.CheckAuthCodeExists(ClientService.Data.Client.Phone, null, null, PartnerAuthOperationType.Loan, null);
-					if (_resp1 != null)
+					var _existingCode = await ClientService.CheckAuthCodeExists(ClientService.Data.Client.Phone, null, null, PartnerAuthOperationType.Loan, null);
+					if (_existingCode != null)
 					{
-						if (_resp1.CodeType == CheckAuthorizeType.Sms)
+						if (_existingCode.CodeType == CheckAuthorizeType.Sms)
 						{
 							await _sendSms();
 						}
-						else if (_resp1.CodeType == CheckAuthorizeType.Notification)
+						else if (_existingCode.CodeType == CheckAuthorizeType.Notification)
 						{
 							_loan.SignState = SignStateEnum.SendSms;
-							_loan.ResetCodeAfter = _resp1.ResendCodeAfter;
+							_loan.ResetCodeAfter = _existingCode.ResendCodeAfter;
 							_startCodeTimer();
 						}
 					}

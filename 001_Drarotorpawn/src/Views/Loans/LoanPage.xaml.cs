@@ -192,8 +192,8 @@ namespace drarotor.pawn
             {
                 _loan.IsNextStepLoading = true;
                 _loan.CanNext = false;
-                var ranls = _loan.LoanTickets.SelectMany(c => c.Items.Where(cc => cc.IsSelect).Select(cc => cc));
-                var selectedItem = ranls.FirstOrDefault();
+                var selectedItems = _loan.LoanTickets.SelectMany(c => c.Items.Where(cc => cc.IsSelect).Select(cc => cc));
+                var selectedItem = selectedItems.FirstOrDefault();
                 if (selectedItem!=null)
                 {
                     if (ClientService.Data.TicketSet == null)
@@ -214,7 +214,7 @@ namespace drarotor.pawn
                         response?.Sgsart,
                         response?.ConditionsUrl);
                 }              
-                var result = await ClientService.CheckTickets(ClientService.Data.Client.Partner, _loan.WishPrice, _loan.EMinLoan, ranls.Select(c=>c.Ranl));
+                var result = await ClientService.CheckTickets(ClientService.Data.Client.Partner, _loan.WishPrice, _loan.EMinLoan, selectedItems.Select(c=>c.Ranl));
                 if (result != null)
                 {
                     if (result.IsSuccess)
@@ -255,7 +255,7 @@ namespace drarotor.pawn
             _loan.SetCancelReasons(response?.CancelReasons);
         }
 
-        private void _setCreatedLooanInfo(LoanDto value)
+        private void _setCreatedLoanInfo(LoanDto value)
         {
             if (value != null)
             {
@@ -272,13 +272,13 @@ namespace drarotor.pawn
                 _loan.IsNextStepLoading = true;
                 var partner = ClientService.Data.Client.Partner;
                 var ranls = _loan.LoanTickets.SelectMany(c => c.Items.Where(cc=>cc.IsSelect).Select(cc=>cc.Ranl)).ToList();
-                var pribe = _loan.WishPrice;
+                var price = _loan.WishPrice;
                 var rateNumb = _loan.LoanRate ?? 0;
                 var sumBalance = _loan.EMinLoan;
                 var partnerNumber = "";
                 var promocode = _loan.Promocode;
-                var cardId = _loan.PartnerCards?.Where(c => c.IsSelect)?.FirstOrDefault();
-                var result = await ClientService.CreateLoan(partner, ranls, pribe, rateNumb, sumBalance, partnerNumber, promocode, null, cardId);
+                var card = _loan.PartnerCards?.Where(c => c.IsSelect)?.FirstOrDefault();
+                var result = await ClientService.CreateLoan(partner, ranls, price, rateNumb, sumBalance, partnerNumber, promocode, null, card);
                 if ((result != null))
                 {
                     if (result.IsSuccess)
@@ -306,7 +306,7 @@ namespace drarotor.pawn
                                             }
                                             if (response != null)
                                             {
-                                                _setCreatedLooanInfo(response);
+                                                _setCreatedLoanInfo(response);
                                                 _loan.LoanCreating = false;
                                                 _stopTimer();
                                             }
