@@ -47,7 +47,7 @@ namespace drarotor.pawn.ViewModels.Loans
         private Command _showRemoveTicket;
         private Command _deleteLoan;
         private Command _downloadLoanPdf;
-        private Command _singLoan;
+        private Command _signLoan;
         private Command _validateCode;
         private Command _selectCard;
         private Command _sendSms;
@@ -202,7 +202,7 @@ namespace drarotor.pawn.ViewModels.Loans
         {
             get
             {
-                return this._singLoan ?? (this._singLoan = new Command(async (obj) =>
+                return this._signLoan ?? (this._signLoan = new Command(async (obj) =>
                 {
                     try
                     {
@@ -699,7 +699,7 @@ namespace drarotor.pawn.ViewModels.Loans
 
         private void OnTimerSendCodeCallback()
         {
-            this.ResetCodeAfter = Math.Max(this.ResetCodeAfter - 1, 0);
+            this.ResetCodeAfter = Math.Max(this.ResetCodeAfter - TIMER_INTERVAL, 0);
             if (this.ResetCodeAfter == 0)
             {
                 if (this.State == ExtendedSignStateEnum.SendSms)
