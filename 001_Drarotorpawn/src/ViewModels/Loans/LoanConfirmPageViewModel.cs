@@ -127,7 +127,7 @@ namespace drarotor.pawn.ViewModels.Loans
                                                       var result = await ClientService.CreateLoan(
                                                           ClientService.Data.Client.Partner,
                                                           _ticketItemViews.Select(c => c.Ranl).ToList(),
-                                                          (decimal)Loan.LoanSum,
+                                                          Loan.LoanSum,
                                                           Loan.LoanRate,
                                                           Loan.EMinLoan,
                                                           Loan.Promo,

@@ -171,8 +171,7 @@ namespace drarotor.pawn.ViewModels.Loans
                 bool isAnyLoansExists = IsAnyLoansExists();
                 if (isAnyLoansExists)
                 {
-                    decimal maxAvailableLoanSum = GetSelectedLoanItems().Sum(i => i.CostA);
-                    MaxAvailableLoanSum = maxAvailableLoanSum;
+                    MaxAvailableLoanSum = GetSelectedLoanItems().Sum(i => i.CostA);
                     RequiredLoanSum = MaxAvailableLoanSum;
                 }
                 else
@@ -209,8 +208,7 @@ namespace drarotor.pawn.ViewModels.Loans
             {
                 try
                 {
-                    bool next = await CheckTicketsAsync();
-                    if (next)
+                    if (await CheckTicketsAsync())
                     {
                         await _navigation.PushModalAsync(new LoanConfirmPage(new LoanConfirmPageViewModel(_navigation, _loanModel, GetSelectedLoanItems())));
                     }
