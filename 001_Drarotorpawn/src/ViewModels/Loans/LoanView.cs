@@ -165,9 +165,9 @@ namespace drarotor.pawn.ViewModels.Loans
             OnPropertyChanged(nameof(LoanTickets));
         }
 
-        public void SetPartnerCards(IEnumerable<PartnerCardView> loanTickets)
+        public void SetPartnerCards(IEnumerable<PartnerCardView> partnerCards)
         {
-            _partnerCards = new System.Collections.ObjectModel.ObservableCollection<PartnerCardView>(loanTickets);
+            _partnerCards = new System.Collections.ObjectModel.ObservableCollection<PartnerCardView>(partnerCards);
             OnPropertyChanged(nameof(PartnerCards));
         }
 
@@ -612,11 +612,11 @@ namespace drarotor.pawn.ViewModels.Loans
         {
             get
             {
-                var s = PartnerCards?.Where(c => c.IsSelect)?.FirstOrDefault()?.Account;
+                var account = PartnerCards?.Where(c => c.IsSelect)?.FirstOrDefault()?.Account;
 
-                if (!string.IsNullOrEmpty(s))
+                if (!string.IsNullOrEmpty(account))
                 {
-                    return Regex.Replace(s, "(....)", "$1 ");
+                    return Regex.Replace(account, "(....)", "$1 ");
                 }
                 else
                 {

@@ -170,8 +170,8 @@ namespace drarotor.pawn.ViewModels.NewLoans
 			LoanreqAmountText  = FormatUtils.Amount(loanreqAmount) + " ₽";
 			RepaymDateText     = promoItem.Item.RepaymDate.ToString("dd.MM.yyyy");
 			EndRepaymDateText  = promoItem.Item.EndRepaymDate.ToString("dd.MM.yyyy");
-			LongtermText       = uint.TryParse(promoItem.Item.Longterm,    out uint l1) ? l1.ToString() : promoItem.Item.Longterm;
-			LongtermEndText    = uint.TryParse(promoItem.Item.LongtermEnd, out uint l2) ? l2.ToString() : promoItem.Item.LongtermEnd;
+			LongtermText       = uint.TryParse(promoItem.Item.Longterm,    out uint longterm) ? longterm.ToString() : promoItem.Item.Longterm;
+			LongtermEndText    = uint.TryParse(promoItem.Item.LongtermEnd, out uint longtermEnd) ? longtermEnd.ToString() : promoItem.Item.LongtermEnd;
 			ProfitPercentText  = FormatUtils.ProfitPercent(profitPercent, false) + " %";
 			ProfitAmountText   = FormatUtils.Amount(profitAmount) + " ₽";
 			PromoText          = promoItem.Item.IsPromocode ? "Промокод" : "Акция";
