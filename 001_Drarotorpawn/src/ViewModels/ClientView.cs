@@ -11,8 +11,8 @@ namespace drarotor.pawn.ViewModels
 
         string _fio;
 
-        string _сustCoverAcc;
-        string _сustCoverAccCent;
+        string _custCoverAcc;
+        string _custCoverAccCent;
 
         public ClientView(ClientSapDto item)
         {
@@ -169,12 +169,12 @@ namespace drarotor.pawn.ViewModels
 
         public string CustCoverAccView
         {
-            get { return _сustCoverAcc; }
+            get { return _custCoverAcc; }
         }
 
         public string CustCoverAccViewCent
         {
-            get { return _сustCoverAccCent; }
+            get { return _custCoverAccCent; }
         }
 
         public string Phone
@@ -225,9 +225,9 @@ namespace drarotor.pawn.ViewModels
 
             var num = _rawitem.CustCoverAcc;
 
-            _сustCoverAcc = FormatUtils.AmountWholePart(num, false);
+            _custCoverAcc = FormatUtils.AmountWholePart(num, false);
 
-            _сustCoverAccCent = FormatUtils.AmountFractPart(num, true, false, false);
+            _custCoverAccCent = FormatUtils.AmountFractPart(num, true, false, false);
         }
 
         #endregion
