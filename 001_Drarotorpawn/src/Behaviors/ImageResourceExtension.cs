@@ -19,9 +19,7 @@ namespace drarotor.pawn
                 return null;
             }
 
-            var imageSource = ImageSource.FromResource(Source, typeof(ImageResourceExtension).GetTypeInfo().Assembly);
-
-            return imageSource;
+            return ImageSource.FromResource(Source, typeof(ImageResourceExtension).GetTypeInfo().Assembly);
         }
     }
 }

@@ -19,7 +19,7 @@ namespace drarotor.pawn
         {
           try
           {
-            return ImageSource.FromResource(folder + "." + text, typeof(EmbeddedToImageSourceConverter).GetTypeInfo().Assembly) as ImageSource;
+            return ImageSource.FromResource(folder + "." + text, typeof(EmbeddedToImageSourceConverter).GetTypeInfo().Assembly);
           }
           catch (Exception) { } // return as text if failed
       

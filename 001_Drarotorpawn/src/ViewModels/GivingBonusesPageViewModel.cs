@@ -348,7 +348,7 @@ namespace drarotor.pawn.ViewModels
             IsLoading = true;
             try
             {
-                if ((decimal) bonusAmountLong > 99_999_999_999m)
+                if (bonusAmountLong > 99_999_999_999m)
                 {
                     ErrorMessage = $"Вы указали слишком большое количество бонусов.";
                     FocusTo(nameof(BonusAmount));
