@@ -5,7 +5,7 @@ namespace drarotor.pawn.Converters
     public class DecimalToStringConverter : IValueConverter
     {
         public bool Truncate { get; set; }
-        private readonly string FORMAT = string.Format("{0}00 ₽", '.');
+        private readonly string FORMAT = string.Format("{0}00 ₽", Classes.FormatUtils.DecimalSeparator);
 
         public object? Convert(object? value, System.Type targetType, object? parameter, System.Globalization.CultureInfo culture)
         {

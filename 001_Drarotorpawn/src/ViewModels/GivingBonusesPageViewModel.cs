@@ -154,7 +154,7 @@ namespace drarotor.pawn.ViewModels
             try
             {
                 var sapInfo = await ClientService.BonusGiftProcessAsync(new()
-                    { PartnerCode = ClientService.Data.Client.Partner, ReceiverPhone = Phone.ToFormattedPhone("7##########"), Action = BonusGiftProcessAction.Info });
+                    { PartnerCode = ClientService.Data.Client.Partner, ReceiverPhone = Phone.ToFormattedPhone(PhoneUtils.DefaultShortFormat), Action = BonusGiftProcessAction.Info });
                 if (sapInfo == null)
                 {
                     ErrorMessage = CommonFunctions.DefaultErrorMessage;
@@ -378,7 +378,7 @@ namespace drarotor.pawn.ViewModels
                 var info = await ClientService.BonusGiftProcessAsync(new()
                 {
                     PartnerCode = ClientService.Data.Client.Partner,
-                    ReceiverPhone = Phone.ToFormattedPhone("7##########"),
+                    ReceiverPhone = Phone.ToFormattedPhone(PhoneUtils.DefaultShortFormat),
                     Action = BonusGiftProcessAction.Give,
                     BonusAmount = bonusAmountLong,
                     Comment = Comment.ToNullIfWhiteSpace()
