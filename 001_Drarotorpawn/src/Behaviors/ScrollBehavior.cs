@@ -21,10 +21,10 @@ namespace drarotor.pawn
 
         protected override void OnAttachedTo(View bindable)
         {
-            var _scrollviewControl = bindable as ScrollView;
-            if (_scrollviewControl != null)
+            var scrollviewControl = bindable as ScrollView;
+            if (scrollviewControl != null)
             {
-                _scrollviewControl.Scrolled += Bindable_Scrolled;
+                scrollviewControl.Scrolled += Bindable_Scrolled;
             }
 
             if (bindable is CollectionView collectionView)
@@ -69,10 +69,10 @@ namespace drarotor.pawn
 
         protected override void OnDetachingFrom(View bindable)
         {
-            var _scrollviewControl = bindable as ScrollView;
-            if (_scrollviewControl != null)
+            var scrollviewControl = bindable as ScrollView;
+            if (scrollviewControl != null)
             {
-                _scrollviewControl.Scrolled -= Bindable_Scrolled;
+                scrollviewControl.Scrolled -= Bindable_Scrolled;
             }
 
             if (bindable is CollectionView collectionView)

@@ -48,8 +48,8 @@ namespace drarotor.pawn
 
         private void PGr_PanUpdated(object sender, PanUpdatedEventArgs e)
         {
-            double _minHeight = _formContainer.Height / 2;
-            _minHeight = _minHeight > 150 ? 150 : _minHeight;
+            double minHeight = _formContainer.Height / 2;
+            minHeight = minHeight > 150 ? 150 : minHeight;
 
             switch (e.StatusType)
             {
@@ -64,7 +64,7 @@ namespace drarotor.pawn
                         return;
                     }
 
-                    if (_form.TranslationY > _minHeight)
+                    if (_form.TranslationY > minHeight)
                     {
                         Hide(false, e);
                         return;
