@@ -274,7 +274,7 @@ namespace drarotor.pawn.ViewModels
             ValidateBonusAmount(showError: true);
         }));
 
-        public int CommentMaxLenght => 1000;
+        public int CommentMaxLenght => BonusGiftProcessRequestDto.CommentMaxLenght;
 
         public string Comment
         {
