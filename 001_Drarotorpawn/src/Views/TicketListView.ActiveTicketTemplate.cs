@@ -6,42 +6,42 @@ namespace drarotor.pawn
 {
     public partial class TicketListView : ContentView, ISlideControl, IDisposable
     {
-        private sealed partial class en
+        private sealed partial class ActiveTicketTemplate
         {
             internal TicketListView root;
 
             internal object LoadDataTemplate()
             {
-                Frame obj = new Frame();
-                Frame frame = new Frame();
-                Frame frame2 = new Frame();
+                Frame itemFrame = new Frame();
+                Frame border = new Frame();
+                Frame card = new Frame();
                 Grid grid = new Grid();
-                StackLayout stackLayout3 = new StackLayout();
-                ZClickControl zclickControl = new ZClickControl();
-                ZLabel zlabel = new ZLabel();
-                Label label = new Label();
-                Label label2 = new Label();
-                StackLayout stackLayout = new StackLayout();
-                ZClickControl zclickControl2 = new ZClickControl();
-                ZLabel zlabel2 = new ZLabel();
-                StackLayout stackLayout2 = new StackLayout();
-                Label label3 = new Label();
-                Label label4 = new Label();
-                Label label5 = new Label();
-                Label label6 = new Label();
-                Label label7 = new Label();
-                Label label8 = new Label();
+                StackLayout leftColumn = new StackLayout();
+                ZClickControl infoButton = new ZClickControl();
+                ZLabel infoGlyph = new ZLabel();
+                Label profitLabel = new Label();
+                Label headerLabel = new Label();
+                StackLayout rightColumn = new StackLayout();
+                ZClickControl payButton = new ZClickControl();
+                ZLabel payGlyph = new ZLabel();
+                StackLayout amountRow = new StackLayout();
+                Label balanceLoanLabel = new Label();
+                Label balanceLoanCentLabel = new Label();
+                Label balanceLoanCurrencyLabel = new Label();
+                Label profitAmLabel = new Label();
+                Label profitAmCentLabel = new Label();
+                Label profitAmCurrencyLabel = new Label();
 
-                obj.Padding = new Thickness(16.0, 5.0, 16.0, 5.0);
+                itemFrame.Padding = new Thickness(16.0, 5.0, 16.0, 5.0);
 
-                frame.SetDynamicResource(VisualElement.BackgroundColorProperty, "_separateColor");
-                frame.CornerRadius = 4f;
-                frame.Padding = new Thickness(1.0);
+                border.SetDynamicResource(VisualElement.BackgroundColorProperty, "_separateColor");
+                border.CornerRadius = 4f;
+                border.Padding = new Thickness(1.0);
 
-                frame2.IsClippedToBounds = true;
-                frame2.Padding = new Thickness(1.0);
-                frame2.BackgroundColor = new Color(1.0, 1.0, 1.0, 1.0);
-                frame2.CornerRadius = 4f;
+                card.IsClippedToBounds = true;
+                card.Padding = new Thickness(1.0);
+                card.BackgroundColor = Color.White;
+                card.CornerRadius = 4f;
 
                 grid.RowDefinitions = new RowDefinitionCollection
                 {
@@ -59,106 +59,106 @@ namespace drarotor.pawn
                 grid.RowSpacing = 0.0;
                 grid.Padding = new Thickness(12.0, 6.0, 12.0, 6.0);
 
-                Grid.SetColumn(stackLayout3, 0);
-                Grid.SetRowSpan(stackLayout3, 2);
-                stackLayout3.VerticalOptions = LayoutOptions.Center;
-                stackLayout3.Padding = new Thickness(0.0, 0.0, 0.0, 0.0);
-                stackLayout3.Spacing = 0.0;
+                Grid.SetColumn(leftColumn, 0);
+                Grid.SetRowSpan(leftColumn, 2);
+                leftColumn.VerticalOptions = LayoutOptions.Center;
+                leftColumn.Padding = new Thickness(0.0, 0.0, 0.0, 0.0);
+                leftColumn.Spacing = 0.0;
 
-                zclickControl.OnClick += root.ZClickControl_ShowInfo;
-                zclickControl.SetBinding(ZClickControl.CommandParamProperty, ".");
-                zclickControl.CornerRadius = 4f;
-                zclickControl.Padding = new Thickness(1.0);
-                zclickControl.BackgroundColor = new Color(1.0, 1.0, 1.0, 1.0);
-                zclickControl.ClickBackgroundColor = Color.Transparent;
-                zlabel.Text = "X";
-                zlabel.FontFamily = "Glyphter";
-                zlabel.FontSize = 32.0;
-                zlabel.SetDynamicResource(Label.TextColorProperty, "_textColor");
-                zclickControl.Content = zlabel;
-                stackLayout3.Children.Add(zclickControl);
+                infoButton.OnClick += root.ZClickControl_ShowInfo;
+                infoButton.SetBinding(ZClickControl.CommandParamProperty, ".");
+                infoButton.CornerRadius = 4f;
+                infoButton.Padding = new Thickness(1.0);
+                infoButton.BackgroundColor = Color.White;
+                infoButton.ClickBackgroundColor = Color.Transparent;
+                infoGlyph.Text = "X";
+                infoGlyph.FontFamily = "Glyphter";
+                infoGlyph.FontSize = 32.0;
+                infoGlyph.SetDynamicResource(Label.TextColorProperty, "_textColor");
+                infoButton.Content = infoGlyph;
+                leftColumn.Children.Add(infoButton);
 
-                label.SetBinding(Label.TextProperty, "ProfitView");
-                label.Margin = Device.RuntimePlatform == Device.iOS ? new Thickness(0.0, 5.0, 0.0, 0.0) : new Thickness(0.0);
-                stackLayout3.Children.Add(label);
-                grid.Children.Add(stackLayout3);
+                profitLabel.SetBinding(Label.TextProperty, "ProfitView");
+                profitLabel.Margin = Device.RuntimePlatform == Device.iOS ? new Thickness(0.0, 5.0, 0.0, 0.0) : new Thickness(0.0);
+                leftColumn.Children.Add(profitLabel);
+                grid.Children.Add(leftColumn);
 
-                Grid.SetColumn(label2, 1);
-                label2.Padding = new Thickness(0.0, 0.0, 10.0, 0.0);
-                label2.StyleClass = new List<string>(1) { "data" };
-                label2.SetBinding(Label.TextProperty, "LoanHeaderView");
-                label2.VerticalOptions = LayoutOptions.Center;
-                grid.Children.Add(label2);
+                Grid.SetColumn(headerLabel, 1);
+                headerLabel.Padding = new Thickness(0.0, 0.0, 10.0, 0.0);
+                headerLabel.StyleClass = new List<string>(1) { "data" };
+                headerLabel.SetBinding(Label.TextProperty, "LoanHeaderView");
+                headerLabel.VerticalOptions = LayoutOptions.Center;
+                grid.Children.Add(headerLabel);
 
-                Grid.SetColumn(stackLayout, 2);
-                Grid.SetRowSpan(stackLayout, 2);
-                stackLayout.VerticalOptions = LayoutOptions.Start;
-                stackLayout.HorizontalOptions = LayoutOptions.End;
-                stackLayout.Padding = new Thickness(0.0, 4.0, 0.0, 0.0);
-                stackLayout.Spacing = 0.0;
+                Grid.SetColumn(rightColumn, 2);
+                Grid.SetRowSpan(rightColumn, 2);
+                rightColumn.VerticalOptions = LayoutOptions.Start;
+                rightColumn.HorizontalOptions = LayoutOptions.End;
+                rightColumn.Padding = new Thickness(0.0, 4.0, 0.0, 0.0);
+                rightColumn.Spacing = 0.0;
 
-                zclickControl2.OnClick += root.ZClickControl_PayShow;
-                zclickControl2.SetBinding(ZClickControl.CommandParamProperty, ".");
-                zclickControl2.IsClippedToBounds = true;
-                zclickControl2.CornerRadius = 4f;
-                zclickControl2.Padding = new Thickness(1.0);
-                zclickControl2.BackgroundColor = new Color(1.0, 1.0, 1.0, 1.0);
-                zclickControl2.SetBinding(VisualElement.IsVisibleProperty, "NeedPay");
-                zclickControl2.ClickBackgroundColor = Color.Transparent;
-                zlabel2.Text = "Y";
-                zlabel2.FontFamily = "Glyphter";
-                zlabel2.FontSize = 32.0;
-                zlabel2.SetDynamicResource(Label.TextColorProperty, "_textColor");
-                zclickControl2.Content = zlabel2;
-                stackLayout.Children.Add(zclickControl2);
-                grid.Children.Add(stackLayout);
+                payButton.OnClick += root.ZClickControl_PayShow;
+                payButton.SetBinding(ZClickControl.CommandParamProperty, ".");
+                payButton.IsClippedToBounds = true;
+                payButton.CornerRadius = 4f;
+                payButton.Padding = new Thickness(1.0);
+                payButton.BackgroundColor = Color.White;
+                payButton.SetBinding(VisualElement.IsVisibleProperty, "NeedPay");
+                payButton.ClickBackgroundColor = Color.Transparent;
+                payGlyph.Text = "Y";
+                payGlyph.FontFamily = "Glyphter";
+                payGlyph.FontSize = 32.0;
+                payGlyph.SetDynamicResource(Label.TextColorProperty, "_textColor");
+                payButton.Content = payGlyph;
+                rightColumn.Children.Add(payButton);
+                grid.Children.Add(rightColumn);
 
-                stackLayout2.Spacing = 0.0;
-                Grid.SetColumnSpan(stackLayout2, 2);
-                stackLayout2.Orientation = StackOrientation.Horizontal;
-                Grid.SetRow(stackLayout2, 1);
-                Grid.SetColumn(stackLayout2, 1);
-                stackLayout2.Padding = new Thickness(0.0, 2.0, 0.0, 4.0);
-                stackLayout2.HorizontalOptions = LayoutOptions.Start;
+                amountRow.Spacing = 0.0;
+                Grid.SetColumnSpan(amountRow, 2);
+                amountRow.Orientation = StackOrientation.Horizontal;
+                Grid.SetRow(amountRow, 1);
+                Grid.SetColumn(amountRow, 1);
+                amountRow.Padding = new Thickness(0.0, 2.0, 0.0, 4.0);
+                amountRow.HorizontalOptions = LayoutOptions.Start;
 
-                label3.SetBinding(Label.TextProperty, "BalanceLoanView");
-                label3.SetDynamicResource(VisualElement.StyleProperty, "h3");
-                label3.VerticalOptions = LayoutOptions.End;
-                stackLayout2.Children.Add(label3);
+                balanceLoanLabel.SetBinding(Label.TextProperty, "BalanceLoanView");
+                balanceLoanLabel.SetDynamicResource(VisualElement.StyleProperty, "h3");
+                balanceLoanLabel.VerticalOptions = LayoutOptions.End;
+                amountRow.Children.Add(balanceLoanLabel);
 
-                label4.SetBinding(Label.TextProperty, "BalanceLoanViewCent");
-                label4.SetDynamicResource(VisualElement.StyleProperty, "h3Cent");
-                label4.VerticalOptions = LayoutOptions.End;
-                stackLayout2.Children.Add(label4);
+                balanceLoanCentLabel.SetBinding(Label.TextProperty, "BalanceLoanViewCent");
+                balanceLoanCentLabel.SetDynamicResource(VisualElement.StyleProperty, "h3Cent");
+                balanceLoanCentLabel.VerticalOptions = LayoutOptions.End;
+                amountRow.Children.Add(balanceLoanCentLabel);
 
-                label5.Text = " ₽ / ";
-                label5.SetDynamicResource(VisualElement.StyleProperty, "h3");
-                label5.VerticalOptions = LayoutOptions.End;
-                stackLayout2.Children.Add(label5);
+                balanceLoanCurrencyLabel.Text = " ₽ / ";
+                balanceLoanCurrencyLabel.SetDynamicResource(VisualElement.StyleProperty, "h3");
+                balanceLoanCurrencyLabel.VerticalOptions = LayoutOptions.End;
+                amountRow.Children.Add(balanceLoanCurrencyLabel);
 
-                label6.SetBinding(Label.TextProperty, "ProfitAmView");
-                label6.SetDynamicResource(VisualElement.StyleProperty, "h3");
-                label6.VerticalOptions = LayoutOptions.End;
-                label6.SetBinding(Label.TextColorProperty, "ActiveColor");
-                stackLayout2.Children.Add(label6);
+                profitAmLabel.SetBinding(Label.TextProperty, "ProfitAmView");
+                profitAmLabel.SetDynamicResource(VisualElement.StyleProperty, "h3");
+                profitAmLabel.VerticalOptions = LayoutOptions.End;
+                profitAmLabel.SetBinding(Label.TextColorProperty, "ActiveColor");
+                amountRow.Children.Add(profitAmLabel);
 
-                label7.SetBinding(Label.TextProperty, "ProfitAmViewCent");
-                label7.SetDynamicResource(VisualElement.StyleProperty, "h3Cent");
-                label7.VerticalOptions = LayoutOptions.End;
-                label7.SetBinding(Label.TextColorProperty, "ActiveColor");
-                stackLayout2.Children.Add(label7);
+                profitAmCentLabel.SetBinding(Label.TextProperty, "ProfitAmViewCent");
+                profitAmCentLabel.SetDynamicResource(VisualElement.StyleProperty, "h3Cent");
+                profitAmCentLabel.VerticalOptions = LayoutOptions.End;
+                profitAmCentLabel.SetBinding(Label.TextColorProperty, "ActiveColor");
+                amountRow.Children.Add(profitAmCentLabel);
 
-                label8.Text = " ₽";
-                label8.SetDynamicResource(VisualElement.StyleProperty, "h3");
-                label8.VerticalOptions = LayoutOptions.End;
-                label8.SetBinding(Label.TextColorProperty, "ActiveColor");
-                stackLayout2.Children.Add(label8);
+                profitAmCurrencyLabel.Text = " ₽";
+                profitAmCurrencyLabel.SetDynamicResource(VisualElement.StyleProperty, "h3");
+                profitAmCurrencyLabel.VerticalOptions = LayoutOptions.End;
+                profitAmCurrencyLabel.SetBinding(Label.TextColorProperty, "ActiveColor");
+                amountRow.Children.Add(profitAmCurrencyLabel);
 
-                grid.Children.Add(stackLayout2);
-                frame2.Content = grid;
-                frame.Content = frame2;
-                obj.Content = frame;
-                return obj;
+                grid.Children.Add(amountRow);
+                card.Content = grid;
+                border.Content = card;
+                itemFrame.Content = border;
+                return itemFrame;
             }
         }
     }

@@ -8,7 +8,7 @@ namespace drarotor.pawn
 {
     public partial class TicketListView : ContentView, ISlideControl, IDisposable
     {
-        private sealed partial class ep
+        private sealed partial class TicketInfoTemplate
         {
             internal object[] parentValues;
             internal TicketListView root;

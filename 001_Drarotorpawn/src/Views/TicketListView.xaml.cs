@@ -33,9 +33,9 @@ namespace drarotor.pawn
         public TicketListView()
         {
             InitializeComponent();
-            _ticketCollectionView.ItemTemplate = new DataTemplate(new en { root = this }.LoadDataTemplate);
+            _ticketCollectionView.ItemTemplate = new DataTemplate(new ActiveTicketTemplate { root = this }.LoadDataTemplate);
             _ticketArchCollectionView.ItemTemplate = CreateTicketTemplate();
-            BindableLayout.SetItemTemplate(_infosView, new DataTemplate(new ep { root = this, parentValues = new object[] { this } }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(_infosView, new DataTemplate(new TicketInfoTemplate { root = this, parentValues = new object[] { this } }.LoadDataTemplate));
             _downloader.OnFileDownloaded += OnFileDownloaded;
         }
 
