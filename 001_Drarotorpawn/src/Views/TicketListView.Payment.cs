@@ -608,14 +608,13 @@ namespace drarotor.pawn
         /// <summary>
         /// Получение времени, прошедшего с начала ожидания проверочного кода
         /// </summary>
-        private int _getTimeRemains()
+        private int _getElapsedSeconds()
         {
-            int ts = 0;
             if (_timerStartDateTime != null)
             {
                 return Math.Max((int)(DateTime.Now - _timerStartDateTime.Value).TotalSeconds, 0);
             }
-            return ts;
+            return 0;
         }
 
         /// <summary>
@@ -627,9 +626,9 @@ namespace drarotor.pawn
             {
                 while (!_stopTimer)
                 {
-                    int _secondsFromKodeSend = ClientService.Data?.ClientPayCodeInfo?.SecondsFromCodeSent ?? 0;
-                    var savedTime = (int)CommonConfig.PartnerAuthorizationCodeLifeTime.TotalSeconds;
-                    var remains = savedTime - (_getTimeRemains() + _secondsFromKodeSend);
+                    int secondsFromCodeSent = ClientService.Data?.ClientPayCodeInfo?.SecondsFromCodeSent ?? 0;
+                    var codeLifeTime = (int)CommonConfig.PartnerAuthorizationCodeLifeTime.TotalSeconds;
+                    var remains = codeLifeTime - (_getElapsedSeconds() + secondsFromCodeSent);
                     var code_end_time = new DateTime(2000, 1, 1, 0, 0, 0).AddSeconds(remains > 0 ? remains : 0);
                     _sendCodeTimer.Text = $"отправить ещё раз через: {code_end_time.Minute.ToString("00")}:{code_end_time.Second.ToString("00")}";
 

@@ -331,11 +331,11 @@ namespace drarotor.pawn
 		{
 			if (e.PropertyName == Xamarin.Forms.View.IsVisibleProperty.PropertyName)
 			{
-				var collection = sender as BoxView;
-				if (collection.IsVisible)
+				var border = sender as BoxView;
+				if (border.IsVisible)
 				{
-					collection.ScaleX = 0;
-					collection.ScaleXTo(1, 250);
+					border.ScaleX = 0;
+					border.ScaleXTo(1, 250);
 				}
 			}
 		}
@@ -477,8 +477,7 @@ namespace drarotor.pawn
                         int startSeconds = ClientService.Data.ClientPayCodeInfo.SecondsFromCodeSent;
                         int seconds = Math.Max((int)(CommonConfig.PartnerAuthorizationCodeLifeTime.TotalSeconds -startSeconds), 0);
 
-                        var d = new DateTime(2000, 1, 1, 0, 0, 0);
-                        var newTime = d.AddSeconds(seconds > 0 ? seconds : 0);
+                        var newTime = new DateTime(2000, 1, 1, 0, 0, 0).AddSeconds(seconds > 0 ? seconds : 0);
 
                         _sendCodeErrorLabel.Text = $"отправить ещё раз через: {newTime.Minute.ToString("00")}:{newTime.Second.ToString("00")}";
                     }
