@@ -14,7 +14,7 @@ namespace drarotor.pawn
         private ZBottomControl _notificationBottomControl;
 
         /// <summary>Загрузчик шаблона специального предложения</summary>
-        private sealed class ai
+        private sealed class ActionTemplateLoader
         {
             internal object[] parentValues;
             internal ActionInfoView root;
@@ -23,12 +23,12 @@ namespace drarotor.pawn
         }
 
         /// <summary>Загрузчик шаблона уведомления</summary>
-        private sealed class aj
+        private sealed class NotificationTemplateLoader
         {
             internal object[] parentValues;
             internal ActionInfoView root;
 
-            internal object LoadDataTemplate() => root.LoadDataTemplate();
+            internal object LoadDataTemplate() => root.CreateNotificationItemView();
         }
     }
 }

@@ -195,7 +195,7 @@ namespace drarotor.pawn
             _actionCollectionView.EmptyView = noActionsFrame;
             _actionCollectionView.ItemsLayout = new LinearItemsLayout(ItemsLayoutOrientation.Vertical);
 
-            var actionTemplateLoader = new ai();
+            var actionTemplateLoader = new ActionTemplateLoader();
             var actionTemplate = new DataTemplate(actionTemplateLoader.LoadDataTemplate);
             actionTemplateLoader.parentValues = new object[] { actionTemplate, _actionCollectionView, listsGrid, _refreshActionView, rootGrid, this };
             actionTemplateLoader.root = this;
@@ -247,7 +247,7 @@ namespace drarotor.pawn
             _actionNotificationCollectionView.EmptyView = noNotificationsFrame;
             _actionNotificationCollectionView.ItemsLayout = new LinearItemsLayout(ItemsLayoutOrientation.Vertical);
 
-            var notificationTemplateLoader = new aj();
+            var notificationTemplateLoader = new NotificationTemplateLoader();
             var notificationTemplate = new DataTemplate(notificationTemplateLoader.LoadDataTemplate);
             notificationTemplateLoader.parentValues = new object[] { notificationTemplate, _actionNotificationCollectionView, listsGrid, _refreshActionView, rootGrid, this };
             notificationTemplateLoader.root = this;

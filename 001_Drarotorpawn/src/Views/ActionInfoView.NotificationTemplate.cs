@@ -5,7 +5,7 @@ namespace drarotor.pawn
 {
     public partial class ActionInfoView : ContentView, ISlideControl
     {
-        private object LoadDataTemplate()
+        private object CreateNotificationItemView()
         {
             Color separateColor = Resources != null && Resources.TryGetValue("_separateColor", out object resource)
                 ? (Color)resource
@@ -55,7 +55,7 @@ namespace drarotor.pawn
             {
                 IsClippedToBounds = true,
                 Padding = new Thickness(1),
-                BackgroundColor = new Color(1, 1, 1, 1),
+                BackgroundColor = Color.White,
                 Content = stack
             };
             clickControl.SetValue(Frame.CornerRadiusProperty, 4f);
