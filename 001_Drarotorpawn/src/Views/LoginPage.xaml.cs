@@ -436,7 +436,7 @@ namespace drarotor.pawn
         {
             if (EnterPassportData)
             {
-                if (_partner == null || _partner.Length < 10)
+                if (_partner == null || _partner.Length < _partnerCodeLength)
                 {
                     _partnerLabel.TextColor = Color.Red;
                     _partnerLabel.Text = $"{_partnerCodeLabel} (укажите 10 цифр кода)";
@@ -456,7 +456,7 @@ namespace drarotor.pawn
 
         private void _phoneEntry_Unfocused(object sender, FocusEventArgs e)
         {
-            if (_phone == null || _phone.Length < 10)
+            if (_phone == null || _phone.Length < _partnerPhoneLength)
             {
                 _phoneLabel.TextColor = Color.Red;
                 _phoneLabel.Text = $"{_partnerPhoneLabel} (укажите 10 цифр номера телефона)";
@@ -505,7 +505,7 @@ namespace drarotor.pawn
             _sendCodeTimer.IsVisible = true;
             _codeTimeSendRefreshTimer();
         }
-        private int _getTimeRemains()
+        private int _getElapsedSeconds()
         {
             int result = 0;
             if (_timerStartDateTime.HasValue)
@@ -523,7 +523,7 @@ namespace drarotor.pawn
                 while (!_stopAuthTimer && timerStartDateTime == _timerStartDateTime)
                 {
                     int remainSecond = (int)CommonConfig.PartnerAuthorizationCodeLifeTime.TotalSeconds -
-                                              (_getTimeRemains() + (ClientService.Data?.ClientAuthorizationCodeInfo?.SecondsFromCodeSent ?? 0));
+                                              (_getElapsedSeconds() + (ClientService.Data?.ClientAuthorizationCodeInfo?.SecondsFromCodeSent ?? 0));
                     var timeToAuth = new DateTime(2000, 1, 1).AddSeconds(remainSecond > 0 ? remainSecond : 0);
                     _sendCodeTimer.Text = $"отправить ещё раз через: {timeToAuth.Minute.ToString("00")}:{timeToAuth.Second.ToString("00")}";
 
