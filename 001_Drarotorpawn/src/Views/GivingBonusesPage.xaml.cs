@@ -65,7 +65,7 @@ namespace drarotor.pawn.Views
             if (sender is Entry element)
             {
                 element.Focused -= Element_Focused;
-                element.CursorPosition = (element as Entry)?.Text?.Length ?? 0;
+                element.CursorPosition = element.Text?.Length ?? 0;
             }
         }
 

@@ -130,7 +130,7 @@ namespace drarotor.pawn
         {
             try
             {
-                MailAddress m = new MailAddress(emailaddress);
+                new MailAddress(emailaddress);
                 return true;
             }
             catch (FormatException)
