@@ -276,13 +276,13 @@ namespace drarotor.pawn
 
         protected override bool OnBackButtonPressed()
         {
-            bool r = (_pages[_currentIndex] as ISlideControl).CancelBackButtonPress();
-            if (!r && _currentIndex != 0)
+            bool handled = (_pages[_currentIndex] as ISlideControl).CancelBackButtonPress();
+            if (!handled && _currentIndex != 0)
             {
                 ZClickControl_TappedOrClickEvent(_pages[0], new EventArgs());
-                r = true;
+                handled = true;
             }
-            return r;
+            return handled;
         }
     }
 }
