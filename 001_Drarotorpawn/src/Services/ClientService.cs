@@ -661,7 +661,7 @@ namespace drarotor.pawn.Services
 			return await restClient.PostAsync<AppCheckAllowedWork>(request);
 		}
 
-		private async Task<PaymentResponse> _сreatePayment(decimal paySum, string paymentMethod, string currency, int shopId, int shopScid, string ticketCode, string messageCode, string platform)
+		private async Task<PaymentResponse> _createPayment(decimal paySum, string paymentMethod, string currency, int shopId, int shopScid, string ticketCode, string messageCode, string platform)
 		{
 			var restClient = _getRestClient();
 			var request = new RestRequest("payment/Create");
@@ -1226,7 +1226,7 @@ namespace drarotor.pawn.Services
             }
         }
 
-        public static async Task<bool> AuthPayСode(string partner, string phone, string ticketCode, string code)
+        public static async Task<bool> AuthPayCode(string partner, string phone, string ticketCode, string code)
         {
             var tempdata = Data;
 
@@ -1309,7 +1309,7 @@ namespace drarotor.pawn.Services
 
                 var ds = new ClientService();
 
-                var result = await ds._сreatePayment(paySum, paymentMethod, currency, shopId, shopScid, ticketCode, messageCode, platform);
+                var result = await ds._createPayment(paySum, paymentMethod, currency, shopId, shopScid, ticketCode, messageCode, platform);
 
                 tempdata.IsCommonLoad = false;
 

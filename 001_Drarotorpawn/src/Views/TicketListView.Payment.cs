@@ -88,7 +88,7 @@ namespace drarotor.pawn
                         if (NeedConfirmPay)
                         {
                             //проверка кода
-                            if (!await ClientService.AuthPayСode(ClientService.Data.Client.Partner, ClientService.Data.Client.Phone, _ticket.SecNumb, _codeEntry.Text))
+                            if (!await ClientService.AuthPayCode(ClientService.Data.Client.Partner, ClientService.Data.Client.Phone, _ticket.SecNumb, _codeEntry.Text))
                             {
                                 _errorSpan.Text = "Код не верен";
                                 _errorLabel.IsVisible = true;
@@ -220,7 +220,7 @@ namespace drarotor.pawn
                         if (NeedConfirmPay)
                         {
                             //проверка кода
-                            if (!await ClientService.AuthPayСode(ClientService.Data.Client.Partner, ClientService.Data.Client.Phone, _ticket.SecNumb, _codeEntry.Text))
+                            if (!await ClientService.AuthPayCode(ClientService.Data.Client.Partner, ClientService.Data.Client.Phone, _ticket.SecNumb, _codeEntry.Text))
                             {
                                 _errorSpan.Text = "Код не верен";
                                 _errorLabel.IsVisible = true;
