@@ -577,8 +577,7 @@ namespace drarotor.pawn.Services
         {
 			var restClient = _getRestClient();
 			var request = new RestRequest("payment/GetBankConditions");
-			var result = await restClient.GetAsync<Dto.PartnerPay.BankConditions>(request);
-			return result;
+			return await restClient.GetAsync<Dto.PartnerPay.BankConditions>(request);
 		}
 
 		private async Task<PayQrDtoResponse> _createQr(string ticketCode, decimal sum)
@@ -600,8 +599,7 @@ namespace drarotor.pawn.Services
 			};
 			
 			request.AddJsonBody(query);
-			var result = await restClient.PostAsync<PayQrDtoResponse>(request);
-			return result;
+			return await restClient.PostAsync<PayQrDtoResponse>(request);
 
 		}
 
@@ -789,9 +787,9 @@ namespace drarotor.pawn.Services
         {
             try
             {
-                var actionservice = new ClientService();
+                var cs = new ClientService();
 
-                var res = await actionservice._deleteUser(partnerCode, reason);
+                var res = await cs._deleteUser(partnerCode, reason);
 
                 if(res != null)
                 {
@@ -816,11 +814,9 @@ namespace drarotor.pawn.Services
         {
             try
             {
-                var actionservice = new ClientService();
+                var cs = new ClientService();
 
-                var res = await actionservice._getZbPhotoAndInfo(secNum, ranl);
-
-                return res;
+                return await cs._getZbPhotoAndInfo(secNum, ranl);
             }
             catch
             {
@@ -836,11 +832,9 @@ namespace drarotor.pawn.Services
             {
                 tempdata.IsTicketsLoad = true;
 
-                var actionservice = new ClientService();
+                var cs = new ClientService();
 
-                var ast = await actionservice._getTickets();
-
-                tempdata.TicketSet = ast;
+                tempdata.TicketSet = await cs._getTickets();
 
                 tempdata.IsTicketsLoad = false;
 
@@ -855,8 +849,6 @@ namespace drarotor.pawn.Services
 
         public static async Task<TicketSet> GetTicketsPaginated(int page, int count)
         {
-            var tempdata = Data;
-
             try
             {
                 var service = new ClientService();
@@ -893,9 +885,7 @@ namespace drarotor.pawn.Services
 
                 var actionservice = new ClientService();
 
-                var ast = await actionservice._getActions();
-
-                tempdata.ActionSet = ast;
+                tempdata.ActionSet = await actionservice._getActions();
 
                 tempdata.IsActionsLoad = false;
 
@@ -918,9 +908,7 @@ namespace drarotor.pawn.Services
 
                 var pawnservice = new ClientService();
 
-                var pt = await pawnservice._getPawns();
-
-                tempdata.Pawns = pt;
+                tempdata.Pawns = await pawnservice._getPawns();
 
                 tempdata.IsPawnsLoad = false;
 
@@ -991,9 +979,7 @@ namespace drarotor.pawn.Services
 			var service = new ClientService();
 			try
 			{
-                var result = await service._checkCanUseLoans();
-
-                return result;
+                return await service._checkCanUseLoans();
 			}
 			catch(Exception ex)
 			{
@@ -1008,9 +994,7 @@ namespace drarotor.pawn.Services
             {
                 var service = new ClientService();
 
-                var result = await service._getAgreements(secNumb);
-
-                return result;
+                return await service._getAgreements(secNumb);
             }
             catch (Exception)
             {
@@ -1024,9 +1008,7 @@ namespace drarotor.pawn.Services
             {
                 var service = new ClientService();
 
-                var result = await service._getBankConditions();
-
-                return result;
+                return await service._getBankConditions();
             }
             catch (Exception)
             {
@@ -1040,9 +1022,7 @@ namespace drarotor.pawn.Services
 			{
 				var service = new ClientService();
 
-				var result = await service._createQr(ticketCode, sum);
-
-				return result;
+				return await service._createQr(ticketCode, sum);
 			}
 			catch (Exception)
 			{
@@ -1144,9 +1124,7 @@ namespace drarotor.pawn.Services
 
                 var cs = new ClientService();
 
-                var res = byPhone ? await cs._sendCodeByPhone(phone) : await cs._sendCode(partner, phone);
-
-                tempdata.ClientAuthorizationCodeInfo =  res;
+                tempdata.ClientAuthorizationCodeInfo = byPhone ? await cs._sendCodeByPhone(phone) : await cs._sendCode(partner, phone);
 
                 tempdata.IsCommonLoad = false;
 
@@ -1307,9 +1285,9 @@ namespace drarotor.pawn.Services
             {
                 tempdata.IsCommonLoad = true;
 
-                var ds = new ClientService();
+                var cs = new ClientService();
 
-                var result = await ds._createPayment(paySum, paymentMethod, currency, shopId, shopScid, ticketCode, messageCode, platform);
+                var result = await cs._createPayment(paySum, paymentMethod, currency, shopId, shopScid, ticketCode, messageCode, platform);
 
                 tempdata.IsCommonLoad = false;
 
@@ -1353,9 +1331,9 @@ namespace drarotor.pawn.Services
             {
                 tempdata.IsCommonLoad = true;
 
-				var ds = new ClientService();
+				var cs = new ClientService();
 
-				var result = await ds._getRateHost();
+				var result = await cs._getRateHost();
 
 				tempdata.IsCommonLoad = false;
 
@@ -1922,9 +1900,9 @@ namespace drarotor.pawn.Services
 
 				tempdata.IsCommonLoad = true;
 
-				var ds = new ClientService();
+				var cs = new ClientService();
 
-				var result = await ds._getCheckPartnerNotSignedLoans();
+				var result = await cs._getCheckPartnerNotSignedLoans();
 
 				tempdata.IsCommonLoad = false;
 
