@@ -77,7 +77,7 @@ namespace drarotor.pawn
         /// <param name="value">Значение</param>
         private void _setWindowSoftInputModeAdjust(WindowSoftInputModeAdjust value)
         {
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 global::Xamarin.Forms.PlatformConfiguration.AndroidSpecific.Application.SetWindowSoftInputModeAdjust(this, value);
             }
@@ -87,9 +87,9 @@ namespace drarotor.pawn
         {
             try
             {
-                if (Application.Current != null && (Application.Current as App).MainPage is NavigationPage)
+                if (Application.Current != null && Application.Current.MainPage is NavigationPage)
                 {
-                    NavigationPage navigationPage = (Application.Current as App).MainPage as NavigationPage;
+                    NavigationPage navigationPage = Application.Current.MainPage as NavigationPage;
                     MainPage mainPage = navigationPage?.CurrentPage as MainPage;
 
                     if (mainPage != null)
@@ -166,12 +166,7 @@ namespace drarotor.pawn
                 if (await ClientService.Initialize())
                 {
                     CurrentData cd = ClientService.Data;
-                    bool b = await ClientService.GetClient();
-
-                    if (b)
-                        cd.IsInitialized = b;
-                    else
-                        cd.IsInitialized = false;
+                    cd.IsInitialized = await ClientService.GetClient();
                     if (!ClientService.Data.IsInitialized)
                         await ClientService.Exit();
                 }

@@ -491,7 +491,7 @@ namespace drarotor.pawn
                 IsRefreshing = false;
 
                 // Обмен с сервером
-                var page = (Xamarin.Forms.Application.Current as App).MainPage as NavigationPage;
+                var page = Xamarin.Forms.Application.Current.MainPage as NavigationPage;
                 await (page.CurrentPage as MainPage)?.RefreshData(false);
 
             }
