@@ -50,7 +50,7 @@ namespace drarotor.pawn.Classes
 
             if (!addDecimalSeparator)
             {
-                result = result.TrimStart('.');
+                result = result.TrimStart(DecimalSeparator);
             }
 
             return result;
