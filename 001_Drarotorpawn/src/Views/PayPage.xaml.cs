@@ -174,8 +174,7 @@ namespace drarotor.pawn
             var shopId = _ticket.RawItem.ShopId;
             var scId = _ticket.RawItem.ScId;
             var platform = Enum.TryParse( DeviceInfo.Platform.ToString(), true, out Dto.PlatformType platformType) ? platformType : Dto.PlatformType.Wpf;
-            var res = await drarotor.pawn.Services.ClientService.AddPartnerPay(_client.Partner, _client.Phone, partnerPayOperationType, shopId, scId, _ticket.SecNumb, _paySum, platform);
-            return res;
+            return await drarotor.pawn.Services.ClientService.AddPartnerPay(_client.Partner, _client.Phone, partnerPayOperationType, shopId, scId, _ticket.SecNumb, _paySum, platform);
         }
 
         public async Task<bool> SetTicket(ViewModels.TicketView ticket, ViewModels.ClientView client, decimal paySum, string messageCode, string paymentMethod)
